@@ -1,0 +1,9 @@
+using System;
+
+namespace DataAccess
+{
+    /// <summary>
+    /// Marker attribute with no data of its own.
+    /// </summary>
+    public class LineIdAttribute : Attribute { }
+}
