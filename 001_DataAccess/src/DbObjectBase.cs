@@ -80,7 +80,7 @@ namespace DataAccess
         /// <param name="query">Query or table name.</param>
         /// <param name="sqlDB">SQL Data Source.</param>
         /// <param name="id">ID to load by.</param>
-        public DbObjectBase(ISqlDataSource sqlDB, string query, TId id) : this(query, null) => Load(sqlDB, id);
+        public DbObjectBase(ISqlDataSource sqlDB, string query, TId id) : this(query, (Dictionary<string, object>)null) => Load(sqlDB, id);
 
         /// <summary>
         /// Here query is stored unchanged; it is not checked for a SELECT prefix.

@@ -14,7 +14,7 @@ namespace DataAccess
                 string paramName = "@_id_";
                 // Filters the base query by pk = @_id_, the same name as IdParameter.
                 QueryInfo queryInfo = ResolveQuery($"{pk} = {paramName}", false);
-                // When the query has no parameter arrays they stay null, and the id is not passed.
+                // The id is passed after the filter's own parameters.
                 queryInfo.ParamNames = queryInfo.ParamNames?.Add(paramName);
                 queryInfo.ParamValues = queryInfo.ParamValues?.Add(id);
                 // First throws when no row has the key.

@@ -1,8 +1,54 @@
 using System;
 using System.Reflection;
+using System.Windows.Input;
 
 namespace VmTools
 {
+    /// <summary>
+    ///   A command that runs an action, with an optional condition that ChangeCanExecute asks
+    ///   bound controls to read again.
+    /// </summary>
+    public class Command : ICommand
+    {
+        readonly Action<object> execute;
+        readonly Func<object, bool> canExecute;
+
+        public Command(Action<object> execute)
+        {
+            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+        }
+
+        public Command(Action<object> execute, Func<object, bool> canExecute)
+            : this(execute)
+        {
+            this.canExecute = canExecute ?? throw new ArgumentNullException(nameof(canExecute));
+        }
+
+        public Command(Action execute)
+            : this(o => execute())
+        {
+            if (execute == null)
+                throw new ArgumentNullException(nameof(execute));
+        }
+
+        public Command(Action execute, Func<bool> canExecute)
+            : this(o => execute(), o => canExecute())
+        {
+            if (execute == null)
+                throw new ArgumentNullException(nameof(execute));
+            if (canExecute == null)
+                throw new ArgumentNullException(nameof(canExecute));
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter) => canExecute?.Invoke(parameter) ?? true;
+
+        public void Execute(object parameter) => execute(parameter);
+
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
     /// <summary>
     ///   A basic command that runs an Action&lt;T&gt;
     /// </summary>

@@ -7,6 +7,7 @@ namespace VmTools
     public class Grouping<K, T> : List<T>, IGrouping, INotifyPropertyChanged
     {
         public K Key { get; private set; }
+        public string TitleWithItemCount => $"{Key} ({Count})";
 
         /// <summary>
         /// The field is set directly, so the initial Expanded state raises no notification. A null

@@ -3,16 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using TelviTix;
 
 namespace VmTools
 {
-    /// <summary>
-    /// Lets callers save without knowing the key type; the returned id is discarded.
-    /// </summary>
-    public interface IItemBaseViewModel : IBaseViewModel
-    {
-        void Save();
-    }
     public abstract class ItemBaseViewModel<TBob,TId> : DoBase0<TBob>, IItemBaseViewModel where TBob : class
     {
         public abstract Boolean IsNew { get; }

@@ -38,6 +38,12 @@ namespace VmTools
     {
         #region basic properties
 
+        protected ListController(string keyPropertyName, SqlPaging defaultPaging)
+        {
+            this.keyPropertyName = keyPropertyName;
+            Paging = defaultPaging;
+        }
+
         protected string keyPropertyName = null;
         public string KeyPropertyName
         {

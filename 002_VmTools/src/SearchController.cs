@@ -106,7 +106,7 @@ namespace VmTools
             if (HasValues)
             {
                 ParameterParsing.Parse(
-                    this, ParameterParsing.Mode.Query, out string query,
+                    this, ParameterParsing.Mode.Exclusive, out string query,
                     out List<string> paramNames, out List<object> paramValues,
                     out string order);
 
@@ -131,7 +131,7 @@ namespace VmTools
             if (HasValues)
             {
                 ParameterParsing.Parse(
-                    this, ParameterParsing.Mode.Query, out string query,
+                    this, ParameterParsing.Mode.Exclusive, out string query,
                     out List<string> paramNames, out List<object> paramValues, out _);
 
                 return new QueryInfo()

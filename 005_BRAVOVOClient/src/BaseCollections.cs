@@ -100,7 +100,7 @@ namespace BRAVOVO.Client
 		{
 			// The filter, parameter names and default sort come from parameters. The default sort
 			// is used only when the caller gave none, and it changes the caller's paging object.
-			ParameterParsing.Parse(parameters, ParameterParsing.Mode.ToQueryParams, out string filter, out List<string> names, out List<object> values, out string defaultSortKey);
+			ParameterParsing.Parse(parameters, ParameterParsing.Mode.Inclusive, out string filter, out List<string> names, out List<object> values, out string defaultSortKey);
 			if (string.IsNullOrEmpty(paging.SortKey))
 				paging.SortKey = defaultSortKey;
 			foreach (var i in Query(query, paging, filter, names?.ToArray(), values?.ToArray()))

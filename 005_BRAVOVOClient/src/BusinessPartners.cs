@@ -39,15 +39,15 @@ namespace BRAVOVO.Client
 
         public string CardName { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string CardType { get; set; }
 
         public string AliasName { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string CompanyPrivate { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string Country { get; set; }
 
         public string FatherCard { get; set; }
@@ -71,7 +71,7 @@ namespace BRAVOVO.Client
         /// <summary>
         /// Maps to the validFor column and compares with Equals.
         /// </summary>
-        [DataAccess.QueryParameter("validFor", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("validFor", DataAccess.QueryOperator.EqualTo)]
         public string Valid { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace BRAVOVO.Client
         [DataAccess.QueryParameter("ClgCode", true)]
         public int? ActivityCode { get; set; }
 
-        [DataAccess.QueryParameter("Action", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("Action", DataAccess.QueryOperator.EqualTo)]
         public string Activity { get; set; }
 
         [DataAccess.QueryParameter("CntctDate", false)]
@@ -52,7 +52,7 @@ namespace BRAVOVO.Client
         [DataAccess.QueryParameter("CardCode", false)]
         public string CardCode { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string Closed { get; set; }
 
         [DataAccess.QueryParameter("CntctCode", false)]
@@ -61,7 +61,7 @@ namespace BRAVOVO.Client
         /// <summary>
         /// Column names are lowercase here as in the SELECT, such as country, inactive and status.
         /// </summary>
-        [DataAccess.QueryParameter("country", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("country", DataAccess.QueryOperator.EqualTo)]
         public string Country { get; set; }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace BRAVOVO.Client
 
         public decimal? Duration { get; set; }
 
-        [DataAccess.QueryParameter("DurType", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("DurType", DataAccess.QueryOperator.EqualTo)]
         public string DurationType { get; set; }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace BRAVOVO.Client
         [DataAccess.QueryParameter("AttendEmpl", false)]
         public int? HandledByEmployee { get; set; }
 
-        [DataAccess.QueryParameter("inactive", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("inactive", DataAccess.QueryOperator.EqualTo)]
         public string Inactiveflag { get; set; }
 
         public string Notes { get; set; }
@@ -99,22 +99,22 @@ namespace BRAVOVO.Client
         [DataAccess.QueryParameter("parentId", false)]
         public int? ParentobjectId { get; set; }
 
-        [DataAccess.QueryParameter("parentType", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("parentType", DataAccess.QueryOperator.EqualTo)]
         public string Parentobjecttype { get; set; }
 
-        [DataAccess.QueryParameter("personal", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("personal", DataAccess.QueryOperator.EqualTo)]
         public string Personalflag { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string Priority { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
         public string Reminder { get; set; }
 
         [DataAccess.QueryParameter("RemQty", false)]
         public decimal? ReminderPeriod { get; set; }
 
-        [DataAccess.QueryParameter("RemType", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("RemType", DataAccess.QueryOperator.EqualTo)]
         public string ReminderType { get; set; }
 
         [DataAccess.QueryParameter("SlpCode", false)]
@@ -135,7 +135,7 @@ namespace BRAVOVO.Client
         [DataAccess.QueryParameter("CntctSbjct", false)]
         public short? Subject { get; set; }
 
-        [DataAccess.QueryParameter("tentative", DataAccess.QueryOperator.Equals)]
+        [DataAccess.QueryParameter("tentative", DataAccess.QueryOperator.EqualTo)]
         public string Tentativeflag { get; set; }
     }
 }

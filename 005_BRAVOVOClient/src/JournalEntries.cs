@@ -43,7 +43,7 @@ namespace BRAVOVO.Client
 
     public class JournalEntryParameters
 	{
-		[QueryParameterAttribute("TransId", true, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("TransId", true, null, QueryOperator.EqualTo, false, null, null)]
 		public int? JdtNum
 		{
 			get;
@@ -65,7 +65,7 @@ namespace BRAVOVO.Client
 			set;
 		}
 
-		[QueryParameterAttribute("CreatedBy", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("CreatedBy", false, null, QueryOperator.EqualTo, false, null, null)]
 		public int? Original
 		{
 			get;
@@ -82,28 +82,28 @@ namespace BRAVOVO.Client
 			set;
 		}
 
-		[QueryParameterAttribute("Project", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("Project", false, null, QueryOperator.EqualTo, false, null, null)]
 		public string ProjectCode
 		{
 			get;
 			set;
 		}
 
-		[QueryParameterAttribute("Ref1", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("Ref1", false, null, QueryOperator.EqualTo, false, null, null)]
 		public string Reference
 		{
 			get;
 			set;
 		}
 
-		[QueryParameterAttribute("Ref2", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("Ref2", false, null, QueryOperator.EqualTo, false, null, null)]
 		public string Reference2
 		{
 			get;
 			set;
 		}
 
-		[QueryParameterAttribute("Ref3", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("Ref3", false, null, QueryOperator.EqualTo, false, null, null)]
 		public string Reference3
 		{
 			get;
@@ -113,7 +113,7 @@ namespace BRAVOVO.Client
 		/// <summary>
 		/// Equal compares the whole value, so a time part must match exactly.
 		/// </summary>
-		[QueryParameterAttribute("RefDate", false, null, QueryOperator.Equal, false, null, null)]
+		[QueryParameterAttribute("RefDate", false, null, QueryOperator.EqualTo, false, null, null)]
 		public DateTime? ReferenceDate
 		{
 			get;

@@ -41,10 +41,10 @@ namespace WebApi.Client.Http
         }
 
         /// <summary>
-        /// DataFormat.none means the format is chosen per type in HttpRequest&lt;T&gt; and
+        /// DataFormat.Detect means the format is chosen per type in HttpRequest&lt;T&gt; and
         /// HttpRequestObject.
         /// </summary>
-        protected DataFormat defaultDataFormat = DataFormat.xml;
+        protected DataFormat defaultDataFormat = DataFormat.Xml;
         protected string baseUri = null;
 
         public DataContractClientBase(HttpMessageHandler handler, string baseUri, AuthenticationHeaderValue authorizationHeader)
@@ -122,9 +122,9 @@ namespace WebApi.Client.Http
                 // Only json, xml and binary map to a media type. Any other format, including none,
                 // throws NotImplementedException.
                 request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/" +
-                    (inputFormat == DataFormat.json ? "json" :
-                     inputFormat == DataFormat.xml ? "xml" :
-                     inputFormat == DataFormat.binary ? "octet-stream" : throw new NotImplementedException()));
+                    (inputFormat == DataFormat.Json ? "json" :
+                     inputFormat == DataFormat.Xml ? "xml" :
+                     inputFormat == DataFormat.Binary ? "octet-stream" : throw new NotImplementedException()));
                 HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
                     throw await ParseErrInfo(response);
@@ -132,10 +132,10 @@ namespace WebApi.Client.Http
         }
         protected virtual void HttpRequest<T>(HttpMethod method, string uri, T input)
         {
-            // With DataFormat.none, types marked [DataContract] are sent as JSON and all other
+            // With DataFormat.Detect, types marked [DataContract] are sent as JSON and all other
             // types as XML.
-            DataFormat inputFormat = defaultDataFormat == DataFormat.none ?
-                   (typeof(T).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.json : DataFormat.xml) :
+            DataFormat inputFormat = defaultDataFormat == DataFormat.Detect ?
+                   (typeof(T).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.Json : DataFormat.Xml) :
                    defaultDataFormat;
             using (Stream stream = new MemoryStream())
             {
@@ -179,13 +179,13 @@ namespace WebApi.Client.Http
                 {
                     // Accept is set from outputFormat and Content-Type from inputFormat.
                     request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/" +
-                        (outputFormat == DataFormat.json ? "json" :
-                         outputFormat == DataFormat.xml ? "xml" :
-                         outputFormat == DataFormat.binary ? "octet-stream" : throw new NotImplementedException())));
+                        (outputFormat == DataFormat.Json ? "json" :
+                         outputFormat == DataFormat.Xml ? "xml" :
+                         outputFormat == DataFormat.Binary ? "octet-stream" : throw new NotImplementedException())));
                     request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/" +
-                        (inputFormat == DataFormat.json ? "json" :
-                         inputFormat == DataFormat.xml ? "xml" :
-                         inputFormat == DataFormat.binary ? "octet-stream" : throw new NotImplementedException()));
+                        (inputFormat == DataFormat.Json ? "json" :
+                         inputFormat == DataFormat.Xml ? "xml" :
+                         inputFormat == DataFormat.Binary ? "octet-stream" : throw new NotImplementedException()));
                     HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
                         throw await ParseErrInfo(response);
@@ -199,9 +199,9 @@ namespace WebApi.Client.Http
                 using (HttpRequestMessage request = new HttpRequestMessage(method, this.baseUri + uri))
                 {
                     request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/" +
-                        (outputFormat == DataFormat.json ? "json" :
-                         outputFormat == DataFormat.xml ? "xml" :
-                         outputFormat == DataFormat.binary ? "octet-stream" : throw new NotImplementedException())));
+                        (outputFormat == DataFormat.Json ? "json" :
+                         outputFormat == DataFormat.Xml ? "xml" :
+                         outputFormat == DataFormat.Binary ? "octet-stream" : throw new NotImplementedException())));
                     HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
                         throw await ParseErrInfo(response);
@@ -213,8 +213,8 @@ namespace WebApi.Client.Http
         }
         protected virtual T HttpRequestObject<T>(HttpMethod method, string uri, Stream input, DataFormat? inputFormat)
         {
-            DataFormat outputFormat = defaultDataFormat == DataFormat.none ?
-                   (typeof(T).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.json : DataFormat.xml) :
+            DataFormat outputFormat = defaultDataFormat == DataFormat.Detect ?
+                   (typeof(T).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.Json : DataFormat.Xml) :
                    defaultDataFormat;
             // The using block disposes the response stream once it has been deserialized.
             using (Stream stream = HttpRequestStream(method, uri, input, inputFormat, outputFormat).Result)
@@ -226,8 +226,8 @@ namespace WebApi.Client.Http
         /// </summary>
         protected virtual T1 HttpRequestObject<T1, T2>(HttpMethod method, string uri, T2 input)
         {
-            DataFormat inputFormat = defaultDataFormat == DataFormat.none ?
-                    (typeof(T2).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.json : DataFormat.xml) :
+            DataFormat inputFormat = defaultDataFormat == DataFormat.Detect ?
+                    (typeof(T2).GetCustomAttribute<System.Runtime.Serialization.DataContractAttribute>() != null ? DataFormat.Json : DataFormat.Xml) :
                     defaultDataFormat;
             using (MemoryStream stream = new MemoryStream())
             {
@@ -259,7 +259,7 @@ namespace WebApi.Client.Http
         /// The response body is ignored. Xml here only fills the Accept header.
         /// </summary>
         protected virtual void HttpPostStream(string uri, Stream input, DataFormat inputFormat)
-            => _ = HttpRequestStream(HttpMethod.Post, uri, input, inputFormat, DataFormat.xml).Result;
+            => _ = HttpRequestStream(HttpMethod.Post, uri, input, inputFormat, DataFormat.Xml).Result;
         protected virtual T HttpPostStream<T>(string uri, Stream input, DataFormat inputFormat)
             => HttpRequestObject<T>(HttpMethod.Post, uri, input, inputFormat);
         protected virtual T1 HttpPostObject<T1, T2>(string uri, T2 input)
@@ -271,7 +271,7 @@ namespace WebApi.Client.Http
         protected virtual Stream HttpPutStream(string uri, Stream input, DataFormat inputFormat, DataFormat outputFormat)
             => HttpRequestStream(HttpMethod.Put, uri, input, inputFormat, outputFormat).Result;
         protected virtual void HttpPutStream(string uri, Stream input, DataFormat inputFormat)
-            => _ = HttpRequestStream(HttpMethod.Put, uri, input, inputFormat, DataFormat.xml).Result;
+            => _ = HttpRequestStream(HttpMethod.Put, uri, input, inputFormat, DataFormat.Xml).Result;
         protected virtual T HttpPutStream<T>(string uri, Stream input, DataFormat inputFormat)
             => HttpRequestObject<T>(HttpMethod.Put, uri, input, inputFormat);
         protected virtual T1 HttpPutObject<T1, T2>(string uri, T2 input)

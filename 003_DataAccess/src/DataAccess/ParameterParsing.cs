@@ -31,7 +31,7 @@ namespace DataAccess {
 		/// The escape character is doubled first, so escapes added afterwards are not doubled
 		/// again. With '!', "50%_!" becomes "50!%!_!!".
 		/// </summary>
-		public static string Escape(string str, char escapeChar)
+		public static string Escape(this string str, char escapeChar)
 		{
 			string escapeCharStr = escapeChar.ToString();
 			return str.Replace(escapeCharStr, escapeChar + escapeCharStr)
@@ -203,6 +203,14 @@ namespace DataAccess {
 					// An explicit Between or NotBetween needs an object[] value; Auto inference
 					// always supplies one.
 					BinaryOperation(ref filter, QueryParameterAttribute.Operators[@operator], ref names, ref values, fieldName, formula, (object[])value);
+					break;
+				case QueryOperator.IN:
+					// A comma-separated string gives one parameter per code: "Y,N" on field F gives
+					// "F IN (@F_0, @F_1)".
+					var codes = ((string)value).Split(',', StringSplitOptions.TrimEntries);
+					filter = (filter?.Length > 0 ? filter + " AND " : "") + fieldName + " IN (" + string.Join(", ", codes.Select((code, i) => $"@{fieldName}_{i}")) + ")";
+					(names ?? (names = new List<string>())).AddRange(codes.Select((code, i) => $"@{fieldName}_{i}"));
+					(values ?? (values = new List<object>())).AddRange(codes);
 					break;
 				default: throw new NotImplementedException();
 			}

@@ -8,11 +8,13 @@ namespace DataAccess {
 	/// IsPrimaryKey sets the default sort key. Parse reads only these four.
 	/// </summary>
 	public class QueryParameterAttribute : Attribute {
-		public QueryParameterAttribute(string fieldName = null, bool isPrimaryKey = false, string formula = null,
+		public QueryParameterAttribute(string fieldAlias = null, bool isPrimaryKey = false, string formula = null,
 		    QueryOperator @operator = DataAccess.QueryOperator.Auto, bool groupingProperty = false, string description = null,
-		    Type converter = null)
+		    Type converter = null, bool isFilterParameter = false, bool input = false)
 		{
-			FieldName = fieldName;
+			FieldName = fieldAlias;
+			IsFilterParameter = isFilterParameter;
+			Input = input;
 			IsPrimaryKey = isPrimaryKey;
 			Formula = formula;
 			Operator = @operator;
@@ -45,6 +47,8 @@ namespace DataAccess {
 		public bool GroupingProperty { get; }
 		public string Description { get; }
 		public IMauiValueConverter Converter { get; }
+		public bool IsFilterParameter { get; }
+		public bool Input { get; }
 
 		/// <summary>
 		/// StartsWith, EndsWith and LikeLiteral all map to LIKE and differ only in pattern and
@@ -66,8 +70,9 @@ namespace DataAccess {
 			{ QueryOperator.StartsWith, "LIKE"},
 			{ QueryOperator.EndsWith, "LIKE"},
 			{ QueryOperator.LikeLiteral, "LIKE"},
-			{ QueryOperator.NotLikeLiteral, "NOT LIKE"}
+			{ QueryOperator.NotLikeLiteral, "NOT LIKE"},
+			{ QueryOperator.IN, "IN"}
 		});
 	}
-	public enum QueryOperator { Auto, Like, NotLike, EqualTo, NotEqualTo, GreaterThan, LesserThan, GreaterThanOrEqualTo, LesserThanOrEqualTo, Between, NotBetween, StartsWith, EndsWith, LikeLiteral, NotLikeLiteral }
+	public enum QueryOperator { Auto, Like, NotLike, EqualTo, NotEqualTo, GreaterThan, LesserThan, GreaterThanOrEqualTo, LesserThanOrEqualTo, Between, NotBetween, StartsWith, EndsWith, LikeLiteral, NotLikeLiteral, IN }
 }

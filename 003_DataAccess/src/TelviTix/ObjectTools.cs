@@ -70,7 +70,7 @@ namespace TelviTix
         public static T1 CopyContractState<T1, T2>(this T2 src)
         {
             var dest = DataAccess.Invoker<T1>.New();
-            return CopyContractState<T1, T2>(src, dest);
+            return CopyContractState<T1>(src, dest);
         }
 
         /// <summary>
@@ -144,8 +144,9 @@ namespace TelviTix
         /// </summary>
         public static object TryGetEnumUnderlyingType(this object value)
         {
-            // A null value throws here. A boxed nullable enum arrives as its underlying enum, so
-            // it is caught by the IsEnum branch.
+            // A null value comes back as null. A boxed nullable enum arrives as its underlying
+            // enum, so it is caught by the IsEnum branch.
+            if (value == null) return null;
             Type originalType = value.GetType();
             if (originalType.IsEnum)
                 value = Convert.ChangeType(value, originalType.GetEnumUnderlyingType());
