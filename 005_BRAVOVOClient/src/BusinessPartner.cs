@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using TelviTix;
-using TelviTix.DataAccess;
 using BRAVOVO.Client.Models;
 
 namespace BRAVOVO.Client
@@ -383,11 +382,11 @@ namespace BRAVOVO.Client
     /// </summary>
     protected static readonly Dictionary<short, DiscountGroupBaseObjectEnum> discountGroupBO = new Dictionary<short, DiscountGroupBaseObjectEnum>
     {
-       {-1,DiscountGroupBaseObjectEnum.dgbNoSelection },
-       {52,DiscountGroupBaseObjectEnum.dgbBPGroup },
-       {8,DiscountGroupBaseObjectEnum.dgbPriceGroup },
-       {43,DiscountGroupBaseObjectEnum.dgbManufacturer },
-       {4,DiscountGroupBaseObjectEnum.dgbItem },
+       {-1,DiscountGroupBaseObjectEnum.dgboNone },
+       {52,DiscountGroupBaseObjectEnum.dgboItemGroups },
+       {8,DiscountGroupBaseObjectEnum.dgboItemProperties },
+       {43,DiscountGroupBaseObjectEnum.dgboManufacturer },
+       {4,DiscountGroupBaseObjectEnum.dgboItems },
     };
 
     protected static readonly Dictionary<string, Models.DiscountGroupRelationsEnum> discountGroupRel = new Dictionary<string, DiscountGroupRelationsEnum>
@@ -693,7 +692,7 @@ namespace BRAVOVO.Client
           // When no row matches the code, Sb1Exception is thrown carrying the object type and the
           // code.
           if (properties == null)
-            throw new Sb1Exception(BoObjectTypes.oBusinessPartners, cardCode, message: "No matching records found.", HResult: -2028);
+            throw new Sb1Exception(BoObjectTypes.oBusinessPartners, cardCode, null, "No matching records found.", -2028);
 
           // User fields are read eagerly only when copying. A copy will have no card code
           // afterwards, so the lazy getter could no longer find the source's values.

@@ -17,7 +17,7 @@ namespace BRAVOVO.Client
             => bravovo.ClgUpdate(clgData);
 
         public override Contact this[int activityCode]
-            => new Contact(bravovo, activityCode);
+            => new Contact(bravovo.UFsGet(Contact.TableName), bravovo, activityCode);
 
         public override void Remove(int activityCode)
             => bravovo.ClgDelete(activityCode);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using TelviTix;
+using DataAccess;
 using BRAVOVO.Client.Models;
 
 namespace BRAVOVO.Client
@@ -308,7 +309,7 @@ namespace BRAVOVO.Client
                     }, new object[]
                     {
                         (object) docDate ?? DBNull.Value
-                    }) ?? 0 : 0 : -1;
+                    }) ?? 0 : (short)0 : (short)-1;
 
             // Only the invoice and correction invoice types get the default installment.
             if (new[]
@@ -568,7 +569,7 @@ namespace BRAVOVO.Client
                             }, new object[]
                             {
                                 (object) docDate ?? DBNull.Value
-                            }) ?? 0 : 0 : -1;
+                            }) ?? 0 : (short)0 : (short)-1;
                 }
             }
         }
@@ -708,7 +709,7 @@ namespace BRAVOVO.Client
                             }, new object[]
                             {
                                 (object) docDate ?? DBNull.Value
-                            }) ?? 0 : 0 : -1;
+                            }) ?? 0 : (short)0 : (short)-1;
                 }
             }
         }
@@ -789,7 +790,7 @@ namespace BRAVOVO.Client
                             }, new object[]
                             {
                                 (object) docDate ?? DBNull.Value
-                            }) ?? 0 : 0 : -1;
+                            }) ?? 0 : (short)0 : (short)-1;
                 }
             }
         }

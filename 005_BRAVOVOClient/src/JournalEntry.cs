@@ -277,7 +277,7 @@ namespace BRAVOVO.Client
 				lines = new JournalEntryLines { Jdt = this };
 				// At this point jdtNum still holds the source id, and Copy resets it afterwards.
 				// Lines are copied in Line_ID order.
-				foreach (var lineId in Convert(bravovo.SapReadTable($"SELECT Line_ID FROM JDT1 WHERE TransID = @transID ORDER BY Line_ID", new string[] { "@transID" }, new object[] { jdtNum }),
+				foreach (var lineId in TelviTix.Tools.Convert(bravovo.SapReadTable($"SELECT Line_ID FROM JDT1 WHERE TransID = @transID ORDER BY Line_ID", new string[] { "@transID" }, new object[] { jdtNum }),
 					item => (int)item.Values.First()
 					)) lines.Add(new JournalEntryLine().Copy(this, lineId));
 			}
@@ -300,7 +300,7 @@ namespace BRAVOVO.Client
 				{
 					var data = bravovo.SapReadRow(JournalEntries.BaseQuery + " WHERE TransId = @transId", new string[] { "@transId" }, new object[] { jdtNum });
 					if (data == null)
-						throw new Models.Sb1Exception(oJournalEntries, jdtNum);
+						throw new Models.Sb1Exception(oJournalEntries, jdtNum, null, "No matching records found.", -2028);
 					// User field values are read here only when copying. A plain load keeps the
 					// fields the entry already has.
 					Load(data, copy ? bravovo.UFDataRead("OJDT", new string[] { "TransId" }, new object[] { jdtNum }) : null, copy);

@@ -153,7 +153,7 @@ namespace BRAVOVO.Client
 		{
 			// A new entry (code 0 or less) or one without a client gets an empty set. The setter
 			// hooks change events.
-			get => userFields ?? (UserFields = solutionCode <= 0 || BRAVOVO == null ? new BRAVOVO.Client.Models.UserFields() : new BRAVOVO.Client.Models.UserFields(BRAVOVO.UFDataRead("OSLT", new[] { "SltCode" }, solutionCode)));
+			get => userFields ?? (UserFields = solutionCode <= 0 || BRAVOVO == null ? new BRAVOVO.Client.Models.UserFields() : new BRAVOVO.Client.Models.UserFields(BRAVOVO.UFDataRead("OSLT", new[] { "SltCode" }, new object[] { solutionCode })));
 			protected set
 			{
 				userFields = value;
@@ -279,12 +279,12 @@ namespace BRAVOVO.Client
 			{
 				if (solutionCode > 0)
 				{
-					var properties = BRAVOVO.SapReadRow($"{KnowledgeBaseSolutions.BaseQuery} WHERE SltCode = @sltCode", new[] { "@sltCode" }, solutionCode);
+					var properties = BRAVOVO.SapReadRow($"{KnowledgeBaseSolutions.BaseQuery} WHERE SltCode = @sltCode", new[] { "@sltCode" }, new object[] { solutionCode });
 					if (properties == null)
 						throw new BRAVOVO.Client.Models.Sb1Exception(global::BRAVOVO.Client.Models.BoObjectTypes.oKnowledgeBaseSolutions, solutionCode, null, "No matching records found.", -2028);
 					// User-field values are read here only for a copy. Otherwise the UserFields
 					// getter reads them lazily.
-					Load(properties, copy ? BRAVOVO.UFDataRead("OSLT", new[] { "SltCode" }, solutionCode) : null, copy);
+					Load(properties, copy ? BRAVOVO.UFDataRead("OSLT", new[] { "SltCode" }, new object[] { solutionCode }) : null, copy);
 				}
 				else
 				{

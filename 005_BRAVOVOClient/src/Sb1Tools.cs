@@ -49,14 +49,14 @@ namespace BRAVOVO.Client
 		/// </summary>
 		public static string SQLIntTime2DateTime(string fieldName) => string.Format("DATETIMEFROMPARTS(1899, 12, 30, {0} / 100, {0} - {0} / 100 * 100, 0, 0)", fieldName);
 
-		public static DateTime? IntTime2DateTime(short? time) => time.HasValue ? (DateTime?)IntTime2DateTime(time.Value) : null;
-		public static DateTime IntTime2DateTime(short time) => IntTime2DateTime((int)time);
-		public static DateTime? IntTime2DateTime(int? time) => time.HasValue ? (DateTime?)IntTime2DateTime(time.Value) : null;
+		public static DateTime? IntTime2DateTime(this short? time) => time.HasValue ? (DateTime?)IntTime2DateTime(time.Value) : null;
+		public static DateTime IntTime2DateTime(this short time) => IntTime2DateTime((int)time);
+		public static DateTime? IntTime2DateTime(this int? time) => time.HasValue ? (DateTime?)IntTime2DateTime(time.Value) : null;
 		/// <summary>
 		/// Time stored as HHMM, for example 930 gives 09:30 and 1345 gives 13:45. A minutes part of
 		/// 60 or more, or a negative value, throws.
 		/// </summary>
-		public static DateTime IntTime2DateTime(int time) => new DateTime(1899, 12, 30, time / 100, time - (time / 100) * 100, 0);
+		public static DateTime IntTime2DateTime(this int time) => new DateTime(1899, 12, 30, time / 100, time - (time / 100) * 100, 0);
 		public static TimeSpan? IntTime2TimeSpan(short? time) => time.HasValue ? (TimeSpan?)IntTime2TimeSpan(time.Value) : null;
 		public static TimeSpan IntTime2TimeSpan(short time) => IntTime2TimeSpan((int)time);
 		public static TimeSpan? IntTime2TimeSpan(int? time) => time.HasValue ? (TimeSpan?)IntTime2TimeSpan(time.Value) : null;

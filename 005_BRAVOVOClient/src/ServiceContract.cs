@@ -1,5 +1,5 @@
 using TelviTix;
-using TelviTix.Strings;
+using JetBrains.Annotations;
 using System;
 using System.Collections.Generic;
 using BRAVOVO.Client.Models;

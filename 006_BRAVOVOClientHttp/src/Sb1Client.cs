@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviTix;
+using WebApi.Client.Http;
 using BRAVOVO.Client.DataContracts;
 using BRAVOVO.Client.Models;
 using DataAccess;
@@ -60,7 +61,7 @@ namespace BRAVOVO.Client.Http
         {
             { BoApprovalRequestStatusEnum.arsPending, "W" },
             { BoApprovalRequestStatusEnum.arsApproved, "Y" },
-            { BoApprovalRequestStatusEnum.arsRejected, "N" },
+            { BoApprovalRequestStatusEnum.arsNotApproved, "N" },
             { BoApprovalRequestStatusEnum.arsPendingWOCorrections, "P" },
             { BoApprovalRequestStatusEnum.arsConditionallyApproved, "A" },
             { BoApprovalRequestStatusEnum.arsCancelled, "C" }

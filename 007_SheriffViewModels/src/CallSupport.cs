@@ -20,7 +20,7 @@ namespace Sheriff.ViewModels
 
     public CallSupport(int callID) : this() { ID = callID; }
 
-    public int Schedule() { return Bravovo.AutoSchedule(ID, InsID, BRAVOVO.Client.Models.BoDurations.bodHours, 1); }
+    public int Schedule() { return Bravovo.AutoSchedule(ID, InsID, BRAVOVO.Client.Models.BoDurations.du_Hours, 1); }
     public IList<PhoneCall> Employees { get { return employees; } set { SetProperty(ref employees, value, nameof(Employees)); } }
 
     /// <summary>

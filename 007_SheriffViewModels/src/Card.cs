@@ -48,7 +48,7 @@ namespace Sheriff.ViewModels
     /// The command's CanExecute follows this value, and only Status changes refresh it. A change in
     /// user role alone does not re-query it.
     /// </summary>
-    public bool CanRequestService { get { return DataProvider.UserData.IsCustomer && Status == BoSerialNumberStatus.bossrsActive; } }
+    public bool CanRequestService { get { return DataProvider.UserData.IsCustomer && Status == BoSerialNumberStatus.sns_Active; } }
     protected virtual void UpdateRequestService() { ((Command)RequestServiceCommand).ChangeCanExecute(); }
     public TipoTarjetaEnum? TipoTarjeta { get { return GetProperty<TipoTarjetaEnum?>(nameof(TipoTarjeta)); } set { SetProperty(value, nameof(TipoTarjeta)); } }
     public string Street { get { return GetProperty<string>(nameof(Street)); } set { SetProperty(value, nameof(Street)); } }

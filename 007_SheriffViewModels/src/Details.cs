@@ -57,16 +57,16 @@ namespace Sheriff.ViewModels
                 // An activity gets a title here, but SetData has no case for it and throws.
                 switch ((BoObjectTypes)ObjType)
                 {
-                    case BoObjectTypes.oService_Calls:
+                    case BoObjectTypes.oServiceCalls:
                         PageTitle = "Detalles de llamada de servicio";
                         break;
-                    case BoObjectTypes.oService_Contracts:
+                    case BoObjectTypes.oServiceContracts:
                         PageTitle = "Detalles de contracto";
                         break;
-                    case BoObjectTypes.oActivities:
+                    case BoObjectTypes.oContacts:
                         PageTitle = "Detalles de actividad";
                         break;
-                    case BoObjectTypes.oInstallations:
+                    case BoObjectTypes.oCustomerEquipmentCards:
                         PageTitle = "Detalles de Equipo";
                         break;
                 }
@@ -76,18 +76,18 @@ namespace Sheriff.ViewModels
         {
             switch ((BoObjectTypes)ObjType)
             {
-                case BoObjectTypes.oService_Calls:
+                case BoObjectTypes.oServiceCalls:
                     Data = new List<Grouping<string, object>>(new[] {
                         new Grouping<string,object>("Operaciones", new Activities(Bravovo){ Filter = $"{nameof(Activity.CallID)} = {objectKey}"}, false)
                     });
                     break;
-                case BoObjectTypes.oService_Contracts:
+                case BoObjectTypes.oServiceContracts:
                     Data = new List<Grouping<string, object>>(new[] {
                         new Grouping<string,object>("Artículos", DataProvider.GetContractItems(objectKey), false),
                         new Grouping<string,object>("Llamadas de servicio", new Calls(Bravovo){ Filter = $"ContractID = {objectKey}"}, false)
                     });
                     break;
-                case BoObjectTypes.oInstallations:
+                case BoObjectTypes.oCustomerEquipmentCards:
                     Data = new List<Grouping<string, object>>(new[] {
                         new Grouping<string,object>("Llamadas de servicio", new Calls(Bravovo){ Filter = $"InsID = {objectKey}"}, false),
                         new Grouping<string,object>("Contratos de servicio", new Contracts(Bravovo){ Filter = $"INNER JOIN CTR1 AS T1 ON T1.ContractID = ID WHERE T1.insID = {objectKey}"}, false)

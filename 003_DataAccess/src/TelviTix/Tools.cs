@@ -9,6 +9,16 @@ using DataAccess;
 
 namespace TelviTix
 {
+    public static partial class ObjectTools
+    {
+        /// <summary>
+        /// Tools.ConvertValue called on the value.
+        /// </summary>
+        public static T ConvertValue<T>(this object value) => Tools.ConvertValue<T>(value);
+
+        public static T2? ConvertValue<T1, T2>(this object value, IDictionary<T1, T2> map) where T2 : struct => Tools.ConvertValue(value, map);
+    }
+
     public static class Tools
     {
         #region Conversion
@@ -16,21 +26,21 @@ namespace TelviTix
         /// <summary>
         /// A null or DBNull value gives default(T); any other value goes through DataTools.ForceCast.
         /// </summary>
-        public static T ConvertValue<T>(this object value) =>
+        public static T ConvertValue<T>(object value) =>
             value == null || value == DBNull.Value ? default : DataTools.ForceCast<T>(value);
 
         /// <summary>
         /// Maps a coded column through the dictionary; a null or DBNull value gives null.
         /// </summary>
-        public static T2? ConvertValue<T1, T2>(this object value, IDictionary<T1, T2> map) where T2 : struct =>
-            value == null || value == DBNull.Value ? null : map[value.ConvertValue<T1>()];
+        public static T2? ConvertValue<T1, T2>(object value, IDictionary<T1, T2> map) where T2 : struct =>
+            value == null || value == DBNull.Value ? null : map[ConvertValue<T1>(value)];
 
         /// <summary>
         /// Maps a coded column through the dictionary for non-nullable fields; a null or DBNull value
         /// gives default(T2).
         /// </summary>
         public static T2 ConvertValue2<T1, T2>(this object value, IDictionary<T1, T2> map) =>
-            value == null || value == DBNull.Value ? default : map[value.ConvertValue<T1>()];
+            value == null || value == DBNull.Value ? default : map[ConvertValue<T1>(value)];
 
         /// <summary>
         /// Lazy projection of every item, like Select.

@@ -1,4 +1,3 @@
-using SAPbobsCOM;
 using System.Collections.Generic;
 namespace BRAVOVO.Client.Models
 {

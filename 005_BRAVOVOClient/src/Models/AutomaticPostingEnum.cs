@@ -134,7 +134,9 @@ namespace BRAVOVO.Client.Models
         /// what must match the wire.
         /// </summary>
         [EnumMember] [XmlEnum(Name = "ars_GeneratedbyAuthorizer")] arsGeneratedByAuthorizer = 4,
-        [EnumMember] [XmlEnum(Name = "ars_Cancelled")] arsCancelled = 5
+        [EnumMember] [XmlEnum(Name = "ars_Cancelled")] arsCancelled = 5,
+        [EnumMember] [XmlEnum(Name = "ars_PendingWOCorrections")] arsPendingWOCorrections = 6,
+        [EnumMember] [XmlEnum(Name = "ars_ConditionallyApproved")] arsConditionallyApproved = 7
     }
     [DataContract]
     [Serializable]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DataAccess;
 using TelviTix;
-using SAPbobsCOM;
 namespace BRAVOVO.Client.Models
 {
     public partial class BPAddress : ChildWUserFields<BPAddress, Int32>, ICloneable<BPAddress>
@@ -22,6 +21,7 @@ namespace BRAVOVO.Client.Models
 
         public BPAddress(Dictionary<string, Field> fields)
             : base(Query ?? (Query = GetFullQuery(TableName, fields, true)), fields) { }
+        public BPAddress Clone() => new BPAddress(fields, new Dictionary<string, object>(data), userFields?.Clone());
         object ICloneable.Clone() => Clone();
     }
 }

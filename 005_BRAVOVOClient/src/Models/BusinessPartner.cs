@@ -41,7 +41,7 @@ namespace BRAVOVO.Client.Models
 		/// null. After that the cached string goes to the base constructor unchanged.
 		/// </summary>
 		public BusinessPartner(Dictionary<string, Field> fields, Dictionary<string, object> dataRow, Attachments attachments) :
-			base(Query ?? (Query = GetFullQuery(TableName, fields: fields, relational: true)), fields, dataRow, attachments)
+			base(Query ?? (Query = GetFullQuery(TableName, fields: fields, createSubQuery: true)), fields, dataRow, attachments)
 		{ }
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace BRAVOVO.Client.Models
 		/// passed on to the base together with the data row.
 		/// </summary>
 		public BusinessPartner(Dictionary<string, Field> fields, Dictionary<string, object> data, UserFields userFields, Attachments attachments) :
-			base(Query ?? (Query = GetFullQuery(TableName, fields, relational: true)), fields, data, userFields, attachments)
+			base(Query ?? (Query = GetFullQuery(TableName, fields, createSubQuery: true)), fields, data, userFields, attachments)
 		{ }
 
 		/// <summary>
@@ -57,14 +57,14 @@ namespace BRAVOVO.Client.Models
 		/// string key type given to the base class. The query is the cached one described above.
 		/// </summary>
 		public BusinessPartner(Dictionary<string, Field> fields, ISqlDataSource sqlDB, string cardCode)
-			: base(Query ?? (Query = GetFullQuery(TableName, fields, relational: true)), fields, sqlDB, cardCode)
+			: base(Query ?? (Query = GetFullQuery(TableName, fields, createSubQuery: true)), fields, sqlDB, cardCode)
 		{ }
 
 		/// <summary>
 		/// Builds an instance from the field set only. The shared query is still built or reused
 		/// here, so this constructor can be the one that fixes Query for all later instances.
 		/// </summary>
-		public BusinessPartner(Dictionary<string, Field> fields) : base(Query ?? (Query = GetFullQuery(TableName, fields: fields, relational: true)), fields)
+		public BusinessPartner(Dictionary<string, Field> fields) : base(Query ?? (Query = GetFullQuery(TableName, fields: fields, createSubQuery: true)), fields)
 		{ }
 
 		#endregion Constructors
@@ -1596,6 +1596,30 @@ namespace BRAVOVO.Client.Models
 		/// </summary>
 		object System.ICloneable.Clone() => Clone();
 
+		public BusinessPartner Clone() => new BusinessPartner(fields, new Dictionary<string, object>(data), userFields?.Clone(), attachments?.Clone());
+
 		#endregion ICloneable
+
+		#region Add and Update
+
+		/// <summary>
+		/// Writes the values through the client's business-object rows, keyed by CardCode; a
+		/// failed result throws Sb1Exception.
+		/// </summary>
+		public override string Add(INonTransactableSb1Client bravovo) => CheckResult(bravovo.BobDataRowAdd(GetDataRow()));
+
+		public override string Update(INonTransactableSb1Client bravovo) => CheckResult(bravovo.BobDataRowUpdate(GetDataRow()));
+
+		protected BobDataRow GetDataRow() => new BobDataRow
+		{
+			ObjectType = BoObjectTypes.oBusinessPartners.ToString(),
+			ObjectKey = CardCode,
+			Properties = new Dictionary<string, object>(data)
+		};
+
+		protected string CheckResult(BobResult result) => result.ErrorCode == 0 ? CardCode
+			: throw new Sb1Exception(BoObjectTypes.oBusinessPartners, CardCode, null, result.ErrorDescription, result.ErrorCode);
+
+		#endregion Add and Update
 	}
 }

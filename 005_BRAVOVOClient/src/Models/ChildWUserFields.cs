@@ -49,7 +49,7 @@ namespace BRAVOVO.Client.Models
         /// hooks its change notifications.
         /// </summary>
         public ChildWUserFields(string query, Dictionary<string, Field> fields, Dictionary<string, object> data, UserFields userFields)
-            : base(query, null)
+            : base(query, (Dictionary<string, object>)null)
         {
             this.data = data;
             this.UserFields = userFields;
@@ -61,7 +61,7 @@ namespace BRAVOVO.Client.Models
         /// null.
         /// </summary>
         public ChildWUserFields(string query, Dictionary<string, Field> fields, Dictionary<string, object> data)
-            : base(query, null)
+            : base(query, (Dictionary<string, object>)null)
         {
             this.fields = fields;
             Load(data); 

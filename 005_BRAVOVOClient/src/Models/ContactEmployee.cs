@@ -208,5 +208,6 @@ namespace BRAVOVO.Client.Models
         /// ICloneable get the same copy.
         /// </summary>
         object System.ICloneable.Clone() { return this.Clone(); }
+        public ContactEmployee Clone() => new ContactEmployee(fields, new Dictionary<string, object>(data), userFields?.Clone());
     }
 }
