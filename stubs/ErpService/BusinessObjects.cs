@@ -1,0 +1,197 @@
+// Part of the stand-in for the ERP back-end service (see README, "Stand-ins").
+// Activities (OCLG), service calls (OSCL with their SCL5 lines), contact persons (OCPR) and
+// business-object rows, read with the client library's own loading code and written back to the
+// same tables the app's SQL reads.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using BRAVOVO.Client;
+using BRAVOVO.Client.Models;
+using BusinessPartner = BRAVOVO.Client.BusinessPartner;
+using ContactEmployee = BRAVOVO.Client.ContactEmployee;
+using DataAccess;
+
+namespace ErpService
+{
+    public class BusinessObjects
+    {
+        readonly SqlRunner runner;
+        readonly LocalClient client;
+
+        public BusinessObjects(SqlRunner runner, LocalClient client)
+        {
+            this.runner = runner;
+            this.client = client;
+        }
+
+        #region Activities
+
+        public Contact GetActivity(int activityCode) => new Contact(client.UFsGet(Contact.TableName), client, activityCode);
+
+        public int AddActivity(Contact activity)
+        {
+            var columns = Columns(activity);
+            int code = (int)runner.ReadScalar($"INSERT INTO OCLG ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", columns.Keys.Select((c, i) => "@p" + i))}) RETURNING ClgCode",
+                columns.Keys.Select((c, i) => "@p" + i).ToArray(), columns.Values.ToArray());
+            SaveActivityParts(activity, code);
+            return code;
+        }
+
+        public void UpdateActivity(Contact activity)
+        {
+            int code = activity.ActivityCode ?? throw new ArgumentException("La actividad no tiene código.");
+            var columns = Columns(activity);
+            if (columns.Count > 0)
+                runner.Execute($"UPDATE OCLG SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = @p{i}"))} WHERE ClgCode = @code",
+                    columns.Keys.Select((c, i) => "@p" + i).Append("@code").ToArray(), columns.Values.Append(code).ToArray(), 30);
+            SaveActivityParts(activity, code);
+        }
+
+        public void DeleteActivity(int activityCode) =>
+            runner.Execute("DELETE FROM OCLG WHERE ClgCode = @code", new[] { "@code" }, new object[] { activityCode }, 30);
+
+        void SaveActivityParts(Contact activity, int code)
+        {
+            UserFieldStore.Write(runner, Contact.TableName, activity.UserFields, new[] { "ClgCode" }, new object[] { code });
+            var atcEntry = SaveAttachments(activity.Attachments, runner.ReadScalar("SELECT AtcEntry FROM OCLG WHERE ClgCode = @code", new[] { "@code" }, new object[] { code }) as int?);
+            if (atcEntry != null)
+                runner.Execute("UPDATE OCLG SET AtcEntry = @atc WHERE ClgCode = @code", new[] { "@atc", "@code" }, new object[] { atcEntry, code }, 30);
+        }
+
+        /// <summary>
+        /// The columns and values of an activity's properties: plain columns as they are, CASE
+        /// formulas turned back into the codes they read.
+        /// </summary>
+        static Dictionary<string, object> Columns(Contact activity)
+        {
+            var data = (Dictionary<string, object>)typeof(Contact).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(activity);
+            var columns = new Dictionary<string, object>();
+            foreach (var property in typeof(Contact).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.SetMethod?.IsPublic == true && data.ContainsKey(p.Name)))
+            {
+                var attribute = property.GetCustomAttribute<QueryParameterAttribute>();
+                if (attribute?.IsPrimaryKey == true || property.GetCustomAttribute<NonQueryParameterAttribute>() != null)
+                    continue;
+                var expression = attribute == null ? property.Name : attribute.Formula != null ? string.Format(attribute.Formula, attribute.FieldName ?? property.Name) : attribute.FieldName ?? property.Name;
+                var value = data[property.Name];
+                var caseExpression = Regex.Match(expression, @"^CASE\s+(\w+)\s");
+                if (caseExpression.Success)
+                {
+                    var code = Regex.Matches(expression, @"WHEN\s+'([^']*)'\s+THEN\s+(-?\d+)").FirstOrDefault(m => value != null && m.Groups[2].Value == Convert.ToInt32(value).ToString());
+                    columns[caseExpression.Groups[1].Value] = code?.Groups[1].Value;
+                }
+                else if (Regex.IsMatch(expression, @"^\w+$"))
+                    columns[expression] = value;
+            }
+            return columns;
+        }
+
+        /// <summary>
+        /// New attachment lines (no line number yet) become ATC1 rows of the entry, which is
+        /// created when there is none; the files were uploaded by the client already.
+        /// </summary>
+        int? SaveAttachments(Attachments attachments, int? atcEntry)
+        {
+            var added = attachments?.Where(a => (a.Line ?? 0) == 0).ToList() ?? new List<Attachment>();
+            if (added.Count == 0)
+                return null;
+            atcEntry ??= (int)runner.ReadScalar("SELECT ISNULL(MAX(AbsEntry), 0) + 1 FROM ATC1", null, null);
+            foreach (var attachment in added)
+                runner.Execute("INSERT INTO ATC1 (AbsEntry, Line, srcPath, trgtPath, FileName, FileExt, Date) VALUES (@entry, (SELECT ISNULL(MAX(Line), 0) + 1 FROM ATC1 WHERE AbsEntry = @entry), @path, @path, @name, @ext, GETDATE())",
+                    new[] { "@entry", "@path", "@name", "@ext" },
+                    new object[] { atcEntry, attachment.SourcePath, Path.GetFileNameWithoutExtension(attachment.FileName), Path.GetExtension(attachment.FileName).TrimStart('.') }, 30);
+            return atcEntry;
+        }
+
+        #endregion
+
+        #region Service calls
+
+        public ServiceCall GetServiceCall(int callID) => new ServiceCall(client, callID).Resolve();
+
+        /// <summary>
+        /// Saves the fields the app changes on a call, its user fields and those of its activity
+        /// lines.
+        /// </summary>
+        public void UpdateServiceCall(ServiceCall call)
+        {
+            runner.Execute("UPDATE OSCL SET status = @status, resolution = @resolution, subject = @subject, descrption = @description, ProSubType = @proSubType, " +
+                "closeDate = @closeDate, closeTime = @closeTime WHERE callID = @callID",
+                new[] { "@status", "@resolution", "@subject", "@description", "@proSubType", "@closeDate", "@closeTime", "@callID" },
+                new object[] { call.Status, call.Resolution, call.Subject, call.Description, call.ProblemSubType, call.ClosingDate,
+                    call.ClosingTimeEx is DateTime time ? (short)(time.Hour * 100 + time.Minute) : null, call.ServiceCallID }, 30);
+            UserFieldStore.Write(runner, "OSCL", call.UserFields, new[] { "callID" }, new object[] { call.ServiceCallID });
+            foreach (var line in call.Activities ?? Enumerable.Empty<ServiceCallActivity>())
+                UserFieldStore.Write(runner, "SCL5", line.UserFields, new[] { "SrvcCallId", "Line" }, new object[] { call.ServiceCallID, line.LineNum });
+        }
+
+        #endregion
+
+        #region Contact persons
+
+        /// <summary>
+        /// OCPR columns by the contact person's fields.
+        /// </summary>
+        static readonly (string Field, string Column)[] ContactColumns =
+        {
+            ("address", "Address"), ("cardCode", "CardCode"), ("cityOfBirth", "BirthCity"), ("dateOfBirth", "BirthDate"), ("e_Mail", "E_MailL"),
+            ("emailGroupCode", "EmlGrpCode"), ("fax", "Fax"), ("firstName", "FirstName"), ("lastName", "LastName"), ("middleName", "MiddleName"),
+            ("mobilePhone", "Cellolar"), ("name", "Name"), ("pager", "Pager"), ("password", "Password"), ("phone1", "Tel1"), ("phone2", "Tel2"),
+            ("placeOfBirth", "BirthPlace"), ("position", "Position"), ("profession", "Profession"), ("remarks1", "Notes1"), ("remarks2", "Notes2"), ("title", "Title"),
+        };
+
+        static object Field(ContactEmployee contact, string name) =>
+            typeof(ContactEmployee).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(contact);
+
+        public int AddContact(ContactEmployee contact)
+        {
+            var names = ContactColumns.Select((c, i) => "@p" + i).ToArray();
+            int code = (int)runner.ReadScalar($"INSERT INTO OCPR ({string.Join(", ", ContactColumns.Select(c => c.Column))}, Active) VALUES ({string.Join(", ", names)}, @active) RETURNING CntctCode",
+                names.Append("@active").ToArray(), ContactColumns.Select(c => Field(contact, c.Field)).Append(Active(contact)).ToArray());
+            UserFieldStore.Write(runner, "OCPR", contact.UserFields, new[] { "CntctCode" }, new object[] { code });
+            return code;
+        }
+
+        public void UpdateContact(ContactEmployee contact)
+        {
+            var names = ContactColumns.Select((c, i) => "@p" + i).ToArray();
+            runner.Execute($"UPDATE OCPR SET {string.Join(", ", ContactColumns.Select((c, i) => $"{c.Column} = @p{i}"))}, Active = @active WHERE CntctCode = @code",
+                names.Append("@active").Append("@code").ToArray(), ContactColumns.Select(c => Field(contact, c.Field)).Append(Active(contact)).Append(contact.InternalCode).ToArray(), 30);
+            UserFieldStore.Write(runner, "OCPR", contact.UserFields, new[] { "CntctCode" }, new object[] { contact.InternalCode });
+        }
+
+        static string Active(ContactEmployee contact) => (BoYesNoEnum?)Field(contact, "active") == BoYesNoEnum.tNO ? "N" : "Y";
+
+        #endregion
+
+        #region Business-object rows
+
+        /// <summary>
+        /// Tables and key columns of the business objects whose rows can be written by column.
+        /// </summary>
+        static readonly Dictionary<string, (string Table, string Key)> RowTables = new()
+        {
+            { nameof(BoObjectTypes.oEmployeesInfo), ("OHEM", "empID") },
+            { nameof(BoObjectTypes.oBusinessPartners), ("OCRD", "CardCode") },
+            { nameof(BoObjectTypes.oContacts), ("OCLG", "ClgCode") },
+            { nameof(BoObjectTypes.oServiceCalls), ("OSCL", "callID") },
+            { nameof(BoObjectTypes.oCustomerEquipmentCards), ("OINS", "insID") },
+        };
+
+        public BobResult UpdateRow(BobDataRow row)
+        {
+            if (!RowTables.TryGetValue(row.ObjectType ?? "", out var target))
+                return new BobResult { ErrorCode = -1, ErrorDescription = $"Tipo de objeto no admitido: {row.ObjectType}", ObjectType = row.ObjectType, ObjectKey = row.ObjectKey };
+            var columns = row.Properties.Keys.Select(UserFieldStore.Checked).ToList();
+            int count = runner.Execute($"UPDATE {target.Table} SET {string.Join(", ", columns.Select((c, i) => $"{c} = @p{i}"))} WHERE {target.Key} = @key",
+                columns.Select((c, i) => "@p" + i).Append("@key").ToArray(), row.Properties.Values.Append(row.ObjectKey).ToArray(), 30);
+            return count == 0
+                ? new BobResult { ErrorCode = -2028, ErrorDescription = "No matching records found.", ObjectType = row.ObjectType, ObjectKey = row.ObjectKey }
+                : new BobResult { ErrorCode = 0, ObjectType = row.ObjectType, ObjectKey = row.ObjectKey };
+        }
+
+        #endregion
+    }
+}
