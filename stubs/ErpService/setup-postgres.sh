@@ -13,7 +13,8 @@ fi
 ver=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_lsclusters -h | grep -q "^$ver *main " || pg_createcluster "$ver" main >/dev/null
 pg_ctlcluster "$ver" main start >/dev/null 2>&1 || true
-until pg_isready -q -h 127.0.0.1 -p 5432; do sleep 1; done
+for i in $(seq 60); do pg_isready -q -h 127.0.0.1 -p 5432 && break; sleep 1; done
+pg_isready -q -h 127.0.0.1 -p 5432
 sql() { PGOPTIONS="-c client_min_messages=warning" runuser -u postgres -- psql -v ON_ERROR_STOP=1 -qAt "$@"; }
 [ "$(sql -c "SELECT 1 FROM pg_roles WHERE rolname = 'sheriff'")" = 1 ] || sql -c "CREATE ROLE sheriff LOGIN SUPERUSER PASSWORD 'sheriff'"
 if [ "${1:-}" != "--no-data" ]; then
