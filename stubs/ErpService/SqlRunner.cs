@@ -58,22 +58,25 @@ namespace ErpService
         /// </summary>
         public List<List<Dictionary<string, object>>> Run(string query, string[] paramNames, object[] paramValues)
         {
-            var tokens = TSqlTranslator.Tokenize(query);
             var results = new List<List<Dictionary<string, object>>>();
             using var connection = Open();
-            var split = TSqlTranslator.SplitIf(tokens);
-            if (split is { } batch)
-            {
-                // IF condition BEGIN ... END ELSE ...: the condition picks the statements to run.
-                var condition = new List<TSqlParserToken>(TSqlTranslator.Tokenize("SELECT CASE WHEN"));
-                condition.AddRange(batch.Condition);
-                condition.AddRange(TSqlTranslator.Tokenize(" THEN 1 ELSE 0 END"));
-                bool holds = 1 == (int)Read(connection, condition, paramNames, paramValues).Single().Values.Single();
-                tokens = holds ? batch.Then : batch.Else;
-            }
-            foreach (var statement in Statements(tokens))
+            foreach (var statement in Statements(Chosen(connection, TSqlTranslator.Tokenize(query), paramNames, paramValues)))
                 results.Add(Read(connection, statement, paramNames, paramValues));
             return results;
+        }
+
+        /// <summary>
+        /// The statements to run: for IF condition BEGIN ... END ELSE ..., those the condition
+        /// picks; otherwise all of them.
+        /// </summary>
+        IList<TSqlParserToken> Chosen(NpgsqlConnection connection, IList<TSqlParserToken> tokens, string[] paramNames, object[] paramValues)
+        {
+            if (TSqlTranslator.SplitIf(tokens) is not { } batch)
+                return tokens;
+            var condition = new List<TSqlParserToken>(TSqlTranslator.Tokenize("SELECT CASE WHEN"));
+            condition.AddRange(batch.Condition);
+            condition.AddRange(TSqlTranslator.Tokenize(" THEN 1 ELSE 0 END"));
+            return 1 == (int)Read(connection, condition, paramNames, paramValues).Single().Values.Single() ? batch.Then : batch.Else;
         }
 
         static IEnumerable<IList<TSqlParserToken>> Statements(IList<TSqlParserToken> tokens)
@@ -143,10 +146,7 @@ namespace ErpService
         {
             using var connection = Open();
             int count = 0;
-            var tokens = TSqlTranslator.Tokenize(query);
-            if (TSqlTranslator.SplitIf(tokens) is not null)
-                return Run(query, paramNames, paramValues).Count;
-            foreach (var statement in Statements(tokens))
+            foreach (var statement in Statements(Chosen(connection, TSqlTranslator.Tokenize(query), paramNames, paramValues)))
             {
                 using var command = Command(connection, statement, paramNames, paramValues);
                 command.CommandTimeout = timeOut;

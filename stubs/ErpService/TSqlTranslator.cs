@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace ErpService
@@ -202,8 +201,6 @@ namespace ErpService
 
         static bool IsPlus(IList<TSqlParserToken> tokens, int i) => i >= 0 && i < tokens.Count && tokens[i].TokenType == TSqlTokenType.Plus;
 
-        static bool IsWord(TSqlParserToken token, string word) => token != null && token.Text.Equals(word, StringComparison.OrdinalIgnoreCase);
-
-        static bool IsWord(IList<TSqlParserToken> tokens, int i, string word) => i >= 0 && i < tokens.Count && IsWord(tokens[i], word);
+        static bool IsWord(IList<TSqlParserToken> tokens, int i, string word) => i >= 0 && i < tokens.Count && tokens[i].Text.Equals(word, StringComparison.OrdinalIgnoreCase);
     }
 }
