@@ -80,6 +80,12 @@ namespace DataAccess
             return true;
         }
 
+        /// <summary>
+        /// The callback may also come right after the value, before the property name.
+        /// </summary>
+        protected bool SetProperty<TValue>(TValue value, Action changed, [CallerMemberName] string propertyName = "") => SetProperty(value, propertyName, changed);
+        protected bool SetProperty<TValue>(ref TValue backingStore, TValue value, Action changed, [CallerMemberName] string propertyName = "") => SetProperty(ref backingStore, value, propertyName, changed);
+
 
         protected virtual void FillData(Dictionary<string, object> source)
         {

@@ -41,7 +41,14 @@ namespace DataAccess
         /// <summary>
         /// All the rows that match the filter, without paging.
         /// </summary>
-        public int Count => System.Convert.ToInt32(sqlDataSource.ReadScalar($"SELECT COUNT(*) FROM ({ResolveQuery(filter, false).Query}) AS C0", paramNames, paramValues));
+        public int Count
+        {
+            get
+            {
+                var resolved = ResolveQuery(filter, false);
+                return System.Convert.ToInt32(sqlDataSource.ReadScalar($"SELECT COUNT(*) FROM ({resolved.Query}) AS C0", resolved.ParamNames, resolved.ParamValues));
+            }
+        }
 
         /// <summary>
         /// The base query with the filter as its WHERE clause, paginated when asked and a paging is

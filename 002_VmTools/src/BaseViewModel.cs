@@ -48,6 +48,12 @@ namespace VmTools
             return true;
         }
 
+        /// <summary>
+        /// The callback may also come right after the value, before the property name.
+        /// </summary>
+        protected bool SetProperty<TValue>(ref TValue backingStore, TValue value, Action changed, [CallerMemberName] string propertyName = "")
+            => SetProperty(ref backingStore, value, propertyName, changed);
+
         protected virtual object[] GetRangePropertyValue([CallerMemberName] string propertyName = "") => ParameterParsing.GetRangePropertyValue(this, propertyName);
 
         public virtual void TriggerUpdate()

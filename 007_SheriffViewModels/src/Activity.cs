@@ -49,7 +49,7 @@ namespace Sheriff.ViewModels
 		/// hasSignature.
 		/// </summary>
 		public override Activity Refresh() {
-			Load(ID);
+			Load(Bravovo, ID);
 			UpdateExecuteActivity();
 			showEmployeeSignature = DataProvider.GetShowEmployeeSignature(ID);
 			hasSignature = DataProvider.GetHasSignature(ID);

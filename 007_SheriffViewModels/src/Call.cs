@@ -89,16 +89,16 @@ namespace Sheriff.ViewModels {
             }
         }
         public override Call Refresh() {
-            Load(ID);
+            Load(Bravovo, ID);
             // After reloading, the command's can-execute state is recomputed from the new values.
             UpdateContinueCall();
             return this;
         }
-        public Activities Activities {
+        public Models.Activities Activities {
             get {
                 // Null for an unsaved call, since ID is zero or less; a new filtered list is built
                 // on each read.
-                return ID <= 0 ? null : new Activities(Bravovo) { Filter = $"CallID = {ID}" };
+                return ID <= 0 ? null : new Models.Activities(Bravovo) { Filter = $"CallID = {ID}" };
             }
         }
         /// <summary>

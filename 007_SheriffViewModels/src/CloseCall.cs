@@ -42,24 +42,24 @@ namespace Sheriff.ViewModels
 		[QueryParameter(true)]
 		public int ID {
 			get => this.GetProperty<int>();
-			set => this.SetProperty(value, onChange: this.UpdateSave);
+			set => this.SetProperty(value, onChanged: this.UpdateSave);
 		}
 
 		public short Status {
 			get => this.GetProperty<short>();
-			set => this.SetProperty(value, onChange: this.UpdateSave);
+			set => this.SetProperty(value, onChanged: this.UpdateSave);
 		}
 
 		public short? CallTypeID {
 			get => this.GetProperty<short?>();
-			set => this.SetProperty(value, onChange: this.UpdateSave);
+			set => this.SetProperty(value, onChanged: this.UpdateSave);
 		}
 
 		protected short ratingPoints;
 		[NonQueryParameter]
 		public short RatingPoints {
 			get => this.ratingPoints;
-			set => this.SetProperty(ref this.ratingPoints, value, onChange: this.UpdateSave);
+			set => this.SetProperty(ref this.ratingPoints, value, onChanged: this.UpdateSave);
 		}
 
 		protected string comments;

@@ -78,19 +78,19 @@ namespace Sheriff.ViewModels
             {
                 case BoObjectTypes.oServiceCalls:
                     Data = new List<Grouping<string, object>>(new[] {
-                        new Grouping<string,object>("Operaciones", new Activities(Bravovo){ Filter = $"{nameof(Activity.CallID)} = {objectKey}"}, false)
+                        new Grouping<string,object>("Operaciones", new Models.Activities(Bravovo){ Filter = $"{nameof(Activity.CallID)} = {objectKey}"}, false)
                     });
                     break;
                 case BoObjectTypes.oServiceContracts:
                     Data = new List<Grouping<string, object>>(new[] {
                         new Grouping<string,object>("Artículos", DataProvider.GetContractItems(objectKey), false),
-                        new Grouping<string,object>("Llamadas de servicio", new Calls(Bravovo){ Filter = $"ContractID = {objectKey}"}, false)
+                        new Grouping<string,object>("Llamadas de servicio", new Models.Calls(Bravovo){ Filter = $"ContractID = {objectKey}"}, false)
                     });
                     break;
                 case BoObjectTypes.oCustomerEquipmentCards:
                     Data = new List<Grouping<string, object>>(new[] {
-                        new Grouping<string,object>("Llamadas de servicio", new Calls(Bravovo){ Filter = $"InsID = {objectKey}"}, false),
-                        new Grouping<string,object>("Contratos de servicio", new Contracts(Bravovo){ Filter = $"INNER JOIN CTR1 AS T1 ON T1.ContractID = ID WHERE T1.insID = {objectKey}"}, false)
+                        new Grouping<string,object>("Llamadas de servicio", new Models.Calls(Bravovo){ Filter = $"InsID = {objectKey}"}, false),
+                        new Grouping<string,object>("Contratos de servicio", new Models.Contracts(Bravovo){ Filter = $"INNER JOIN CTR1 AS T1 ON T1.ContractID = ID WHERE T1.insID = {objectKey}"}, false)
                     });
                     break;
                 default:

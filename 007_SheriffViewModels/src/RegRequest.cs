@@ -1,8 +1,6 @@
 using DataAccess;
-using DataAccess.Pool;
 using TelviTix;
 using Sheriff.Client;
-using Sheriff.Controllers;
 using Sheriff.Converters;
 using Sheriff.Data;
 using Sheriff.Models;

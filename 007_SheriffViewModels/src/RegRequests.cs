@@ -1,6 +1,5 @@
 using DataAccess;
-using DataAccess.Pool;
-using Sheriff.Controllers;
+using VmTools;
 using Sheriff.Converters;
 using Sheriff.Data;
 using Sheriff.Models;

@@ -1,6 +1,5 @@
 using TelviTix;
 using Sheriff.Client;
-using Sheriff.Controllers;
 using Sheriff.Models;
 using Sheriff.Services;
 using BRAVOVO.Client;
@@ -36,14 +35,14 @@ namespace Sheriff.ViewModels {
 		}
 
 
-		[QueryParameter(true)] public int ID { get => GetProperty<int>(); set => SetProperty(value, onWhenSet: UpdateCreateCall); }
+		[QueryParameter(true)] public int ID { get => GetProperty<int>(); set => SetProperty(value, onChanged: UpdateCreateCall); }
 		public string CardCode { get => GetProperty<string>(); set => SetProperty(value); }
-		public string CardName { get => GetProperty<string>(); set => SetProperty(value, onWhenSet: UpdateCreateCall); }
+		public string CardName { get => GetProperty<string>(); set => SetProperty(value, onChanged: UpdateCreateCall); }
 		/// <summary>
 		/// A contact code of 0 is stored as null. A change also re-raises PhoneNumber, which is
 		/// derived from the contact.
 		/// </summary>
-		public int? CntctCode { get => GetProperty<int?>(); set => SetProperty(value != 0 ? value : default, onWhenSet: () => NotifyPropertyChanged(nameof(PhoneNumber))); }
+		public int? CntctCode { get => GetProperty<int?>(); set => SetProperty(value != 0 ? value : default, onChanged: () => NotifyPropertyChanged(nameof(PhoneNumber))); }
 		[NonQueryParameter] public string PhoneNumber => GetContactPerson(CntctCode)?.Tel1;
 		public string ItemCode { get => GetProperty<string>(); set => SetProperty(value); }
 		public string ItemName { get => GetProperty<string>(); set => SetProperty(value); }
@@ -53,16 +52,16 @@ namespace Sheriff.ViewModels {
 		public WarrantyStatusEnum? WarrantyStatus { get => GetProperty<WarrantyStatusEnum?>(); set => SetProperty(value); }
 		public DateTime? StartDate { get => GetProperty<DateTime?>(); set => SetProperty(value); }
 		public DateTime? EndDate { get => GetProperty<DateTime?>(); set => SetProperty(value); }
-		public string InstLction { get => GetProperty<string>(); set => SetProperty(value, onWhenSet: UpdateCreateCall); }
+		public string InstLction { get => GetProperty<string>(); set => SetProperty(value, onChanged: UpdateCreateCall); }
 
 		/// <summary>
 		/// These call fields are not part of the loaded row and are kept in plain fields. The ones
 		/// that feed the create-call condition refresh that command when set.
 		/// </summary>
-		[NonQueryParameter] public short CallType { get => callType; set => SetProperty(ref callType, value, onWhenSet: UpdateCreateCall); }
-		[NonQueryParameter] public string Subject { get => subject; set => SetProperty(ref subject, value, onWhenSet: UpdateCreateCall); }
+		[NonQueryParameter] public short CallType { get => callType; set => SetProperty(ref callType, value, onChanged: UpdateCreateCall); }
+		[NonQueryParameter] public string Subject { get => subject; set => SetProperty(ref subject, value, onChanged: UpdateCreateCall); }
 		[NonQueryParameter] public BoSvcCallPriorities Priority { get => priority; set => SetProperty(ref priority, value); }
-		[NonQueryParameter] public string ProblemDescription { get => problemDescription; set => SetProperty(ref problemDescription, value, onWhenSet: UpdateCreateCall); }
+		[NonQueryParameter] public string ProblemDescription { get => problemDescription; set => SetProperty(ref problemDescription, value, onChanged: UpdateCreateCall); }
 
 		protected short callType;
 		protected string subject;

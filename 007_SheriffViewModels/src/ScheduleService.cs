@@ -4,7 +4,6 @@ using BRAVOVO.Client;
 using BRAVOVO.Client.Models;
 using Sheriff.Client;
 using Sheriff.Data;
-using Sheriff.Data.Views;
 using Sheriff.Services;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Sheriff.Data.Views;
 using DataAccess;
 using VmTools;
 

@@ -95,7 +95,7 @@ namespace Sheriff.ViewModels
     {
       // Customers look ahead from tomorrow to 30 days out, for example on day 10 the window is
       // days 11 through 40, limited to open items with Status -2.
-      var list = new ActivitiesSearch(new Models.Activities()) 
+      var list = new ActivitiesSearch(new Models.Activities(Bravovo)) 
       { 
         ScheduledStartFrom = DateTime.Now.AddDays(1),
         ScheduledStartTo = DateTime.Now.AddDays(30),
@@ -113,7 +113,7 @@ namespace Sheriff.ViewModels
     {
       // Employees see only their own open activities; start and end are both set to the current
       // moment.
-      var list = new ActivitiesSearch(new Models.Activities())
+      var list = new ActivitiesSearch(new Models.Activities(Bravovo))
       {
         AttendEmpl = DataProvider.UserData.Id,
         ScheduledStartFrom = DateTime.Now,

@@ -51,7 +51,7 @@ namespace Sheriff.ViewModels
       var fileName = $"Employee_{DataProvider.UserData.Id}.jpg";
 
       // The file is uploaded first, and the employee record is pointed at it afterwards.
-      Bravovo.FileUpload(photo, Path.Combine(PhotoDir, fileName));
+      Bravovo.FileUpload(photo, Path.Combine(PhotoDir, fileName), true);
 
       var updateOhemDocument = new BobDataRow()
       {

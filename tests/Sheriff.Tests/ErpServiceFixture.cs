@@ -29,21 +29,26 @@ INSERT INTO OSCL (callID, customer, custmrName, status, subject, callType, prior
 INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder) VALUES (20, 0, 10, 0);
 INSERT INTO CUFD (TableID, FieldID, AliasID, Descr, TypeID, EditType, EditSize) VALUES ('OSCL', 0, 'AG', 'Garantía', 'N', ' ', 6), ('SCL5', 0, 'OrdenDeServicio', 'Orden de servicio', 'A', ' ', 20);";
 
-        public ErpServiceFixture()
+        public ErpServiceFixture() : this("sheriff_test", Rows) { }
+
+        /// <summary>
+        /// A fixture over its own database, made from db/schema.sql and the given rows.
+        /// </summary>
+        protected ErpServiceFixture(string database, string rows)
         {
             var server = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ERP_TEST_DB") ?? "Host=127.0.0.1;Port=5432;Username=sheriff;Password=sheriff;Database=postgres");
             using (var connection = new NpgsqlConnection(server.ConnectionString))
             {
                 connection.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS sheriff_test WITH (FORCE)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE DATABASE sheriff_test", connection).ExecuteNonQuery();
+                new NpgsqlCommand($"DROP DATABASE IF EXISTS {database} WITH (FORCE)", connection).ExecuteNonQuery();
+                new NpgsqlCommand($"CREATE DATABASE {database}", connection).ExecuteNonQuery();
             }
-            server.Database = "sheriff_test";
+            server.Database = database;
             ConnectionString = server.ConnectionString;
             using (var connection = new NpgsqlConnection(ConnectionString))
             {
                 connection.Open();
-                new NpgsqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")) + Rows, connection).ExecuteNonQuery();
+                new NpgsqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")) + rows, connection).ExecuteNonQuery();
             }
 
             var listener = new TcpListener(IPAddress.Loopback, 0);

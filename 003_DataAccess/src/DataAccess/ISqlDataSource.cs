@@ -14,11 +14,13 @@ namespace DataAccess {
 	}
 
 	/// <summary>
-	/// Calls for queries that take no parameters.
+	/// Calls for queries that take no parameters or carry them in a QueryInfo.
 	/// </summary>
 	public static class SqlDataSourceTools
 	{
 		public static IEnumerable<Dictionary<string, object>> ReadTable(this ISqlDataSource sqlDataSource, string query) => sqlDataSource.ReadTable(query, null, null);
+		public static IEnumerable<Dictionary<string, object>> ReadTable(this ISqlDataSource sqlDataSource, QueryInfo query) => sqlDataSource.ReadTable(query.Query, query.ParamNames, query.ParamValues);
 		public static object ReadScalar(this ISqlDataSource sqlDataSource, string query) => sqlDataSource.ReadScalar(query, null, null);
+		public static int Execute(this ISqlDataSource sqlDataSource, string query) => sqlDataSource.Execute(query, null, null, 30);
 	}
 }

@@ -58,10 +58,12 @@ namespace TelviTix
         #region Collections
 
         /// <summary>
-        /// Returns a new array with the item appended; the source array is left unchanged.
+        /// Returns a new array with the item appended; the source array is left unchanged. A null
+        /// array counts as empty.
         /// </summary>
         public static T[] Add<T>(this T[] array, T item)
         {
+            array = array ?? Array.Empty<T>();
             var result = new T[array.Length + 1];
             array.CopyTo(result, 0);
             result[array.Length] = item;

@@ -119,15 +119,19 @@ INSERT INTO OSCS (statusID, Name, Descriptio, Locked) VALUES
     (-1, 'Cerrada', 'Llamada cerrada', 'Y');
 
 INSERT INTO OSCT (callTypeID, Name, Descriptio) VALUES
-    (1, 'Correctivo', 'Servicio correctivo por falla'),
-    (2, 'Preventivo', 'Mantenimiento preventivo'),
-    (3, 'Instalación', 'Instalación o puesta en marcha');
+    (1, 'Reclamo', 'Falla reportada por el cliente'),
+    (2, 'Supervisoría', 'Visita de supervisión o mantenimiento preventivo'),
+    (3, 'Ejecución técnica', 'Trabajo técnico cotizado'),
+    (4, 'Ejecución sin costo', 'Trabajo sin costo para el cliente'),
+    (5, 'Ejecución sin costo garantía', 'Trabajo cubierto por la garantía'),
+    (6, 'Ejecución gestión cobranza', 'Trabajo por cobrar');
 
 INSERT INTO OPST (ProSubTyId, Name, Descriptio) VALUES
-    (1, 'Falla eléctrica', 'Falla en alimentación o control'),
-    (2, 'Falla mecánica', 'Desgaste o rotura de piezas'),
-    (3, 'Fuga de refrigerante', 'Pérdida de carga de refrigerante'),
-    (4, 'Ajuste', 'Ajuste o calibración');
+    (1, 'Mantenimiento preventivo', 'Mantenimiento programado'),
+    (2, 'ERR01', 'Falla cubierta por la garantía'),
+    (3, 'ERR02', 'Falla por cobrar'),
+    (4, 'Otros', 'Otros trabajos'),
+    (5, 'Desarrollo', 'Trabajo técnico');
 
 INSERT INTO OSCL (callID, DocNum, subject, customer, custmrName, contctCode, BPType, insID, itemCode, itemName, manufSN, internalSN,
                   contractID, cntrctDate, isEntitled, status, priority, callType, technician, createDate, createTime, UpdateTime,
@@ -149,13 +153,16 @@ INSERT INTO OCLG (ClgCode, CardCode, CntctCode, Tel, Action, CntctDate, CntctTim
     (3, 'C20000', 1, '55 5555 0011', 'M', current_date - 2, 935, 1, '1', 'N', 'N', 1, '191', 1, 1,
      current_date + 1, 1000, current_date + 1, 1200, 2, 'H', 'Mantenimiento preventivo del compresor', NULL),
     (4, 'C20000', 2, '55 5555 0012', 'M', current_date - 1, 1705, 1, '1', 'N', 'N', 1, '191', 2, 2,
-     current_date + 1, 1600, current_date + 1, 1700, 1, 'H', 'Seguimiento de la UPS', NULL);
+     current_date + 1, 1600, current_date + 1, 1700, 1, 'H', 'Seguimiento de la UPS', NULL),
+    (5, 'C20000', 1, '55 5555 0011', 'M', current_date - 2, 940, NULL, '1', 'N', 'N', -2, '191', 1, NULL,
+     current_date + 5, 900, current_date + 5, 1100, 2, 'H', 'Mantenimiento preventivo por agendar', NULL);
 
 INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder, U_FechaRealizado, U_HoraRealizado, U_FechaFRealizado, U_HoraFRealizado, U_OrdenDeServicio) VALUES
     (1, 0, 1, 0, current_date, 805, current_date, 855, 'OSD-0001'),
     (1, 1, 3, 1, NULL, NULL, NULL, NULL, NULL),
     (2, 0, 2, 0, NULL, NULL, NULL, NULL, NULL),
-    (2, 1, 4, 1, NULL, NULL, NULL, NULL, NULL);
+    (2, 1, 4, 1, NULL, NULL, NULL, NULL, NULL),
+    (1, 2, 5, 2, NULL, NULL, NULL, NULL, NULL);
 
 INSERT INTO "@eqme" (Code, Name) VALUES
     ('01', 'Multímetro digital'),
@@ -186,6 +193,16 @@ INSERT INTO OSRN (AbsEntry, ItemCode, SysNumber, DistNumber, MnfSerial, LotNumbe
 
 INSERT INTO OSBQ (AbsEntry, ItemCode, WhsCode, BinAbs, SnBMDAbs, OnHandQty) VALUES
     (1, 'RF-VALV', 'TEC', 1, 1, 1);
+
+INSERT INTO dbo.ActivityNotes (ID, Text) VALUES
+    (1, 'Se realizó el mantenimiento preventivo sin novedades.'),
+    (2, 'Se corrigió la falla reportada.'),
+    (3, 'Se requiere una nueva visita.');
+
+INSERT INTO dbo.ActivityRemarks (ID, Text) VALUES
+    (1, 'El equipo queda operando normalmente.'),
+    (2, 'Se recomienda cambiar piezas desgastadas.'),
+    (3, 'El cliente no permitió el acceso al equipo.');
 
 INSERT INTO dbo.Employees (CompanyID, UserID, "user", Signature, Available) VALUES
     (1, 1, 'tecnico@example.com', NULL, false);

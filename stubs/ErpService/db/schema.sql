@@ -673,6 +673,16 @@ CREATE TABLE dbo.RegRequestCardCode (
     PRIMARY KEY (RegRequestID, CardCode)
 );
 
+CREATE TABLE dbo.ActivityNotes (
+    ID integer PRIMARY KEY,
+    Text varchar(254) NOT NULL
+);
+
+CREATE TABLE dbo.ActivityRemarks (
+    ID integer PRIMARY KEY,
+    Text varchar(254) NOT NULL
+);
+
 CREATE TABLE dbo.ServiceUsers (
     CompanyDB varchar(50) NOT NULL,
     UserName varchar(100) NOT NULL,
