@@ -51,12 +51,12 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// The base query with the filter as its WHERE clause, paginated when asked and a paging is
-        /// set. The primary key sorts the page when no sort key is given.
+        /// The base query with the filter as its WHERE clause (a filter starting with INNER JOIN
+        /// brings its own WHERE), paginated when asked and a paging is set. The primary key sorts the page when no sort key is given.
         /// </summary>
         protected virtual QueryInfo ResolveQuery(string filter, bool paginate)
         {
-            var result = new QueryInfo(baseQuery + (string.IsNullOrEmpty(filter) ? "" : " WHERE " + filter),
+            var result = new QueryInfo(baseQuery + (string.IsNullOrEmpty(filter) ? "" : (filter.TrimStart().StartsWith("INNER JOIN") ? " " : " WHERE ") + filter),
                 paramNames ?? Array.Empty<string>(), paramValues ?? Array.Empty<object>());
             if (paginate && paging != null)
             {

@@ -63,5 +63,97 @@ namespace Sheriff.Tests
             Assert.Equal(5, ((Models.ActivitySummary)Assert.Single(start.Data[0])).ID);
             Assert.Equal(1, ((Models.ActivitySummary)Assert.Single(start.Data[1])).ID);
         }
+
+        /// <summary>
+        /// A list shows one page of the filtered rows and counts them all; the search's ID range
+        /// filters it.
+        /// </summary>
+        static void ListPagesAndFilters<T>(ObjectSourceController<T> list, IDSearch search, int total, int id) where T : class
+        {
+            list.Paging.PageSize = 1;
+            Assert.Single(list.Data);
+            Assert.Equal(total, list.Count);
+            Assert.Equal($"1 de {total} elementos.", list.StatusText);
+
+            search.Search = list;
+            search.IDFrom = id;
+            search.IDTo = id;
+            Assert.True(search.NeedsRefreshing);
+            search.ApplyFilter();
+            var row = Assert.Single(list.Data);
+            Assert.Equal(id, (int)typeof(T).GetProperty("ID").GetValue(row));
+            Assert.Equal("1 elemento.", list.StatusText);
+        }
+
+        [Fact]
+        public async Task ListsPageAndFilter()
+        {
+            await AppFixture.SignIn("tecnico");
+            ListPagesAndFilters(new Activities(), ActivitiesSearch.Current, 5, 3);
+            ListPagesAndFilters(new Calls(), CallsSearch.Current, 2, 2);
+            ListPagesAndFilters(new Cards(), CardsSearch.Current, 3, 2);
+            ListPagesAndFilters(new Contracts(), ContractsSearch.Current, 2, 1);
+
+            await AppFixture.SignIn("cliente@example.com");
+            var customer = new Activities();
+            customer.Paging.PageSize = 10;
+            Assert.Equal(5, customer.Data.Count());
+        }
+
+        [Fact]
+        public async Task RecordsLoadWithTheirRelatedLists()
+        {
+            await AppFixture.SignIn("tecnico");
+            var activity = new Activity(1);
+            Assert.Equal("Industrias Alfa S.A. de C.V.", activity.CardName);
+            Assert.Equal(1, activity.CallID);
+            Assert.Equal(DateTime.Today.AddHours(8).AddMinutes(5), activity.StartDate);
+            Assert.Equal("Juan Pérez", DataProvider.AllEmployees[activity.AttendEmpl.Value].ToString());
+            Assert.Equal("Por firmar", DataProvider.ActivityStatuses[activity.Status.Value].Name);
+            Assert.Equal("María Elena López", DataProvider.GetActivityContact(1).Name);
+
+            var call = new Call(1);
+            Assert.Equal(new[] { 1, 3, 5 }, call.Activities.Select(a => a.ID).OrderBy(id => id));
+            Assert.Equal("55 5555 0011", call.PhoneNumber);
+
+            var card = new Card(1);
+            Assert.Equal("CH30-0001", card.ManufSN);
+            Assert.Equal(1, Assert.Single(card.Calls).ID);
+            Assert.Equal(1, Assert.Single(card.Contracts).ID);
+
+            var contract = new Contract(2);
+            Assert.Equal(2, Assert.Single(contract.Calls).ID);
+            Assert.Equal(2, Assert.Single(contract.Items).InsID);
+
+            var details = new Details { ObjType = (int)BRAVOVO.Client.Models.BoObjectTypes.oCustomerEquipmentCards, ObjectKey = 2 };
+            details.Refresh();
+            Assert.Equal(new[] { 1, 1 }, details.Data.Select(g => g.Count));
+            Assert.Contains("Multímetro digital", DataProvider.GetMeasuringEquipments().Select(m => m.Description));
+            Assert.Equal(3, DataProvider.ActivityNotesList.Count);
+            Assert.Equal(3, DataProvider.DepartamentosList.Count);
+        }
+
+        [Fact]
+        public async Task CalendarShowsTheDaysWithActivities()
+        {
+            await AppFixture.SignIn("tecnico");
+            var activities = new Activities();
+            Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5) }, activities.GetDates().OrderBy(d => d));
+            var events = activities.GetDate(DateTime.Today.AddDays(1)).ToList();
+            Assert.Equal(new[] { 3, 4 }, events.Select(e => e.ID));
+            Assert.All(events, e => Assert.Equal("Industrias Alfa S.A. de C.V.", e.CardName));
+        }
+
+        [Fact]
+        public async Task UserProfileShowsTheSignedInUser()
+        {
+            await AppFixture.SignIn("tecnico");
+            var profile = new UserProfile();
+            Assert.Equal("Juan Pérez", profile.CompleteName);
+            Assert.Equal("Empleado", profile.Role);
+            Assert.Equal("55 1234 5678", profile.Mobile);
+            Assert.Null(profile.Photo);
+            Assert.False(profile.HasSignature);
+        }
     }
 }

@@ -101,11 +101,16 @@ INSERT INTO OCTR (ContractID, CstmrCode, CstmrName, CntctCode, Owner, CntrcType,
     (1, 'C20000', 'Industrias Alfa S.A. de C.V.', 1, 3, 'C', 'R', 'A', 'R', 'Mantenimiento preventivo de climatización', 12,
      current_date - 90, current_date + 275, NULL, 'N', 15, 'D', 4, 'H', 2, 'D', 'N', 'Y', 'N', 'Y',
      'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'N', 'N',
-     'Visitas mensuales al chiller y trimestrales al compresor.', 'Refacciones se cotizan por separado.', 1, 1, 'CT-0001', 'LIC-0001');
+     'Visitas mensuales al chiller y trimestrales al compresor.', 'Refacciones se cotizan por separado.', 1, 1, 'CT-0001', 'LIC-0001'),
+    (2, 'C20000', 'Industrias Alfa S.A. de C.V.', 2, 3, 'G', 'W', 'A', 'R', 'Garantía de la UPS', 12,
+     current_date - 180, current_date + 185, NULL, 'N', 15, 'D', 8, 'H', 3, 'D', 'N', 'Y', 'Y', 'Y',
+     'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'Y', 800, 1800, 'N', 'N',
+     'Garantía del fabricante por un año.', NULL, 2, 2, 'CT-0002', NULL);
 
 INSERT INTO CTR1 (ContractID, Line, InsID, ItemCode, ItemName, ManufSN, InternalSN, StartDate, EndDate, TermDate, U_Periodicidad, U_Calendarizar) VALUES
     (1, 0, 1, 'EQ-CHIL-01', 'Chiller enfriado por aire 30 TR', 'CH30-0001', 'INT-0001', current_date - 90, current_date + 275, NULL, 1, 'Y'),
-    (1, 1, 3, 'CP-COMP-01', 'Compresor scroll 10 TR', 'CMP-7788', 'INT-0003', current_date - 90, current_date + 275, NULL, 3, 'N');
+    (1, 1, 3, 'CP-COMP-01', 'Compresor scroll 10 TR', 'CMP-7788', 'INT-0003', current_date - 90, current_date + 275, NULL, 3, 'N'),
+    (2, 0, 2, 'EQ-UPS-10', 'UPS en línea 10 kVA', 'UPS10-0042', NULL, current_date - 180, current_date + 185, NULL, 12, 'N');
 
 INSERT INTO OCLA (statusID, name, descriptio, Locked) VALUES
     (1, 'Coordinado', 'Actividad coordinada con el cliente', 'N'),
@@ -140,7 +145,7 @@ INSERT INTO OSCL (callID, DocNum, subject, customer, custmrName, contctCode, BPT
      1, current_date + 275, 'C', -3, 'M', 2, 1, current_date - 2, 930, 930,
      'Mantenimiento preventivo del chiller según el contrato CT-0001.', 'Av. Reforma 100', 'Ciudad de México', 'CMX', 'MX', 0),
     (2, 2, 'La UPS no enciende', 'C20000', 'Industrias Alfa S.A. de C.V.', 2, 'R', 2, 'EQ-UPS-10', 'UPS en línea 10 kVA', 'UPS10-0042', NULL,
-     NULL, NULL, 'C', -3, 'H', 1, 1, current_date - 1, 1645, 1645,
+     2, current_date + 185, 'C', -3, 'H', 1, 1, current_date - 1, 1645, 1645,
      'El equipo emite una alarma y no entrega energía a la carga.', 'Av. Reforma 100', 'Ciudad de México', 'CMX', 'MX', 0);
 
 INSERT INTO OCLG (ClgCode, CardCode, CntctCode, Tel, Action, CntctDate, CntctTime, AttendEmpl, Priority, Closed, inactive, status,
