@@ -39,7 +39,7 @@ namespace MauiTools
         }
 
         public void SetSetting<T>(string key, T value)
-            => Preferences.Set(key, Tools.EncryptHex(DataContractSerialization.Serialize(DataFormat.Text, value), _pwd));
+            => Preferences.Set(key, Tools.EncryptHex(DataContractSerialization.Serialize(DataFormat.Xml, value), _pwd));
 
         public string? this[string key]
         {

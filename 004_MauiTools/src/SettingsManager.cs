@@ -28,7 +28,7 @@ namespace MauiTools
         /// A null value is serialized as is, not removed from preferences.
         /// </summary>
         public void SetSetting<T>(string key, T value)
-            => Preferences.Set(key, DataContractSerialization.Serialize(DataFormat.Text, value));
+            => Preferences.Set(key, DataContractSerialization.Serialize(DataFormat.Xml, value));
 
         public string? this[string key]
         {

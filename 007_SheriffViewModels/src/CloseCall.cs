@@ -7,7 +7,7 @@ using VmTools;
 
 namespace Sheriff.ViewModels
 {
-	public class CloseCall : ReadOnlyDboSheriffVM<CloseCall, int>
+	public class CloseCall : ReadOnlyDboSheriffVM<CloseCall, int>, Models.Interfaces.IActivityCode
 	{
 		/// <summary>
 		/// Output fields are qualified with the T0 alias, so a column such as ID is emitted as
@@ -84,6 +84,18 @@ namespace Sheriff.ViewModels
 		/// refreshes; Comments does not affect whether saving is allowed, so it does not call this.
 		/// </summary>
 		protected virtual void UpdateSave() => ((Command)this.SaveCommand).ChangeCanExecute();
+
+		/// <summary>
+		/// The last activity of the call, whose service order is signed once the call is closed.
+		/// </summary>
+		[NonQueryParameter]
+		public int ActivityCode => (int?)this.Bravovo.ReadScalar("SELECT MAX(ClgID) FROM SCL5 WHERE SrvcCallId = @callID", new[] { "@callID" }, new object[] { this.ID }) ?? 0;
+
+		/// <summary>
+		/// The visit the call was solved in, when the page gives one.
+		/// </summary>
+		[NonQueryParameter]
+		public Models.ActivityInfo ActivityInfo { get; set; }
 
 		public event EventHandler Save;
 		protected virtual void OnSave(object sender, EventArgs e) {

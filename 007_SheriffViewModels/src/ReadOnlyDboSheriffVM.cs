@@ -22,6 +22,11 @@ namespace Sheriff.ViewModels
         public ReadOnlyDboSheriffVM(string query, TId id) : base(query) => Load(Bravovo, id);
 
         /// <summary>
+        /// The file of one of the record's attachments, from the back end.
+        /// </summary>
+        public System.IO.Stream Download(Models.AttachmentSummary atch) => Bravovo.FileDownload(atch.FullPath);
+
+        /// <summary>
         /// Reloads by the current key through the shared client, then notifies bound views.
         /// </summary>
         public override T Refresh()

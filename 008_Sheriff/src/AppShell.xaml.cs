@@ -43,6 +43,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(CallSummaryPage), typeof(CallPage));
         Routing.RegisterRoute(nameof(CardSummaryPage), typeof(CardPage));
         Routing.RegisterRoute(nameof(ContractSummaryPage), typeof(ContractPage));
+        Routing.RegisterRoute(nameof(SignaturePage), typeof(CaptureSignaturePage));
 
         Routing.RegisterRoute(nameof(ActivitiesSearchPage), typeof(ActivitiesSearchPage));
         Routing.RegisterRoute(nameof(CalendarPage), typeof(CalendarPage));

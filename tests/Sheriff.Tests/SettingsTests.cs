@@ -10,7 +10,7 @@ namespace Sheriff.Tests
     {
         public ConSettings() { }
         public ConSettings(Stream stream) : base(stream) { }
-        public ConSettings(AppSettings appSettings, string server, string user, string password) : base(appSettings, server, false, user, password) { }
+        public ConSettings(DataAccess.AppSettings appSettings, string server, string user, string password) : base(appSettings, server, false, user, password) { }
     }
 
     public class SettingsTests
@@ -18,7 +18,7 @@ namespace Sheriff.Tests
         [Fact]
         public void SavedSettingsAreEncryptedAndLoadBack()
         {
-            var settings = new ConSettings(new AppSettings("Sheriff", "SBODemo"), "db.local", "tecnico", "s3cret");
+            var settings = new ConSettings(new DataAccess.AppSettings("Sheriff", "SBODemo"), "db.local", "tecnico", "s3cret");
             var stream = new MemoryStream();
             settings.Save(stream);
 

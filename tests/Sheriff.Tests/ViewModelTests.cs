@@ -8,7 +8,11 @@ using Xunit;
 
 namespace Sheriff.Tests
 {
-    public class ViewModelTests : IClassFixture<AppFixture>
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture> { }
+
+    [Collection("App")]
+    public class ViewModelTests
     {
         public ViewModelTests(AppFixture app) { }
 

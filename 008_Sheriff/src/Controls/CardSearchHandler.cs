@@ -32,12 +32,12 @@ public class CardSearchHandler : SearchHandler
             ItemsSource = null;
         else
         {
-            var field = nameof(CardItem.ItemName);
+            var field = nameof(Models.CardSummary.ItemName);
 
             Items.Paging = new SqlPaging { PageSize = 100, MaxPageSize = 100, SortKey = field };
             // Type and status are both matched against the literal 0. At most 100 rows are
             // returned, sorted by name.
-            Items.Filter = $"{nameof(CardItem.TipoTarjeta)} = {0} AND {nameof(CardItem.Status)} = {0} AND ({field} LIKE @searchStr ESCAPE '!' OR {nameof(CardItem.ManufSN)} LIKE @searchStr ESCAPE '!' OR {nameof(CardItem.InternalSN)} LIKE @searchStr ESCAPE '!')";
+            Items.Filter = $"{nameof(Models.CardSummary.TipoTarjeta)} = {0} AND {nameof(Models.CardSummary.Status)} = {0} AND ({field} LIKE @searchStr ESCAPE '!' OR {nameof(Models.CardSummary.ManufSN)} LIKE @searchStr ESCAPE '!' OR {nameof(Models.CardSummary.InternalSN)} LIKE @searchStr ESCAPE '!')";
             Items.ParamNames = new[] { "@searchStr" };
             // The text is escaped with '!' to match the ESCAPE clause, then wrapped in % so it
             // matches anywhere; "ab" becomes "%ab%".

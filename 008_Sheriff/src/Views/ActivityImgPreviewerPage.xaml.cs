@@ -1,6 +1,5 @@
 using Microsoft.Maui.Storage;
 using Sheriff.ViewModels;
-using System.Diagnostics;
 using VmTools;
 
 namespace Sheriff.Views;

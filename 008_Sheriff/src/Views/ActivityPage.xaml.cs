@@ -130,7 +130,7 @@ public partial class ActivityPage : ContentPage
 
     private async void ViewModel_StartActivity(object sender, EventArgs e)
     {
-        var dateTimeResult = await DataProvider.GetDateTime(this);
+        var dateTimeResult = await GetDateTimePage.GetDateTime(this);
         BeginActivity(dateTimeResult);
 	}
 

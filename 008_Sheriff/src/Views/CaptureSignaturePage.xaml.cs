@@ -52,7 +52,7 @@ public partial class CaptureSignaturePage : ContentPage
             var signature = s;
             // A null stream (for example, nothing drawn) skips saving but still navigates onward.
             if (signature is not null)
-                await Task.Run(() => ViewModel.Save(signature));
+                await Task.Run(() => ViewModel.Save(signature, true));
 
             // A nonzero contact code means a customer signature, so the signed service order is
             // shown. Zero means the technician's own signature, so the profile's signature flag is

@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using ViewModels;
 
-using static ViewModels.CardsSearch;
+using static Sheriff.ViewModels.CardsSearch;
 
 public partial class CardsPage
 {

@@ -45,7 +45,7 @@ public partial class CloseCallPage
 
 			var manual = AppSettings.Instance.GetGeoLocValue() == Settings.GeoLocValues.Manual;
 			// The save runs off the UI thread.
-			await Task.Run(() => ViewModel.Save());
+			await Task.Run(() => ViewModel.DoClose());
 			// "../" replaces this page with the signature page, so going back skips the closed
 			// call.
 			await Shell.Current.GoToAsync($"../{nameof(SignaturePage)}?id={((Models.Interfaces.IActivityCode)ViewModel).ActivityCode}&manual={manual}");

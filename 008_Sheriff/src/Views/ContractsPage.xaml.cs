@@ -11,7 +11,7 @@ using System.Diagnostics;
 
 using ViewModels;
 
-using static ViewModels.ContractsSearch;
+using static Sheriff.ViewModels.ContractsSearch;
 
 public partial class ContractsPage
 {

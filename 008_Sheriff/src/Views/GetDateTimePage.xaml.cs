@@ -15,6 +15,16 @@ public partial class GetDateTimePage : PopupPage
         InitializeComponent();
     }
 
+    /// <summary>
+    /// Shows the popup over the page and gives back what the user confirmed or cancelled.
+    /// </summary>
+    public static async Task<GetDateTimeResult> GetDateTime(Page page)
+    {
+        var result = new TaskCompletionSource<GetDateTimeResult>();
+        await Mopups.Services.MopupService.Instance.PushAsync(new GetDateTimePage(closed => result.TrySetResult(closed)));
+        return await result.Task;
+    }
+
 
     protected override void OnAppearing()
     {

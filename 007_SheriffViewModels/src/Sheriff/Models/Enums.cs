@@ -21,4 +21,15 @@ namespace Sheriff.Models
     /// Values of the contracts' U_TipoTiempoResp and U_TipoTiempoReso fields.
     /// </summary>
     public enum TipoTiempoREnum { HorasHabiles = 1, HorasNaturales = 2 }
+
+    /// <summary>
+    /// The state the equipment was found in, as the schedule page offers it.
+    /// </summary>
+    public enum ActivityCondition { Normal, Bad }
+
+    /// <summary>
+    /// The object types the details page is opened for, as ERP object numbers.
+    /// </summary>
+    public enum SourceType { Activity = BRAVOVO.Client.Models.BoObjectTypes.oContacts }
+    public enum BaseObjTypes { ARIN0 = BRAVOVO.Client.Models.BoObjectTypes.oCustomerEquipmentCards, EREN0 = BRAVOVO.Client.Models.BoObjectTypes.oServiceContracts }
 }

@@ -95,4 +95,15 @@ namespace Sheriff.Models
         public bool IsSuccess { get; set; }
         public DateTime StartDate { get; set; }
     }
+
+    /// <summary>
+    /// When a visit took place: the date and time picked apart (local) and joined (PrvsTime).
+    /// </summary>
+    public class ActivityInfo
+    {
+        public DateTime? DateLocal { get; set; }
+        public DateTime PrvsDateLocal { get; set; }
+        public DateTime PrvsTimeLocal { get; set; }
+        public DateTime PrvsTime { get; set; }
+    }
 }
