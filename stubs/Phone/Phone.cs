@@ -1,15 +1,19 @@
 // Stand-in for the phone that hosts the app: the parts of the device that MAUI's platform layer
 // supplies and that throw on plain net10.0 (the UI thread's dispatcher, the preferences store, the
-// device and app information), and the app's own device services (MauiTools' device id and
-// location settings).
+// device and app information, the location, the phone dialer, the file launcher, the vibration and
+// the permissions, which are granted: Lib.Harmony replaces the generic permission checks that only
+// throw), and the app's own device services (MauiTools' device id and location settings).
 using System.Collections.Concurrent;
+using HarmonyLib;
 using System.Reflection;
 using System.Text.Json;
 using MauiTools;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
 
@@ -19,6 +23,14 @@ public static class Device
 {
     public static string DeviceId { get; private set; } = "phone-1";
     public static PhoneDispatcher Dispatcher { get; private set; }
+    /// <summary>
+    /// Where the phone is; the app's location requests get it.
+    /// </summary>
+    public static Location Location { get; set; } = new(19.4270, -99.1677, 2240);
+    /// <summary>
+    /// Told what the phone does outside the app: a number dialled, a file opened, a vibration.
+    /// </summary>
+    public static Action<string> Notice { get; set; } = _ => { };
 
     /// <summary>
     /// Makes this process the phone: a UI thread with its dispatcher, preferences kept in the given
@@ -32,7 +44,20 @@ public static class Device
         SetDefault(typeof(Preferences), "SetDefault", new FilePreferences(preferencesFile));
         SetDefault(typeof(DeviceInfo), "SetCurrent", new PhoneDeviceInfo(DevicePlatform.Create(platform)));
         SetDefault(typeof(AppInfo), "SetCurrent", new PhoneAppInfo());
+        SetDefault(typeof(Geolocation), "SetDefault", new PhoneGeolocation());
+        SetDefault(typeof(PhoneDialer), "SetDefault", new PhoneServices());
+        SetDefault(typeof(Launcher), "SetDefault", new PhoneServices());
+        SetDefault(typeof(Vibration), "SetDefault", new PhoneServices());
         DependencyService.Register<IFontNamedSizeService, PhoneFontSizes>();
+        var harmony = new Harmony("Phone");
+        foreach (var method in new[] { "CheckStatusAsync", "RequestAsync" })
+            harmony.Patch(typeof(Permissions.BasePlatformPermission).GetMethod(method), prefix: new HarmonyMethod(typeof(Device).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
+    }
+
+    static bool Granted(ref Task<PermissionStatus> __result)
+    {
+        __result = Task.FromResult(PermissionStatus.Granted);
+        return false;
     }
 
     static void SetDefault(Type type, string method, object implementation) =>
@@ -172,6 +197,34 @@ class FilePreferences : IPreferences
         if (file != null)
             File.WriteAllText(file, JsonSerializer.Serialize(values));
     }
+}
+
+class PhoneGeolocation : IGeolocation
+{
+    public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Device.Location);
+    public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Device.Location);
+    public bool IsListeningForeground => false;
+    public bool IsEnabled => Device.Location != null;
+    public event EventHandler<GeolocationLocationChangedEventArgs> LocationChanged { add { } remove { } }
+    public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed { add { } remove { } }
+    public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
+    public void StopListeningForeground() { }
+}
+
+/// <summary>
+/// The dialer, the launcher and the vibration only tell what they would do.
+/// </summary>
+class PhoneServices : IPhoneDialer, ILauncher, IVibration
+{
+    public bool IsSupported => true;
+    public void Open(string number) => Device.Notice($"Marcando {number}");
+    public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+    public Task<bool> OpenAsync(Uri uri) { Device.Notice($"Abriendo {uri}"); return Task.FromResult(true); }
+    public Task<bool> OpenAsync(OpenFileRequest request) { Device.Notice($"Abriendo el archivo {request.File.FullPath}"); return Task.FromResult(true); }
+    public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+    public void Vibrate() => Device.Notice("Vibrando");
+    public void Vibrate(TimeSpan duration) => Vibrate();
+    public void Cancel() { }
 }
 
 /// <summary>
