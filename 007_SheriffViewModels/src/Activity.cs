@@ -45,11 +45,12 @@ namespace Sheriff.ViewModels
 		}
 
 		/// <summary>
-		/// Reloads the row, then the signature flags, then raises CanAttchPdf, which depends on
-		/// hasSignature.
+		/// Reloads the row and announces it, then the signature flags, then raises CanAttchPdf, which
+		/// depends on hasSignature.
 		/// </summary>
 		public override Activity Refresh() {
 			Load(Bravovo, ID);
+			TriggerUpdate();
 			UpdateExecuteActivity();
 			showEmployeeSignature = DataProvider.GetShowEmployeeSignature(ID);
 			hasSignature = DataProvider.GetHasSignature(ID);
@@ -332,6 +333,8 @@ namespace Sheriff.ViewModels
 			get { return GetProperty<int>("AtcEntry"); }
 			set { SetProperty<int>(value, "AtcEntry"); }
 		}
+		[NonQueryParameter]
+		public IEnumerable<Models.AttachmentSummary> Attachments => DataProvider.GetAttachments(AtcEntry);
 
 		public override string ToString() {
 			// Shows the details when present, otherwise the assigned employee's name, otherwise

@@ -63,6 +63,7 @@ namespace Sheriff.ViewModels {
         public string Description { get { return GetProperty<string>("Description"); } set { SetProperty<string>(value, "Description"); } }
         public string Resolution { get { return GetProperty<string>("Resolution"); } set { SetProperty<string>(value, "Resolution"); } }
         public int AtcEntry { get { return GetProperty<int>("AtcEntry"); } set { SetProperty<int>(value, "AtcEntry"); } }
+        [NonQueryParameter] public IEnumerable<AttachmentSummary> Attachments => DataProvider.GetAttachments(AtcEntry);
         #endregion
 
         protected virtual void UpdateContinueCall() {
@@ -90,6 +91,7 @@ namespace Sheriff.ViewModels {
         }
         public override Call Refresh() {
             Load(Bravovo, ID);
+            TriggerUpdate();
             // After reloading, the command's can-execute state is recomputed from the new values.
             UpdateContinueCall();
             return this;

@@ -59,6 +59,7 @@ namespace Sheriff.ViewModels
     public string Country { get { return GetProperty<string>(nameof(Country)); } set { SetProperty(value, nameof(Country)); } }
     public string InstLction { get { return GetProperty<string>(nameof(InstLction)); } set { SetProperty(value, nameof(InstLction)); } }
     public int AtcEntry { get { return GetProperty<int>(nameof(AtcEntry)); } set { SetProperty(value, nameof(AtcEntry)); } }
+    [NonQueryParameter] public IEnumerable<AttachmentSummary> Attachments => DataProvider.GetAttachments(AtcEntry);
     public override string ToString() { return ItemName + ". Serie: " + ManufSN + (string.IsNullOrEmpty(InternalSN) ? "" : ". Activo: " + InternalSN); }
 
     /// <summary>

@@ -179,6 +179,8 @@ namespace Sheriff.ViewModels
             get => this.GetProperty<int>();
             set => this.SetProperty(value);
         }
+        [NonQueryParameter]
+        public IEnumerable<AttachmentSummary> Attachments => DataProvider.GetAttachments(this.AtcEntry);
 
         public string Numero
         {

@@ -74,7 +74,12 @@ public class PhoneDispatcher : IDispatcher, IDispatcherProvider
 
     public PhoneDispatcher()
     {
-        thread = new Thread(() => { foreach (var action in queue.GetConsumingEnumerable()) action(); }) { IsBackground = true, Name = "UI" };
+        thread = new Thread(() =>
+        {
+            // Awaits on the UI thread come back to it, as on the phone.
+            SynchronizationContext.SetSynchronizationContext(new UiContext(this));
+            foreach (var action in queue.GetConsumingEnumerable()) action();
+        }) { IsBackground = true, Name = "UI" };
         thread.Start();
     }
 
@@ -116,6 +121,15 @@ public class PhoneDispatcher : IDispatcher, IDispatcherProvider
     }
 
     public void Run(Action action) => Run(() => { action(); return true; });
+
+    class UiContext : SynchronizationContext
+    {
+        readonly PhoneDispatcher dispatcher;
+        public UiContext(PhoneDispatcher dispatcher) => this.dispatcher = dispatcher;
+        public override void Post(SendOrPostCallback callback, object state) => dispatcher.Dispatch(() => callback(state));
+        public override void Send(SendOrPostCallback callback, object state) => dispatcher.Run(() => callback(state));
+        public override SynchronizationContext CreateCopy() => this;
+    }
 }
 
 class PhoneDispatcherTimer : IDispatcherTimer

@@ -57,6 +57,9 @@ class Screen
         var handler = new PhoneWindowHandler();
         handler.SetMauiContext(context);
         window.Handler = handler;
+        // The platform subscribes the window's dialogs once its window is up.
+        var alerts = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+        alerts.GetType().GetMethod("Subscribe").Invoke(alerts, null);
         ((IWindow)window).Created();
         ((IWindow)window).Activated();
     });
@@ -86,6 +89,7 @@ class Screen
     }
 
     Page shown;
+    static readonly PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty(nameof(IsPlatformEnabled), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
     /// <summary>
     /// The page on top: a modal page, else the top of the navigation page or of the shell's current
@@ -105,6 +109,8 @@ class Screen
         }
         if (page != shown)
         {
+            // Shown on the screen, the page takes the dialogs it asks for.
+            IsPlatformEnabled.SetValue(page, true);
             (shown as IPageController)?.SendDisappearing();
             ((IPageController)page).SendAppearing();
             shown = page;
@@ -147,7 +153,7 @@ class Screen
         return $"[{targets.Count}]";
     }
 
-    static void Line(int depth, string text) => Console.WriteLine(new string(' ', 2 + 2 * depth) + text);
+    static void Line(int depth, string text) => Console.WriteLine(new string(' ', 2 + 2 * depth) + text?.Replace("\n", "\n" + new string(' ', 4 + 2 * depth)));
 
     static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
@@ -207,7 +213,7 @@ class Screen
             Walk(child, tap.Length > 0 ? depth + 1 : depth);
     }
 
-    static string Display(object item, string path) => path.Split('.').Aggregate(item, (o, p) => o?.GetType().GetProperty(p)?.GetValue(o))?.ToString();
+    static string Display(object item, string path) => path.Split('.', StringSplitOptions.RemoveEmptyEntries).Aggregate(item, (o, p) => o?.GetType().GetProperty(p)?.GetValue(o))?.ToString();
 
     /// <summary>
     /// A list draws nothing here, so each item is made from the list's template and walked.

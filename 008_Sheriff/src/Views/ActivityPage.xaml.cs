@@ -49,6 +49,16 @@ public partial class ActivityPage : ContentPage
     }
 
     /// <summary>
+    /// Loads the record of the id the shell gave, as CallPage does, and shows it.
+    /// </summary>
+    protected override void OnAppearing()
+    {
+        ViewModel.Refresh();
+        base.OnAppearing();
+    }
+
+
+    /// <summary>
     /// Set by Shell from the "id" query parameter and kept on the view model.
     /// </summary>
     public int ID

@@ -36,7 +36,7 @@ public partial class AddPartnerPage : ContentPage
     /// <summary>
     /// Navigation errors are swallowed, so a bad route or id leaves the user on this page.
     /// </summary>
-    async void ViewModel_OpenRelatedActivity(object sender, Sheriff.ViewModels.AddPartner.OpenRelatedActivityArgs e)
+    async void ViewModel_OpenRelatedActivity(object sender, ViewModels.AddPartner.OpenRelatedActivityArgs e)
     {
         try
         {

@@ -18,6 +18,16 @@ public partial class CardPage
 	}//CardPage
 
 	/// <summary>
+	/// Loads the record of the id the shell gave, as CallPage does, and shows it.
+	/// </summary>
+	protected override void OnAppearing()
+	{
+		ViewModel.Refresh();
+		base.OnAppearing();
+	}
+
+
+	/// <summary>
 	/// Shell sets the "id" query value through this property, which passes it straight to the view
 	/// model.
 	/// </summary>

@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using ViewModels;
 
-using static Sheriff.ViewModels.CardsSearch;
+using static ViewModels.CardsSearch;
 
 public partial class CardsPage
 {

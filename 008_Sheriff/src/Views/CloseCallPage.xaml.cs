@@ -16,6 +16,15 @@ public partial class CloseCallPage
 		InitializeComponent();
 	}//CloseCallPage
 
+	/// <summary>
+	/// Loads the record of the id the shell gave, as CallPage does, and shows it.
+	/// </summary>
+	protected override void OnAppearing()
+	{
+		ViewModel.Refresh();
+		base.OnAppearing();
+	}
+
 	public int ID { get => this.ViewModel.ID; set => this.ViewModel.ID = value; }
 
 	private async void Close_Clicked(object sender, EventArgs e)

@@ -11,7 +11,7 @@ using System.Diagnostics;
 
 using ViewModels;
 
-using static Sheriff.ViewModels.ContractsSearch;
+using static ViewModels.ContractsSearch;
 
 public partial class ContractsPage
 {

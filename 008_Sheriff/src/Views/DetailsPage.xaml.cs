@@ -9,6 +9,16 @@ public partial class DetailsPage : ContentPage
 		InitializeComponent();
    }
 
+   /// <summary>
+   /// Loads the records related to the object the shell gave.
+   /// </summary>
+   protected override void OnAppearing()
+   {
+      ViewModel.Refresh();
+      base.OnAppearing();
+   }
+
+
    public int ObjType
    {
       get => ViewModel.ObjType;

@@ -11,9 +11,19 @@ public partial class RequestServicePage : ContentPage
 		InitializeComponent();
 	}
 
+	/// <summary>
+	/// Loads the record of the id the shell gave, as CallPage does, and shows it.
+	/// </summary>
+	protected override void OnAppearing()
+	{
+		ViewModel.Refresh();
+		base.OnAppearing();
+	}
+
 	public int ID
 	{
 		get => ViewModel.ID;
+		set => ViewModel.ID = value;
 	}
 
 	public short CallType

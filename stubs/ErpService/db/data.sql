@@ -94,6 +94,10 @@ INSERT INTO OINS (insID, customer, custmrName, contactCod, cntctPhone, itemCode,
     (3, 'C20000', 'Industrias Alfa S.A. de C.V.', 2, '55 5555 0012', 'CP-COMP-01', 'Compresor scroll 10 TR', 'CMP-7788', 'INT-0003', 'A', 1, 'R',
      'Av. Reforma 100', 'Col. Juárez', '06600', 'Ciudad de México', 'CMX', 'MX', 'Azotea, edificio A (chiller)', '1', NULL, NULL, NULL, 'Componente');
 
+INSERT INTO ATC1 (AbsEntry, Line, srcPath, trgtPath, FileName, FileExt, Date) VALUES
+    (1, 1, 'C:\SAP\Attachments', 'C:\SAP\Attachments', 'Manual del chiller', 'txt', current_date - 30);
+UPDATE OINS SET AtcEntry = 1 WHERE insID = 1;
+
 INSERT INTO OCTR (ContractID, CstmrCode, CstmrName, CntctCode, Owner, CntrcType, SrvcType, Status, BPType, Descriptio, duration, StartDate, EndDate, TermDate,
                   Renewal, RemindVal, RemindUnit, ResponseV, ResponseU, ResponsVal, ResponsUnt, InclHldays, InclWork, InclParts, InclTravel,
                   MonEnabled, MonStart, MonEnd, TueEnabled, TueStart, TueEnd, WedEnabled, WedStart, WedEnd, ThuEnabled, ThuStart, ThuEnd,
