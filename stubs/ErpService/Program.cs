@@ -44,6 +44,7 @@ namespace ErpService
             var files = new FileStore(Path.Combine(AppContext.BaseDirectory, settings["FilesFolder"]));
             var client = new LocalClient(runner, files);
             var objects = new BusinessObjects(runner, client);
+            var sheriff = new SheriffOperations(runner);
 
             app.Use(async (context, next) =>
             {
@@ -154,6 +155,12 @@ namespace ErpService
             app.MapPost("/cpr", async context => await Reply(context, objects.AddContact(await Body<ContactEmployee>(context))));
             app.MapPut("/cpr", async context => objects.UpdateContact(await Body<ContactEmployee>(context)));
             app.MapPut("/bob", async context => await Reply(context, objects.UpdateRow(await Body<BobDataRow>(context))));
+
+            #endregion
+
+            #region Sheriff operations
+
+            app.MapPut("/shf/notification", async context => sheriff.RegisterForNotification(User(context), await Body<Sheriff.Client.DataContracts.NotificationRegistration>(context)));
 
             #endregion
 

@@ -19,6 +19,10 @@ var settings = args.Select(a => a.Split('=', 2)).Where(a => a.Length == 2 && a[0
 string Setting(string name, string fallback) => settings.TryGetValue(name, out var value) ? value : Environment.GetEnvironmentVariable("PHONE_" + name.ToUpperInvariant()) ?? fallback;
 
 Device.Notice = text => Console.WriteLine($"  [teléfono] {text}");
+// The phone's own storage: the app keeps its documents (downloaded files) under it.
+var storage = Directory.CreateDirectory(Setting("storage", Path.Combine(AppContext.BaseDirectory, "phone-storage"))).FullName;
+Environment.SetEnvironmentVariable("HOME", storage);
+Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create));
 Device.Install(Setting("prefs", Path.Combine(AppContext.BaseDirectory, "phone-preferences.json")), Setting("device", "phone-1"), Setting("platform", "Android"));
 Device.Location = new Location(double.Parse(Setting("latitude", "19.4270")), double.Parse(Setting("longitude", "-99.1677")), double.Parse(Setting("altitude", "2240")));
 Plugin.Media.CrossMedia.PictureFile = Setting("picture", null);
@@ -101,16 +105,17 @@ class Screen
         Page page = window.Page;
         while (true)
         {
+            // Shown on the screen, each page on the way takes the dialogs it asks for.
+            IsPlatformEnabled.SetValue(page, true);
             if (page.Navigation.ModalStack.LastOrDefault() is Page modal) page = modal;
             else if (page is Shell { CurrentItem.CurrentItem: ShellSection section })
                 page = section.Stack.LastOrDefault() ?? ((IShellContentController)section.CurrentItem).GetOrCreateContent();
             else if (page is NavigationPage navigation && navigation.CurrentPage != null) page = navigation.CurrentPage;
             else break;
         }
+        IsPlatformEnabled.SetValue(page, true);
         if (page != shown)
         {
-            // Shown on the screen, the page takes the dialogs it asks for.
-            IsPlatformEnabled.SetValue(page, true);
             (shown as IPageController)?.SendDisappearing();
             ((IPageController)page).SendAppearing();
             shown = page;
@@ -354,8 +359,11 @@ class Screen
                 case TimePicker time: time.Time = TimeSpan.Parse(parts[2]); break;
                 case FreakySignatureCanvasView pad: pad.AddStroke(Enumerable.Range(0, 40).Select(i => new PointF(10 + i * 5, 40 + (float)Math.Sin(i / 3.0) * 25))); break;
                 case ValueTuple<VisualElement, object> row when row.Item1 is ListView list:
+                    var cell = list.ItemTemplate?.CreateContent() as Cell ?? new TextCell();
+                    cell.BindingContext = row.Item2;
+                    cell.Parent = list;
                     list.SelectedItem = row.Item2;
-                    list.NotifyRowTapped(list.ItemsSource.Cast<object>().ToList().IndexOf(row.Item2), null);
+                    list.NotifyRowTapped(list.ItemsSource.Cast<object>().ToList().IndexOf(row.Item2), cell);
                     break;
                 case ValueTuple<VisualElement, object> row when row.Item1 is SelectableItemsView items: items.SelectedItem = row.Item2; break;
                 default: throw new InvalidOperationException($"[{parts[1]}] no se puede {verb}");

@@ -63,6 +63,15 @@ public partial class StartPage : ContentPage
         AppShell.Current.Activities.Activate();
     }
 
+    private void QueryCalls(object sender, EventArgs e) => AppShell.Current.Calls.Activate();
+
+    /// <summary>
+    /// A customer asks for service on one of the equipment cards, so both open the cards.
+    /// </summary>
+    private void QueryCards(object sender, EventArgs e) => AppShell.Current.Cards.Activate();
+
+    private void QueryContracts(object sender, EventArgs e) => AppShell.Current.Contracts.Activate();
+
     /// <summary>
     /// Replaced on every online-status toggle. Cancelling it when the page disappears stops a
     /// pending location lookup.

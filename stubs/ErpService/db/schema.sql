@@ -683,6 +683,16 @@ CREATE TABLE dbo.ActivityRemarks (
     Text varchar(254) NOT NULL
 );
 
+CREATE TABLE dbo.PushDevices (
+    CompanyID integer NOT NULL,
+    UserID integer NOT NULL,
+    DeviceID varchar(100) NOT NULL,
+    Platform varchar(20),
+    Token varchar(400),
+    Updated timestamp,
+    PRIMARY KEY (CompanyID, DeviceID)
+);
+
 CREATE TABLE dbo.ServiceUsers (
     CompanyDB varchar(50) NOT NULL,
     UserName varchar(100) NOT NULL,

@@ -19,7 +19,8 @@ namespace Sheriff.Client.Http
 
         #region Sheriff operations
 
-        public void RegisterForNotification(string deviceID, string platform, string token) => throw new NotImplementedException();
+        public void RegisterForNotification(string deviceID, string platform, string token) =>
+            HttpPutObject("shf/notification", new DataContracts.NotificationRegistration { DeviceID = deviceID, Platform = platform, Token = token });
         public bool ToogleOnlineStatus(double latitude, double longitude, double? altitude) => throw new NotImplementedException();
 
         public void StartActivity(int activityCode, int callID, double latitude, double longitude, double? altitude, DateTime? startDate) => throw new NotImplementedException();
