@@ -160,6 +160,16 @@ namespace ErpService
 
             #region Sheriff operations
 
+            app.MapGet("/shf/orden/{activityCode:int}/pdf", async (HttpContext context, int activityCode, bool showEmployeeSignature) =>
+            {
+                context.Response.ContentType = "application/pdf";
+                await context.Response.Body.WriteAsync(ServiceOrderRenderer.Pdf(sheriff.ServiceOrder(User(context), activityCode, showEmployeeSignature)));
+            });
+            app.MapGet("/shf/orden/{activityCode:int}/img", async (HttpContext context, int activityCode) =>
+            {
+                context.Response.ContentType = "image/png";
+                await context.Response.Body.WriteAsync(ServiceOrderRenderer.Png(sheriff.ServiceOrder(User(context), activityCode, true)));
+            });
             app.MapPut("/shf/notification", async context => sheriff.RegisterForNotification(User(context), await Body<Sheriff.Client.DataContracts.NotificationRegistration>(context)));
 
             #endregion

@@ -34,8 +34,9 @@ namespace Sheriff.Client.Http
         public int AddRelatedActivity(int activityCode, int employeeId) => throw new NotImplementedException();
 
         public void SignOrdenDeServicio(int activityCode, Stream signature, int cntctCode, bool endDocument, bool showEmployeeSignature) => throw new NotImplementedException();
-        public Stream GetOrdenDeServicioPdf(int activityCode, bool showEmployeeSignature) => throw new NotImplementedException();
-        public Stream GetOrdenDeServicioImg(int activityCode) => throw new NotImplementedException();
+        public Stream GetOrdenDeServicioPdf(int activityCode, bool showEmployeeSignature) =>
+            HttpGetStream($"shf/orden/{activityCode}/pdf?showEmployeeSignature={showEmployeeSignature}", TelviTix.DataFormat.Binary);
+        public Stream GetOrdenDeServicioImg(int activityCode) => HttpGetStream($"shf/orden/{activityCode}/img", TelviTix.DataFormat.Binary);
         public void SendEmail(int activityCode, string email, string completeName, bool showEmployeeSignature) => throw new NotImplementedException();
 
         public int CreateCall(short callType, int insID, int cntctCode, BoSvcCallPriorities priority, string subject, string problemDescription, string instLction) => throw new NotImplementedException();
