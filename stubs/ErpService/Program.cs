@@ -24,6 +24,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using TelviTix;
+using Sheriff.Client.DataContracts;
 
 namespace ErpService
 {
@@ -170,7 +171,22 @@ namespace ErpService
                 context.Response.ContentType = "image/png";
                 await context.Response.Body.WriteAsync(ServiceOrderRenderer.Png(sheriff.ServiceOrder(User(context), activityCode, true)));
             });
-            app.MapPut("/shf/notification", async context => sheriff.RegisterForNotification(User(context), await Body<Sheriff.Client.DataContracts.NotificationRegistration>(context)));
+            app.MapPut("/shf/notification", async context => sheriff.RegisterForNotification(User(context), await Body<NotificationRegistration>(context)));
+            app.MapPut("/shf/online", async context => await Reply(context, sheriff.ToogleOnlineStatus(User(context), await Body<GeoLocation>(context))));
+            app.MapPut("/shf/activity/start", async context => sheriff.StartActivity(User(context), await Body<ActivityStart>(context)));
+            app.MapPut("/shf/activity/end", async context => sheriff.EndActivity(User(context), await Body<ActivityEnd>(context)));
+            app.MapPost("/shf/schedule/space", async context => await Reply(context, sheriff.SchAvailableSpace(User(context), await Body<SpaceRequest>(context))));
+            app.MapPut("/shf/schedule", async context => sheriff.Schedule(User(context), await Body<ActivitySchedule>(context)));
+            app.MapPost("/shf/schedule/activity", async context => await Reply(context, sheriff.CreateActivity(User(context), await Body<ActivitySchedule>(context))));
+            app.MapPost("/shf/schedule/auto", async context => await Reply(context, sheriff.AutoSchedule(User(context), await Body<ActivitySchedule>(context))));
+            app.MapPost("/shf/schedule/partner", async context => await Reply(context, sheriff.AddRelatedActivity(User(context), await Body<ActivitySchedule>(context))));
+            app.MapPut("/shf/orden/sign", async context => sheriff.SignOrdenDeServicio(User(context), await Body<OrderSignature>(context)));
+            app.MapPost("/shf/orden/email", async context => sheriff.SendEmail(User(context), await Body<OrderEmail>(context)));
+            app.MapPost("/shf/call", async context => await Reply(context, sheriff.CreateCall(User(context), await Body<CallRequest>(context))));
+            app.MapPut("/shf/call/close", async context => sheriff.CloseCall(User(context), await Body<CallClose>(context)));
+            app.MapPost("/shf/regrequest", async context => await Reply(context, sheriff.RegRequestAdd(User(context), await Body<Sheriff.Data.RegRequest>(context))));
+            app.MapPut("/shf/regrequest", async context => sheriff.RegRequestUpdate(User(context), await Body<Sheriff.Data.RegRequest>(context)));
+            app.MapPut("/shf/regrequest/approve", async context => sheriff.RegRequestApprove(User(context), await Body<Sheriff.Data.RegRequest>(context)));
 
             #endregion
 

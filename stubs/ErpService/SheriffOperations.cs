@@ -6,7 +6,7 @@ using Sheriff.Client.DataContracts;
 
 namespace ErpService
 {
-    public class SheriffOperations
+    public partial class SheriffOperations
     {
         readonly SqlRunner runner;
 

@@ -14,7 +14,7 @@ namespace Sheriff.Tests
     {
         public readonly MauiApp App;
 
-        public AppFixture() : base("sheriff_app_test", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "data.sql")))
+        public AppFixture() : base(Environment.GetEnvironmentVariable("APP_TEST_DB") ?? "sheriff_app_test", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "data.sql")))
         {
             Phone.Device.Install();
             Preferences.Set(nameof(AppSettings.BackEndUrl), BaseUri);
