@@ -13,7 +13,7 @@ namespace Sheriff.Tests
     public class AppTests
     {
         readonly AppFixture app;
-        public AppTests(AppFixture app) => this.app = app;
+        public AppTests(AppFixture app) => this.app = app.Use();
 
         App Start() => Phone.Device.Dispatcher.Run(() => ActivatorUtilities.CreateInstance<App>(app.App.Services));
 

@@ -14,7 +14,7 @@ namespace Sheriff.Tests
     [Collection("App")]
     public class ViewModelTests
     {
-        public ViewModelTests(AppFixture app) { }
+        public ViewModelTests(AppFixture app) => app.Use();
 
         [Fact]
         public async Task LogInWithTheRightPasswordOnly()
