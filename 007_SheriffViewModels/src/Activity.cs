@@ -178,7 +178,7 @@ namespace Sheriff.ViewModels
 					// A null "AG" field counts as zero. When the field is nonzero the call is
 					// saved without a resolution or status change.
 					if ((short)(call.UserFields["AG"].Value ?? (short)0) == 0) {
-						call.Resolution = string.Format("Resuelto con la actividad '{0}', Orden de Servicio 'OSD-{1}'.", ID, orden);
+						call.Resolution = string.Format("Resuelto con la actividad '{0}', Orden de Servicio 'OSD-{1:0000}'.", ID, orden);
 						call.Status = -1;
 					}
 					call.Save();

@@ -205,7 +205,7 @@ namespace Sheriff.ViewModels
         }
         protected List<SparePart> spareParts;
         [NonQueryParameter]
-        public List<MeasuringEquipment> MeasuringEquipments { get; set; }
+        public List<MeasuringEquipment> MeasuringEquipments { get; set; } = DataProvider.GetMeasuringEquipments().ToList();
         [NonQueryParameter]
         public bool? HasMeasuringEquipments
         {

@@ -1,6 +1,7 @@
 // Part of the stand-in for the ERP back-end service (see README, "Stand-ins"): the work behind the
 // Sheriff client's own operations, on the tables the app reads back.
 using System.Collections.Generic;
+using System.Linq;
 using BRAVOVO.Client.DataContracts;
 using Sheriff.Client.DataContracts;
 
@@ -11,6 +12,11 @@ namespace ErpService
         readonly SqlRunner runner;
 
         public SheriffOperations(SqlRunner runner) => this.runner = runner;
+
+        /// <summary>
+        /// A time of day as the ERP keeps it: HHMM.
+        /// </summary>
+        static short Time(System.DateTime time) => (short)(time.Hour * 100 + time.Minute);
 
         int CompanyID(UserInfo user) => (int)runner.ReadScalar("SELECT ID FROM SheriffApp.dbo.Companies WHERE [Name] = @company", new[] { "@company" }, new object[] { user.CompanyDB });
 
@@ -41,9 +47,10 @@ namespace ErpService
                 $"Inicio: {order["StartDate"]:g}",
                 $"Fin: {order["EndDate"]:g}",
                 $"Detalles: {order["Details"]}",
-                $"Notas: {order["Notes"]}",
+                "Notas:",
                 $"Firma del cliente: {(order["Signature"] != null || order["Signature2"] != null ? "registrada" : "pendiente")}"
             };
+            lines.InsertRange(lines.IndexOf("Notas:") + 1, (order["Notes"] as string ?? "").Split('\n').Select(line => "  " + line.TrimEnd('\r')));
             if (showEmployeeSignature)
                 lines.Add($"Firma del técnico: {(order["EmployeeSignature"] != null ? "registrada" : "pendiente")}");
             return lines;

@@ -124,8 +124,9 @@ namespace ErpService
                             i = Next(tokens, i);
                             continue;
                         }
-                        // A function name (or a table before its column list) stays unquoted.
-                        if (Next(tokens, i) < tokens.Count && tokens[Next(tokens, i)].TokenType == TSqlTokenType.LeftParenthesis)
+                        // A function name (or a table before its column list) stays unquoted, and so does
+                        // PostgreSQL's RETURNING, which T-SQL does not know as a keyword.
+                        if (Next(tokens, i) < tokens.Count && tokens[Next(tokens, i)].TokenType == TSqlTokenType.LeftParenthesis || text.Equals("RETURNING", StringComparison.OrdinalIgnoreCase))
                             sql.Append(Name(text));
                         else
                             sql.Append('"').Append(Name(text).ToLowerInvariant()).Append('"');

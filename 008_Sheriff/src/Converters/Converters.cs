@@ -13,6 +13,16 @@ public class EmptyStringEnabler : IValueConverter
 }
 
 /// <summary>
+/// A service call type's number as the call type itself, for pickers of call types.
+/// </summary>
+public class CallTypeConv : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+        value is short id && Services.DataProvider.CallTypes.TryGetValue(id, out var callType) ? callType : null;
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => (value as BRAVOVO.Client.Models.CallType)?.CallTypeID ?? (short)0;
+}
+
+/// <summary>
 /// For a radio button of one ActivityCondition (the parameter): whether it is the bound condition,
 /// or, for any other target, the condition's text. Checking it selects that condition.
 /// </summary>

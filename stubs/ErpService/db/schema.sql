@@ -444,7 +444,9 @@ CREATE TABLE OSCL (
     Country varchar(3),
     Location smallint,
     AtcEntry integer,
-    U_AG smallint
+    U_AG smallint,
+    U_Calificacion smallint,
+    U_ComentariosCierre text
 );
 
 CREATE TABLE SCL1 (
@@ -634,6 +636,10 @@ CREATE TABLE dbo.OrdenDeServicio (
     Signature3 bytea,
     Signature4 bytea,
     SignedDocument bytea,
+    TransportHours numeric(19,6),
+    Billable boolean,
+    RequiringSpareParts boolean,
+    MeasuringEquipments text,
     Created timestamp DEFAULT localtimestamp,
     PRIMARY KEY (CompanyID, ClgCode)
 );
@@ -712,5 +718,7 @@ CREATE TABLE dbo.Outbox (
     Recipient varchar(100),
     Subject varchar(200),
     Body text,
+    AttachmentName varchar(254),
+    Attachment bytea,
     Created timestamp DEFAULT localtimestamp
 );
