@@ -102,13 +102,13 @@ class Screen
     /// </summary>
     Page CurrentPage()
     {
-        Page page = window.Page;
+        IsPlatformEnabled.SetValue(window.Page, true);
+        Page page = window.Page.Navigation.ModalStack.LastOrDefault() ?? window.Page;
         while (true)
         {
             // Shown on the screen, each page on the way takes the dialogs it asks for.
             IsPlatformEnabled.SetValue(page, true);
-            if (page.Navigation.ModalStack.LastOrDefault() is Page modal) page = modal;
-            else if (page is Shell { CurrentItem.CurrentItem: ShellSection section })
+            if (page is Shell { CurrentItem.CurrentItem: ShellSection section })
                 page = section.Stack.LastOrDefault() ?? ((IShellContentController)section.CurrentItem).GetOrCreateContent();
             else if (page is NavigationPage navigation && navigation.CurrentPage != null) page = navigation.CurrentPage;
             else break;
@@ -384,14 +384,15 @@ class Screen
 
     /// <summary>
     /// The app's services, with the phone's dialogs as the handlers of alerts, action sheets and
-    /// prompts.
+    /// prompts, and the clock that runs animations.
     /// </summary>
     class Services : IServiceProvider, IKeyedServiceProvider
     {
         readonly IServiceProvider services;
         readonly Screen screen;
         public Services(IServiceProvider services, Screen screen) { this.services = services; this.screen = screen; }
-        public object GetService(Type serviceType) => services.GetService(serviceType);
+        readonly Microsoft.Maui.Animations.IAnimationManager animations = new Microsoft.Maui.Animations.AnimationManager(new Microsoft.Maui.Animations.Ticker());
+        public object GetService(Type serviceType) => serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? animations : services.GetService(serviceType);
         public object GetKeyedService(Type serviceType, object serviceKey) => serviceKey switch
         {
             "Microsoft.Maui.Controls.DisplayAlert" => new Func<Page, AlertArguments, Task<bool>>(screen.Alert),
