@@ -65,5 +65,16 @@ namespace Sheriff.Tests
             Assert.Contains(DataProvider.GetContactPersons("C20000"), c => c.E_MailL == "ana.torres@example.com");
             Assert.DoesNotContain(new RegRequests().Data, r => r.ID == request.ID);
         }
+
+        [Fact]
+        public async Task CustomerSignatureAddsTheSignerAsAContactPerson()
+        {
+            await AppFixture.SignIn("tecnico");
+            var signer = new CustomerSignature(1) { Email = "supervisor@example.com", Title = "Ing.", FirstName = "Rosa", LastName = "Vega", Position = "Supervisora" };
+            signer.CreateOrUpdateContactPerson();
+            var contact = DataProvider.GetContactPerson(signer.CntctCode);
+            Assert.Equal(new[] { "C20000", "Rosa", "Vega", "supervisor@example.com" }, new[] { contact.CardCode, contact.FirstName, contact.LastName, contact.E_MailL });
+        }
     }
 }
+
