@@ -16,7 +16,7 @@ using DataAccess;
 
 namespace ErpService
 {
-    public class BusinessObjects
+    public partial class BusinessObjects
     {
         readonly SqlRunner runner;
         readonly LocalClient client;

@@ -41,7 +41,7 @@ namespace ErpService
             builder.WebHost.UseUrls(settings["Url"]);
             var app = builder.Build();
 
-            var runner = new SqlRunner(settings["ConnectionString"], Path.Combine(AppContext.BaseDirectory, "db", "schema.sql"));
+            var runner = new SqlRunner(settings["ConnectionString"], SqlRunner.SchemaText(Path.Combine(AppContext.BaseDirectory, "db")));
             var files = new FileStore(Path.Combine(AppContext.BaseDirectory, settings["FilesFolder"]));
             var client = new LocalClient(runner, files);
             var objects = new BusinessObjects(runner, client);
@@ -158,6 +158,8 @@ namespace ErpService
             app.MapPut("/bob", async context => await Reply(context, objects.UpdateRow(await Body<BobDataRow>(context))));
 
             #endregion
+
+            objects.MapRoutes(app);
 
             #region Sheriff operations
 

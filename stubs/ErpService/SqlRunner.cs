@@ -23,12 +23,18 @@ namespace ErpService
         static Dictionary<string, Dictionary<string, string>> tables;
         static Dictionary<string, string> spellings;
 
-        public SqlRunner(string connectionString, string schemaFile)
+        /// <summary>
+        /// The schema in db: schema.sql, then the schema-*.sql files that add the tables of the
+        /// library's other business objects.
+        /// </summary>
+        public static string SchemaText(string folder) =>
+            string.Join("\n", new[] { Path.Combine(folder, "schema.sql") }.Concat(Directory.GetFiles(folder, "schema-*.sql").OrderBy(f => f)).Select(File.ReadAllText));
+
+        public SqlRunner(string connectionString, string schema)
         {
             this.connectionString = connectionString;
             if (tables != null)
                 return;
-            var schema = File.ReadAllText(schemaFile);
             static Dictionary<string, string> Spelled(string text) => Regex.Matches(text, @"\b[A-Za-z_@][A-Za-z0-9_]*\b")
                 .Select(m => m.Value).Where(name => name.Any(char.IsUpper))
                 .GroupBy(name => name.ToLowerInvariant()).ToDictionary(g => g.Key, g => g.First());

@@ -29,7 +29,7 @@ INSERT INTO OSCL (callID, customer, custmrName, status, subject, callType, prior
 INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder) VALUES (20, 0, 10, 0);
 INSERT INTO CUFD (TableID, FieldID, AliasID, Descr, TypeID, EditType, EditSize) VALUES ('OSCL', 0, 'AG', 'Garantía', 'N', ' ', 6), ('SCL5', 0, 'OrdenDeServicio', 'Orden de servicio', 'A', ' ', 20);";
 
-        public ErpServiceFixture() : this("sheriff_test", Rows) { }
+        public ErpServiceFixture() : this("sheriff_test" + Environment.GetEnvironmentVariable("APP_TEST_DB"), Rows) { }
 
         /// <summary>
         /// A fixture over its own database, made from db/schema.sql and the given rows.
@@ -48,7 +48,7 @@ INSERT INTO CUFD (TableID, FieldID, AliasID, Descr, TypeID, EditType, EditSize) 
             using (var connection = new NpgsqlConnection(ConnectionString))
             {
                 connection.Open();
-                new NpgsqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")) + rows, connection).ExecuteNonQuery();
+                new NpgsqlCommand(ErpService.SqlRunner.SchemaText(Path.Combine(AppContext.BaseDirectory, "db")) + rows, connection).ExecuteNonQuery();
             }
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
