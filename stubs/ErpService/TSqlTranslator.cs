@@ -126,7 +126,7 @@ namespace ErpService
                         }
                         // A function name (or a table before its column list) stays unquoted, and so does
                         // PostgreSQL's RETURNING, which T-SQL does not know as a keyword.
-                        if (Next(tokens, i) < tokens.Count && tokens[Next(tokens, i)].TokenType == TSqlTokenType.LeftParenthesis || text.Equals("RETURNING", StringComparison.OrdinalIgnoreCase))
+                        if (Next(tokens, i) < tokens.Count && tokens[Next(tokens, i)].TokenType == TSqlTokenType.LeftParenthesis && !Name(text).StartsWith('@') || text.Equals("RETURNING", StringComparison.OrdinalIgnoreCase))
                             sql.Append(Name(text));
                         else
                             sql.Append('"').Append(Name(text).ToLowerInvariant()).Append('"');

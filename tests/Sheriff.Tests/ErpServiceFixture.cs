@@ -43,6 +43,8 @@ INSERT INTO CUFD (TableID, FieldID, AliasID, Descr, TypeID, EditType, EditSize) 
                 new NpgsqlCommand($"DROP DATABASE IF EXISTS {database} WITH (FORCE)", connection).ExecuteNonQuery();
                 new NpgsqlCommand($"CREATE DATABASE {database}", connection).ExecuteNonQuery();
             }
+            // The connections an earlier fixture pooled died with its database.
+            NpgsqlConnection.ClearAllPools();
             server.Database = database;
             ConnectionString = server.ConnectionString;
             using (var connection = new NpgsqlConnection(ConnectionString))

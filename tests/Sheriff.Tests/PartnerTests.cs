@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using BRAVOVO.Client;
+using BRAVOVO.Client.Models;
+using DataAccess;
+using TelviTix;
+using Xunit;
+using Sb1Client = BRAVOVO.Client.Http.Sb1Client;
+using BusinessPartner = BRAVOVO.Client.BusinessPartner;
+
+namespace Sheriff.Tests
+{
+    /// <summary>
+    /// Business partners and service objects through the client and the back-end stand-in.
+    /// </summary>
+    public class PartnerTests : IClassFixture<ErpServiceFixture>
+    {
+        readonly Sb1Client client;
+
+        public PartnerTests(ErpServiceFixture service) =>
+            client = new Sb1Client(service.BaseUri, ErpServiceFixture.Company, "ana", ErpServiceFixture.Password);
+
+        [Fact]
+        public void ABusinessPartnerIsAddedReadUpdatedListedAndDeleted()
+        {
+            var partner = new BusinessPartner(client) { CardCode = "P100", CardName = "Frío Total" };
+            partner.Addresses.Add().AddressName = "Matriz";
+            partner.ContactEmployees.Add().Name = "Luis";
+            client.CrdAdd(partner);
+
+            var read = client.BusinessPartners["P100"];
+            Assert.Equal("Frío Total", read.CardName);
+            Assert.Equal("Matriz", Assert.Single(read.Addresses).AddressName);
+            Assert.Equal("Luis", Assert.Single(read.ContactEmployees).Name);
+            read.CardName = "Frío Total SA";
+            client.CrdUpdate(read);
+            var listed = client.BusinessPartners.Query(new SqlPaging(), new BusinessPartnerParameters { CardCode = "P100" }).ToList();
+            Assert.Equal("Frío Total SA", Assert.Single(listed).CardName);
+
+            client.CrdDelete("P100");
+            Assert.Equal(-2028, Assert.IsType<Sb1Exception>(Assert.ThrowsAny<Exception>(() => client.CrdGet("P100")).TrySimplify()).ErrorCode);
+        }
+
+        [Fact]
+        public void AJournalEntryIsAddedWithLinesReadAndUpdated()
+        {
+            var entry = new JournalEntry(client) { Memo = "Ajuste" };
+            entry.Lines.Add().AccountCode = "1100";
+            entry.Lines[0].Debit = 50m;
+            entry.Lines.Add().AccountCode = "2100";
+            entry.Lines[1].Credit = 50m;
+            int transId = client.JdtAdd(entry);
+
+            var read = client.JournalEntries[transId];
+            Assert.Equal("Ajuste", read.Memo);
+            Assert.Equal(new[] { "1100", "2100" }, read.Lines.Select(l => l.AccountCode));
+            read.Memo = "Ajuste revisado";
+            client.JdtUpdate(read);
+            Assert.Equal("Ajuste revisado", client.JdtGet(transId).Memo);
+        }
+
+        [Fact]
+        public void ServiceObjectsAreAddedReadUpdatedAndDeleted()
+        {
+            int slp = client.SlpAdd(new SalesPerson(client) { SalesEmployeeName = "Marta" });
+            var person = client.SalesPersons[slp];
+            Assert.Equal("Marta", person.SalesEmployeeName);
+            person.SalesEmployeeName = "Marta R.";
+            client.SlpUpdate(person);
+            Assert.Equal("Marta R.", client.SalesPersons.Query(new SqlPaging(), new SalesPersonParameters()).Single(p => p.SalesEmployeeCode == slp).SalesEmployeeName);
+            client.SlpDelete(slp);
+            Assert.ThrowsAny<Exception>(() => client.SlpGet(slp));
+
+            int slt = client.SltAdd(new KnowledgeBaseSolution(client) { Solution = "Cambiar filtro", Symptom = "No enfría" });
+            var solution = client.SltGet(slt);
+            Assert.Equal("No enfría", solution.Symptom);
+            solution.Symptom = "Enfría poco";
+            client.SltUpdate(solution);
+            Assert.Equal("Enfría poco", client.KnowledgeBaseSolutions[slt].Symptom);
+            client.SltDelete(slt);
+
+            int ins = client.InsAdd(new CustomerEquipmentCard { CustomerCode = "C1", ItemCode = "COMP-1", ManufacturerSerialNum = "SN-9" });
+            var card = client.InsGet(ins);
+            Assert.Equal("SN-9", card.ManufacturerSerialNum);
+            card.InstallLocation = "Azotea";
+            client.InsUpdate(card);
+            Assert.Equal("Azotea", client.CustomerEquipmentCards[ins].InstallLocation);
+
+            int ctr = client.CtrAdd(new ServiceContract(client) { CustomerCode = "C1", Description = "Mantenimiento anual" });
+            var contract = client.ServiceContracts[ctr];
+            Assert.Equal("Mantenimiento anual", contract.Description);
+
+            int callID = client.SclAdd(new ServiceCall(client) { CustomerCode = "C1", Subject = "Ruido" });
+            Assert.Equal("Ruido", client.SclGet(callID).Subject);
+            client.ClgDelete(client.ClgAdd(new Contact(client.UFsGet(Contact.TableName)) { CardCode = "C1", Details = "Visita" }));
+        }
+
+        [Fact]
+        public void ProjectsHaveNoRouteInTheClient() =>
+            Assert.IsType<System.Collections.Generic.KeyNotFoundException>(Assert.ThrowsAny<Exception>(() => client.PrjGet("PRJ1")).TrySimplify());
+    }
+}
