@@ -55,7 +55,8 @@ namespace BRAVOVO.Client.Http
             { typeof(WarehouseSublevelCode), "bsl" },
             { typeof(SalesPerson), "slp" },
             { typeof(StockTransfer), "wtr" },
-            { typeof(LandedCost), "ipf" }
+            { typeof(LandedCost), "ipf" },
+            { typeof(Project), "prj" }
         };
         protected static readonly Dictionary<BoApprovalRequestStatusEnum, string> arValueFromStatuses = new Dictionary<BoApprovalRequestStatusEnum, string>
         {

@@ -1,7 +1,8 @@
 // Part of the stand-in for the ERP back-end service (see README, "Stand-ins"): business partners,
 // their addresses and contact persons, journal entries, activities, service calls, equipment
-// cards, service contracts, knowledge-base solutions and sales persons. Each object is kept in the
-// tables its collection's base query and the library's own SQL read back (db/schema-partners.sql):
+// cards, service contracts, knowledge-base solutions, sales persons and projects. Each object is
+// kept in the tables its collection's base query and the library's own SQL read back
+// (db/schema-partners.sql):
 // the library's loading code maps columns to fields, and the maps below, taken from that code,
 // turn the fields back into columns (code columns through the object's own code maps, times as
 // HHMM). Read back with the library's loaders over LocalClient. Posting rules are not applied.
@@ -52,6 +53,10 @@ namespace ErpService
             app.MapPost("/slp", async context => await PartnerReply(context, SaveSimple(SlpMap, await PartnerBody<SalesPerson>(context), false)));
             app.MapPut("/slp", async context => SaveSimple(SlpMap, await PartnerBody<SalesPerson>(context), true));
             app.MapDelete("/slp/{slpCode:int}", (int slpCode) => DeleteRow("OSLP", "SlpCode", slpCode));
+            app.MapGet("/prj/{code}", (HttpContext context, string code) => PartnerReply(context, new Project(client.UFsGet(Project.TableName), client, (string)Existing(Project.TableName, "PrjCode", code))));
+            app.MapPost("/prj", async context => await PartnerReply(context, SaveProject(await PartnerBody<Project>(context), false)));
+            app.MapPut("/prj", async context => SaveProject(await PartnerBody<Project>(context), true));
+            app.MapDelete("/prj/{code}", (string code) => DeleteRow(Project.TableName, "PrjCode", code));
         }
 
         #region Business partners
@@ -134,6 +139,20 @@ namespace ErpService
             int key = (int)Save(CtrMap, contract, update ? contract.ContractID : null);
             SaveLines(Ctr1Map, Member(contract, "lines") as IEnumerable, "ContractID", key, "Line", 1);
             return key;
+        }
+
+        string SaveProject(Project project, bool update)
+        {
+            var columns = Columns(project);
+            columns["PrjCode"] = project.Code;
+            var names = columns.Keys.Select((c, i) => "@p" + i).ToArray();
+            if (!update)
+                runner.Execute($"INSERT INTO OPRJ ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", names)})", names, columns.Values.ToArray(), 30);
+            else if (runner.Execute($"UPDATE OPRJ SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = {names[i]}"))} WHERE PrjCode = @code",
+                names.Append("@code").ToArray(), columns.Values.Append(project.Code).ToArray(), 30) == 0)
+                throw new Sb1Exception("No matching records found.", -2028);
+            UserFieldStore.Write(runner, Project.TableName, project.UserFields, new[] { "PrjCode" }, new object[] { project.Code });
+            return project.Code;
         }
 
         int SaveSimple(PartnerMap map, object bob, bool update) =>

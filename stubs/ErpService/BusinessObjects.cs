@@ -62,14 +62,14 @@ namespace ErpService
         }
 
         /// <summary>
-        /// The columns and values of an activity's properties: plain columns as they are, CASE
-        /// formulas turned back into the codes they read.
+        /// The columns and values of an activity's or a project's properties: plain columns as they
+        /// are, CASE formulas turned back into the codes they read.
         /// </summary>
-        static Dictionary<string, object> Columns(Contact activity)
+        static Dictionary<string, object> Columns(object activity)
         {
-            var data = (Dictionary<string, object>)typeof(Contact).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(activity);
+            var data = (Dictionary<string, object>)activity.GetType().GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(activity);
             var columns = new Dictionary<string, object>();
-            foreach (var property in typeof(Contact).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.SetMethod?.IsPublic == true && data.ContainsKey(p.Name)))
+            foreach (var property in activity.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.SetMethod?.IsPublic == true && data.ContainsKey(p.Name)))
             {
                 var attribute = property.GetCustomAttribute<QueryParameterAttribute>();
                 if (attribute?.IsPrimaryKey == true || property.GetCustomAttribute<NonQueryParameterAttribute>() != null)

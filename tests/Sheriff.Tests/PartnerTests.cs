@@ -96,7 +96,16 @@ namespace Sheriff.Tests
         }
 
         [Fact]
-        public void ProjectsHaveNoRouteInTheClient() =>
-            Assert.IsType<System.Collections.Generic.KeyNotFoundException>(Assert.ThrowsAny<Exception>(() => client.PrjGet("PRJ1")).TrySimplify());
+        public void AProjectIsAddedReadUpdatedAndDeleted()
+        {
+            client.PrjAdd(new Project(client.UFsGet(Project.TableName)) { Code = "PRJ1", Name = "Obra", Active = BoYesNoEnum.tYES });
+            var read = client.PrjGet("PRJ1");
+            Assert.Equal(("Obra", BoYesNoEnum.tYES), (read.Name, read.Active));
+            read.Active = BoYesNoEnum.tNO;
+            client.PrjUpdate(read);
+            Assert.Equal(BoYesNoEnum.tNO, client.PrjGet("PRJ1").Active);
+            client.PrjDelete("PRJ1");
+            Assert.Equal(-2028, Assert.IsType<Sb1Exception>(Assert.ThrowsAny<Exception>(() => client.PrjGet("PRJ1")).TrySimplify()).ErrorCode);
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace BRAVOVO.Client.Models
             get { return GetProperty<BoYesNoEnum?>(); }
             set { SetProperty(value); }
         }
-        [QueryParameter("PrjCode")]
+        [QueryParameter("PrjCode", true)]
         public string Code
         {
             get { return GetProperty<string>(); }
