@@ -10,6 +10,8 @@ namespace BRAVOVO.Client
         /// </summary>
         protected internal static string BaseQuery = "";
 
+        protected internal LandedCosts(INonTransactableSb1Client bravovo) : base(bravovo, BaseQuery) { }
+
         public override LandedCost this[int id]
         {
             get

@@ -124,7 +124,7 @@ namespace Sheriff.Tests
             landedCost.LandedCostItemLines.Add(new LandedCostItemLine { BaseEntry = 5, BaseLine = 0, Project = "P1" });
             landedCost.LandedCostCostLines.Add(new LandedCostCostLine { LandedCostCode = "FLETE", Amount = 150m });
             int entry = client.IpfAdd(landedCost);
-            var stored = client.IpfGet(entry);
+            var stored = client.LandedCosts[entry];
             Assert.Equal("Embarque 7", stored.Reference);
             Assert.Equal(5, stored.LandedCostItemLines.Single().BaseEntry);
             Assert.Equal(150m, stored.LandedCostCostLines.Single().Amount);
