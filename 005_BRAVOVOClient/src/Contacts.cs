@@ -22,6 +22,9 @@ namespace BRAVOVO.Client
         public override void Remove(int activityCode)
             => bravovo.ClgDelete(activityCode);
 
+        protected override Contact Convert(System.Collections.Generic.Dictionary<string, object> row)
+            => this[(int)row["ClgCode"]];
+
         /// <summary>
         /// DocType is selected twice, once under the alias DocTypeEx, so both names are filled from
         /// the same column.

@@ -56,7 +56,7 @@ namespace Sheriff.Tests
             Assert.Equal(new[] { "1100", "2100" }, read.Lines.Select(l => l.AccountCode));
             read.Memo = "Ajuste revisado";
             client.JdtUpdate(read);
-            Assert.Equal("Ajuste revisado", client.JdtGet(transId).Memo);
+            Assert.Equal("Ajuste revisado", client.JournalEntries.Query(new SqlPaging(), new JournalEntryParameters()).Single(e => e.JdtNum == transId).Memo);
         }
 
         [Fact]
@@ -76,7 +76,7 @@ namespace Sheriff.Tests
             Assert.Equal("No enfría", solution.Symptom);
             solution.Symptom = "Enfría poco";
             client.SltUpdate(solution);
-            Assert.Equal("Enfría poco", client.KnowledgeBaseSolutions[slt].Symptom);
+            Assert.Equal("Enfría poco", client.KnowledgeBaseSolutions.Query(new SqlPaging(), new KnowledgeBaseSolutionParameters()).Single(s => s.SolutionCode == slt).Symptom);
             client.SltDelete(slt);
 
             int ins = client.InsAdd(new CustomerEquipmentCard { CustomerCode = "C1", ItemCode = "COMP-1", ManufacturerSerialNum = "SN-9" });
@@ -84,15 +84,17 @@ namespace Sheriff.Tests
             Assert.Equal("SN-9", card.ManufacturerSerialNum);
             card.InstallLocation = "Azotea";
             client.InsUpdate(card);
-            Assert.Equal("Azotea", client.CustomerEquipmentCards[ins].InstallLocation);
+            Assert.Equal("Azotea", client.CustomerEquipmentCards.Query(new SqlPaging(), new CustomerEquipmentCardParameters()).Single(c => c.EquipmentCardNum == ins).InstallLocation);
 
             int ctr = client.CtrAdd(new ServiceContract(client) { CustomerCode = "C1", Description = "Mantenimiento anual" });
-            var contract = client.ServiceContracts[ctr];
+            var contract = client.ServiceContracts.Query(new SqlPaging(), new ServiceContractParameters()).Single(c => c.ContractID == ctr);
             Assert.Equal("Mantenimiento anual", contract.Description);
 
             int callID = client.SclAdd(new ServiceCall(client) { CustomerCode = "C1", Subject = "Ruido" });
             Assert.Equal("Ruido", client.SclGet(callID).Subject);
-            client.ClgDelete(client.ClgAdd(new Contact(client.UFsGet(Contact.TableName)) { CardCode = "C1", Details = "Visita" }));
+            int clg = client.ClgAdd(new Contact(client.UFsGet(Contact.TableName)) { CardCode = "C1", Details = "Visita" });
+            Assert.Equal("Visita", client.Contacts.Query(new SqlPaging(), new ContactParameters()).Single(c => c.ActivityCode == clg).Details);
+            client.ClgDelete(clg);
         }
 
         [Fact]
