@@ -7,11 +7,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
-using System.Threading.Tasks;
 using BRAVOVO.Client;
 using BRAVOVO.Client.Models;
 using Microsoft.AspNetCore.Builder;
@@ -24,54 +21,38 @@ namespace ErpService
     {
         partial void MapDocuments(WebApplication app)
         {
-            app.MapPost("/doc", async context => await DocReply(context, AddDocument(await DocBody<Document>(context))));
-            app.MapPut("/doc", async context => UpdateDocument(await DocBody<Document>(context)));
-            app.MapGet("/doc/{type:int}/{entry:int}", (HttpContext context, int type, int entry) => DocReply(context, ReadDocument((BoObjectTypes)type, entry)));
+            app.MapPost("/doc", async context => await Program.Reply(context, AddDocument(await Program.Body<Document>(context))));
+            app.MapPut("/doc", async context => UpdateDocument(await Program.Body<Document>(context)));
+            app.MapGet("/doc/{type:int}/{entry:int}", (HttpContext context, int type, int entry) => Program.Reply(context, ReadDocument((BoObjectTypes)type, entry)));
             app.MapMethods("/doc/{type:int}/{entry:int}", new[] { "HEAD" }, (int type, int entry) =>
                 Results.StatusCode(DocumentRow((BoObjectTypes)type, entry) != null ? StatusCodes.Status200OK : StatusCodes.Status404NotFound));
             app.MapDelete("/doc/{type:int}/{entry:int}", (int type, int entry) => DeleteDocument((BoObjectTypes)type, entry));
             app.MapPut("/doc/close/{type:int}/{entry:int}", (int type, int entry) => CloseDocument((BoObjectTypes)type, entry));
-            app.MapGet("/doc/cancel/{type:int}/{entry:int}", (HttpContext context, int type, int entry) => DocReply(context, CancellationOf((BoObjectTypes)type, entry)));
+            app.MapGet("/doc/cancel/{type:int}/{entry:int}", (HttpContext context, int type, int entry) => Program.Reply(context, CancellationOf((BoObjectTypes)type, entry)));
             app.MapGet("/doc/copy/{type:int}/{entry:int}/{dest:int}", (HttpContext context, int type, int entry, int dest, bool? draft) =>
-                DocReply(context, NewFrom(ReadDocument((BoObjectTypes)type, entry), (BoObjectTypes)dest, true)));
+                Program.Reply(context, NewFrom(ReadDocument((BoObjectTypes)type, entry), (BoObjectTypes)dest, true)));
             app.MapPost("/doc/copy/{type:int}/{entries}", async (HttpContext context, int type, string entries) =>
-                await DocReply(context, CopyFrom((BoObjectTypes)type, entries.Split(new[] { ' ', '+', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse), await DocBody<Document>(context))));
+                await Program.Reply(context, CopyFrom((BoObjectTypes)type, entries.Split(new[] { ' ', '+', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse), await Program.Body<Document>(context))));
             app.MapGet("/doc/{type:int}/{entry:int}/{dest:int}", (HttpContext context, int type, int entry, int dest) =>
-                DocReply(context, NewFrom(ReadDocument((BoObjectTypes)type, entry), (BoObjectTypes)dest, false)));
-            app.MapPost("/doc/saveDraftTo", async context => await DocReply(context, SaveDraftTo(await DocBody<int>(context))));
+                Program.Reply(context, NewFrom(ReadDocument((BoObjectTypes)type, entry), (BoObjectTypes)dest, false)));
+            app.MapPost("/doc/saveDraftTo", async context => await Program.Reply(context, SaveDraftTo(await Program.Body<int>(context))));
 
-            app.MapPost("/wtr", async context => await DocReply(context, new BobData(BoObjectTypes.oStockTransfer, AddTransfer(await DocBody<StockTransfer>(context)))));
-            app.MapPut("/wtr", async context => UpdateTransfer(await DocBody<StockTransfer>(context)));
+            app.MapPost("/wtr", async context => await Program.Reply(context, new BobData(BoObjectTypes.oStockTransfer, AddTransfer(await Program.Body<StockTransfer>(context)))));
+            app.MapPut("/wtr", async context => UpdateTransfer(await Program.Body<StockTransfer>(context)));
             app.MapGet("/wtr/{type:int}/{entry:int}", (HttpContext context, int type, int entry, bool? duplicate) =>
             {
                 var transfer = ReadTransfer(entry);
                 if (duplicate == true)
                     DocSet(transfer, "docEntry", null, "docNum", null, "creationDate", null, "updateDate", null, "transNum", null);
-                return DocReply(context, transfer);
+                return Program.Reply(context, transfer);
             });
-            app.MapGet("/wtr/reverse/{entry:int}", (HttpContext context, int entry) => DocReply(context, ReverseTransfer(entry)));
+            app.MapGet("/wtr/reverse/{entry:int}", (HttpContext context, int entry) => Program.Reply(context, ReverseTransfer(entry)));
 
-            app.MapPost("/ipf", async context => await DocReply(context, AddLandedCost(await DocBody<LandedCost>(context))));
-            app.MapPut("/ipf", async context => UpdateLandedCost(await DocBody<LandedCost>(context)));
-            app.MapGet("/ipf/{entry:int}", (HttpContext context, int entry) => DocReply(context, ReadLandedCost(entry)));
+            app.MapPost("/ipf", async context => await Program.Reply(context, AddLandedCost(await Program.Body<LandedCost>(context))));
+            app.MapPut("/ipf", async context => UpdateLandedCost(await Program.Body<LandedCost>(context)));
+            app.MapGet("/ipf/{entry:int}", (HttpContext context, int entry) => Program.Reply(context, ReadLandedCost(entry)));
 
-            app.MapPut("/wdd/{code:int}", async (HttpContext context, int code) => SetDecision(code, await DocBody<ApprovalRequestDecision>(context)));
-        }
-
-        static async Task<T> DocBody<T>(HttpContext context)
-        {
-            var body = new MemoryStream();
-            await context.Request.Body.CopyToAsync(body);
-            body.Position = 0;
-            return DataContractSerialization.Deserialize<T>(body, DataFormat.Xml);
-        }
-
-        static async Task DocReply<T>(HttpContext context, T value)
-        {
-            var body = new MemoryStream();
-            new DataContractSerializer(typeof(T)).WriteObject(body, value);
-            context.Response.ContentType = "application/xml";
-            await context.Response.Body.WriteAsync(body.ToArray());
+            app.MapPut("/wdd/{code:int}", async (HttpContext context, int code) => SetDecision(code, await Program.Body<ApprovalRequestDecision>(context)));
         }
 
         #region Field and column maps

@@ -9,11 +9,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
-using System.Threading.Tasks;
 using BRAVOVO.Client;
 using BRAVOVO.Client.Models;
 using BusinessPartner = BRAVOVO.Client.BusinessPartner;
@@ -28,34 +25,34 @@ namespace ErpService
     {
         partial void MapPartners(WebApplication app)
         {
-            app.MapGet("/crd/{cardCode}", (HttpContext context, string cardCode) => PartnerReply(context, new BusinessPartner(client, cardCode).Resolve()));
-            app.MapPost("/crd", async context => await PartnerReply(context, AddPartner(await PartnerBody<BusinessPartner>(context))));
-            app.MapPut("/crd", async context => UpdatePartner(await PartnerBody<BusinessPartner>(context)));
+            app.MapGet("/crd/{cardCode}", (HttpContext context, string cardCode) => Program.Reply(context, new BusinessPartner(client, cardCode).Resolve()));
+            app.MapPost("/crd", async context => await Program.Reply(context, AddPartner(await Program.Body<BusinessPartner>(context))));
+            app.MapPut("/crd", async context => UpdatePartner(await Program.Body<BusinessPartner>(context)));
             app.MapDelete("/crd/{cardCode}", (string cardCode) => DeletePartner(cardCode));
-            app.MapGet("/cpr/{code:int}", (HttpContext context, int code) => PartnerReply(context, new ContactEmployee(client, (int)Existing("OCPR", "CntctCode", code))));
+            app.MapGet("/cpr/{code:int}", (HttpContext context, int code) => Program.Reply(context, new ContactEmployee(client, (int)Existing("OCPR", "CntctCode", code))));
             app.MapDelete("/cpr/{code:int}", (int code) => DeleteRow("OCPR", "CntctCode", code));
-            app.MapGet("/jdt/{transId:int}", (HttpContext context, int transId) => PartnerReply(context, GetJournalEntry(transId)));
-            app.MapPost("/jdt", async context => await PartnerReply(context, SaveJournalEntry(await PartnerBody<JournalEntry>(context), null)));
-            app.MapPut("/jdt", async context => SaveJournalEntry(await PartnerBody<JournalEntry>(context), true));
-            app.MapPost("/scl", async context => await PartnerReply(context, AddServiceCall(await PartnerBody<ServiceCall>(context))));
+            app.MapGet("/jdt/{transId:int}", (HttpContext context, int transId) => Program.Reply(context, GetJournalEntry(transId)));
+            app.MapPost("/jdt", async context => await Program.Reply(context, SaveJournalEntry(await Program.Body<JournalEntry>(context), null)));
+            app.MapPut("/jdt", async context => SaveJournalEntry(await Program.Body<JournalEntry>(context), true));
+            app.MapPost("/scl", async context => await Program.Reply(context, AddServiceCall(await Program.Body<ServiceCall>(context))));
             app.MapDelete("/scl/{callID:int}", (int callID) => DeleteRow("OSCL", "callID", callID, "SCL5:SrvcCallId"));
-            app.MapGet("/ins/{insID:int}", (HttpContext context, int insID) => PartnerReply(context, GetEquipmentCard(insID)));
-            app.MapPost("/ins", async context => await PartnerReply(context, (int)Save(InsMap, await PartnerBody<CustomerEquipmentCard>(context), null)));
-            app.MapPut("/ins", async context => { var card = await PartnerBody<CustomerEquipmentCard>(context); Save(InsMap, card, card.EquipmentCardNum); });
-            app.MapGet("/ctr/{contractID:int}", (HttpContext context, int contractID) => PartnerReply(context, new ServiceContract(client, contractID).Resolve()));
-            app.MapPost("/ctr", async context => await PartnerReply(context, SaveContract(await PartnerBody<ServiceContract>(context), false)));
-            app.MapPut("/ctr", async context => SaveContract(await PartnerBody<ServiceContract>(context), true));
-            app.MapGet("/slt/{sltCode:int}", (HttpContext context, int sltCode) => PartnerReply(context, new KnowledgeBaseSolution(client, sltCode).Resolve()));
-            app.MapPost("/slt", async context => await PartnerReply(context, SaveSimple(SltMap, await PartnerBody<KnowledgeBaseSolution>(context), false)));
-            app.MapPut("/slt", async context => SaveSimple(SltMap, await PartnerBody<KnowledgeBaseSolution>(context), true));
+            app.MapGet("/ins/{insID:int}", (HttpContext context, int insID) => Program.Reply(context, GetEquipmentCard(insID)));
+            app.MapPost("/ins", async context => await Program.Reply(context, (int)Save(InsMap, await Program.Body<CustomerEquipmentCard>(context), null)));
+            app.MapPut("/ins", async context => { var card = await Program.Body<CustomerEquipmentCard>(context); Save(InsMap, card, card.EquipmentCardNum); });
+            app.MapGet("/ctr/{contractID:int}", (HttpContext context, int contractID) => Program.Reply(context, new ServiceContract(client, contractID).Resolve()));
+            app.MapPost("/ctr", async context => await Program.Reply(context, SaveContract(await Program.Body<ServiceContract>(context), false)));
+            app.MapPut("/ctr", async context => SaveContract(await Program.Body<ServiceContract>(context), true));
+            app.MapGet("/slt/{sltCode:int}", (HttpContext context, int sltCode) => Program.Reply(context, new KnowledgeBaseSolution(client, sltCode).Resolve()));
+            app.MapPost("/slt", async context => await Program.Reply(context, SaveSimple(SltMap, await Program.Body<KnowledgeBaseSolution>(context), false)));
+            app.MapPut("/slt", async context => SaveSimple(SltMap, await Program.Body<KnowledgeBaseSolution>(context), true));
             app.MapDelete("/slt/{sltCode:int}", (int sltCode) => DeleteRow("OSLT", "SltCode", sltCode));
-            app.MapGet("/slp/{slpCode:int}", (HttpContext context, int slpCode) => PartnerReply(context, new SalesPerson(client, slpCode).Resolve()));
-            app.MapPost("/slp", async context => await PartnerReply(context, SaveSimple(SlpMap, await PartnerBody<SalesPerson>(context), false)));
-            app.MapPut("/slp", async context => SaveSimple(SlpMap, await PartnerBody<SalesPerson>(context), true));
+            app.MapGet("/slp/{slpCode:int}", (HttpContext context, int slpCode) => Program.Reply(context, new SalesPerson(client, slpCode).Resolve()));
+            app.MapPost("/slp", async context => await Program.Reply(context, SaveSimple(SlpMap, await Program.Body<SalesPerson>(context), false)));
+            app.MapPut("/slp", async context => SaveSimple(SlpMap, await Program.Body<SalesPerson>(context), true));
             app.MapDelete("/slp/{slpCode:int}", (int slpCode) => DeleteRow("OSLP", "SlpCode", slpCode));
-            app.MapGet("/prj/{code}", (HttpContext context, string code) => PartnerReply(context, new Project(client.UFsGet(Project.TableName), client, (string)Existing(Project.TableName, "PrjCode", code))));
-            app.MapPost("/prj", async context => await PartnerReply(context, SaveProject(await PartnerBody<Project>(context), false)));
-            app.MapPut("/prj", async context => SaveProject(await PartnerBody<Project>(context), true));
+            app.MapGet("/prj/{code}", (HttpContext context, string code) => Program.Reply(context, new Project(client.UFsGet(Project.TableName), client, (string)Existing(Project.TableName, "PrjCode", code))));
+            app.MapPost("/prj", async context => await Program.Reply(context, SaveProject(await Program.Body<Project>(context), false)));
+            app.MapPut("/prj", async context => SaveProject(await Program.Body<Project>(context), true));
             app.MapDelete("/prj/{code}", (string code) => DeleteRow(Project.TableName, "PrjCode", code));
         }
 
@@ -386,22 +383,6 @@ namespace ErpService
             foreach (var child in children.Select(c => c.Split(':')))
                 runner.Execute($"DELETE FROM {child[0]} WHERE {child[1]} = @key", new[] { "@key" }, new[] { key }, 30);
             runner.Execute($"DELETE FROM {table} WHERE {keyColumn} = @key", new[] { "@key" }, new[] { key }, 30);
-        }
-
-        static async Task<T> PartnerBody<T>(HttpContext context)
-        {
-            var body = new MemoryStream();
-            await context.Request.Body.CopyToAsync(body);
-            body.Position = 0;
-            return DataContractSerialization.Deserialize<T>(body, DataFormat.Xml);
-        }
-
-        static async Task PartnerReply<T>(HttpContext context, T value)
-        {
-            var body = new MemoryStream();
-            new DataContractSerializer(typeof(T)).WriteObject(body, value);
-            context.Response.ContentType = "application/xml";
-            await context.Response.Body.WriteAsync(body.ToArray());
         }
 
         #endregion

@@ -36,28 +36,28 @@ namespace ErpService
         partial void MapStock(WebApplication app)
         {
             // Bin locations and warehouse sublevel codes.
-            app.MapPost("/bin", async context => await StockReply(context, AddBin(await StockBody<BinLocation>(context))));
-            app.MapGet("/bin/{absEntry:int}", (HttpContext context, int absEntry, bool? duplicate) => StockReply(context, GetBin(absEntry, duplicate == true)));
-            app.MapPut("/bin", async context => UpdateBin(await StockBody<BinLocation>(context)));
+            app.MapPost("/bin", async context => await Program.Reply(context, AddBin(await Program.Body<BinLocation>(context))));
+            app.MapGet("/bin/{absEntry:int}", (HttpContext context, int absEntry, bool? duplicate) => Program.Reply(context, GetBin(absEntry, duplicate == true)));
+            app.MapPut("/bin", async context => UpdateBin(await Program.Body<BinLocation>(context)));
             app.MapDelete("/bin/{absEntry:int}", (int absEntry) => Affected(runner.Execute("DELETE FROM OBIN WHERE AbsEntry = @entry", new[] { "@entry" }, new object[] { absEntry }, 30), "bin", absEntry));
-            app.MapPost("/bsl", async context => await StockReply(context, AddSublevelCode(await StockBody<WarehouseSublevelCode>(context))));
-            app.MapGet("/bsl/{absEntry:int}", (HttpContext context, int absEntry) => StockReply(context, GetSublevelCode(absEntry)));
-            app.MapPut("/bsl", async context => UpdateSublevelCode(await StockBody<WarehouseSublevelCode>(context)));
+            app.MapPost("/bsl", async context => await Program.Reply(context, AddSublevelCode(await Program.Body<WarehouseSublevelCode>(context))));
+            app.MapGet("/bsl/{absEntry:int}", (HttpContext context, int absEntry) => Program.Reply(context, GetSublevelCode(absEntry)));
+            app.MapPut("/bsl", async context => UpdateSublevelCode(await Program.Body<WarehouseSublevelCode>(context)));
             app.MapDelete("/bsl/{absEntry:int}", (int absEntry) => Affected(runner.Execute("DELETE FROM OBSL WHERE AbsEntry = @entry", new[] { "@entry" }, new object[] { absEntry }, 30), "bsl", absEntry));
 
             // Exchange rates and item prices.
-            app.MapGet("/rtt/{rateDate:datetime}/{currency}", (HttpContext context, DateTime rateDate, string currency) => StockReply<object>(context, GetRate(currency, rateDate)));
-            app.MapPut("/rtt/{rateDate:datetime}/{currency}", async (HttpContext context, DateTime rateDate, string currency) => SetRate(currency, rateDate, await StockBody<decimal>(context)));
+            app.MapGet("/rtt/{rateDate:datetime}/{currency}", (HttpContext context, DateTime rateDate, string currency) => Program.Reply<object>(context, GetRate(currency, rateDate)));
+            app.MapPut("/rtt/{rateDate:datetime}/{currency}", async (HttpContext context, DateTime rateDate, string currency) => SetRate(currency, rateDate, await Program.Body<decimal>(context)));
             app.MapPut("/rtt/{rateDate:datetime}", () => { }); // the bank's rates are not fetched: the stored ones stay
-            app.MapGet("/rtt", (HttpContext context, DateTime rateDate, string currency) => StockReply(context,
+            app.MapGet("/rtt", (HttpContext context, DateTime rateDate, string currency) => Program.Reply(context,
                 runner.ReadTable("SELECT RateDate, Currency, Rate FROM ORTT WHERE RateDate = @date AND Currency = @currency", new[] { "@date", "@currency" }, new object[] { rateDate.Date, currency })));
-            app.MapGet("/pln/{itemCode}", async (HttpContext context, string itemCode) => await StockReply(context, GetItemPrice(itemCode, await StockBody<GetItemPrice>(context))));
+            app.MapGet("/pln/{itemCode}", async (HttpContext context, string itemCode) => await Program.Reply(context, GetItemPrice(itemCode, await Program.Body<GetItemPrice>(context))));
 
             // Business-object data rows (PUT /bob, one row's update, is in Program).
             app.MapPost("/bob/{type:int}", async (HttpContext context, int type) =>
             {
                 var target = BobTable(((BoObjectTypes)type).ToString());
-                foreach (var row in await StockBody<List<BobChildDataRow>>(context))
+                foreach (var row in await Program.Body<List<BobChildDataRow>>(context))
                     InsertRow(target.Table, target.Key, null, row.Properties);
             });
             app.MapPut("/bob/{type:int}", async (HttpContext context, int type, bool? skipNotFound, bool? canAdd) =>
@@ -66,20 +66,20 @@ namespace ErpService
                 if (skipNotFound != null)
                     DeleteRows(target.Table, target.Key, Keys(await StockXml(context)), skipNotFound.Value, ((BoObjectTypes)type).ToString());
                 else
-                    foreach (var row in await StockBody<List<BobDataRow>>(context))
+                    foreach (var row in await Program.Body<List<BobDataRow>>(context))
                         SaveRow(target.Table, target.Key, row.ObjectKey, row.Properties, canAdd == true, ((BoObjectTypes)type).ToString());
             });
-            app.MapPost("/bob", async context => await StockReply(context, AddRow(await StockBody<BobDataRow>(context))));
+            app.MapPost("/bob", async context => await Program.Reply(context, AddRow(await Program.Body<BobDataRow>(context))));
             app.MapDelete("/bob", async context =>
             {
-                var id = await StockBody<BobData>(context);
+                var id = await Program.Body<BobData>(context);
                 var target = BobTable(id.ObjectType.ToString());
                 DeleteRows(target.Table, target.Key, new[] { id.ObjectKey?.ToString() }, false, id.ObjectType.ToString());
             });
             app.MapGet("/bob/{type:int}/{key}", (HttpContext context, int type, string key) =>
             {
                 var target = BobTable(((BoObjectTypes)type).ToString());
-                return StockReply(context, new BobDataRow { ObjectType = ((BoObjectTypes)type).ToString(), ObjectKey = key, Properties = ReadRowOf(target.Table, target.Key, key, ((BoObjectTypes)type).ToString()) });
+                return Program.Reply(context, new BobDataRow { ObjectType = ((BoObjectTypes)type).ToString(), ObjectKey = key, Properties = ReadRowOf(target.Table, target.Key, key, ((BoObjectTypes)type).ToString()) });
             });
 
             // UDO data: the user table [@code], keyed by Code (or DocEntry where it has no Code).
@@ -100,7 +100,7 @@ namespace ErpService
                 // updated when its key is stored and added otherwise.
                 var single = FromXml<BobChildDataRow>(body);
                 var stored = SaveRow(table, key, KeyOf(single.Properties, key), single.Properties, true, code);
-                await StockReply(context, new BobDataRow { ObjectType = code, ObjectKey = stored, Properties = ReadRowOf(table, key, stored.ToString(), code) });
+                await Program.Reply(context, new BobDataRow { ObjectType = code, ObjectKey = stored, Properties = ReadRowOf(table, key, stored.ToString(), code) });
             });
             app.MapPut("/udo/{code}", async (HttpContext context, string code, bool skipNotFound) =>
             {
@@ -115,7 +115,7 @@ namespace ErpService
             app.MapGet("/udo/{code}/{key}", (HttpContext context, string code, string key) =>
             {
                 var (table, keyColumn) = UdoTable(code);
-                return StockReply(context, new BobChildDataRow { Properties = ReadRowOf(table, keyColumn, key, code) });
+                return Program.Reply(context, new BobChildDataRow { Properties = ReadRowOf(table, keyColumn, key, code) });
             });
         }
 
@@ -310,22 +310,6 @@ namespace ErpService
         {
             using var reader = element.CreateReader();
             return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
-        }
-
-        static async Task<T> StockBody<T>(HttpContext context)
-        {
-            var body = new MemoryStream();
-            await context.Request.Body.CopyToAsync(body);
-            body.Position = 0;
-            return DataContractSerialization.Deserialize<T>(body, DataFormat.Xml);
-        }
-
-        static async Task StockReply<T>(HttpContext context, T value)
-        {
-            var body = new MemoryStream();
-            new DataContractSerializer(typeof(T)).WriteObject(body, value);
-            context.Response.ContentType = "application/xml";
-            await context.Response.Body.WriteAsync(body.ToArray());
         }
 
         #endregion

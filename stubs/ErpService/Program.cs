@@ -230,7 +230,7 @@ namespace ErpService
 
         static UserInfo User(HttpContext context) => (UserInfo)context.Items["user"];
 
-        static async Task<T> Body<T>(HttpContext context)
+        internal static async Task<T> Body<T>(HttpContext context)
         {
             var body = new MemoryStream();
             await context.Request.Body.CopyToAsync(body);
@@ -238,7 +238,7 @@ namespace ErpService
             return DataContractSerialization.Deserialize<T>(body, DataFormat.Xml);
         }
 
-        static async Task Reply<T>(HttpContext context, T value)
+        internal static async Task Reply<T>(HttpContext context, T value)
         {
             var body = new MemoryStream();
             new DataContractSerializer(typeof(T)).WriteObject(body, value);
