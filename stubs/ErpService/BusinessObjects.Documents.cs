@@ -144,13 +144,7 @@ namespace ErpService
             { typeof(BoDocumentSubType), new[] { "--", "IE", "DN", "IB", "EB", "DM", "IX" } },
         };
 
-        static FieldInfo DocFieldOf(Type type, string name)
-        {
-            for (var t = type; t != null; t = t.BaseType)
-                if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is { } field)
-                    return field;
-            throw new MissingFieldException(type.Name, name);
-        }
+        static FieldInfo DocFieldOf(Type type, string name) => Field(type, name) ?? throw new MissingFieldException(type.Name, name);
 
         static T DocField<T>(object target, string field) => (T)DocFieldOf(target.GetType(), field).GetValue(target);
 
@@ -197,17 +191,6 @@ namespace ErpService
             return target;
         }
 
-        void DocInsert(string table, Dictionary<string, object> columns) =>
-            runner.Execute($"INSERT INTO {table} ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", columns.Keys.Select((c, i) => "@p" + i))})",
-                columns.Keys.Select((c, i) => "@p" + i).ToArray(), columns.Values.ToArray(), 30);
-
-        int DocUpdateRow(string table, Dictionary<string, object> columns, int entry) =>
-            runner.Execute($"UPDATE {table} SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = @p{i}"))} WHERE DocEntry = @entry",
-                columns.Keys.Select((c, i) => "@p" + i).Append("@entry").ToArray(), columns.Values.Append(entry).ToArray(), 30);
-
-        int DocNextEntry(string table, string column = "DocEntry") =>
-            Convert.ToInt32(runner.ReadScalar($"SELECT ISNULL(MAX({column}), 0) + 1 FROM {table}", null, null));
-
         Dictionary<string, object> DocRow(string table, int entry) =>
             runner.ReadRow($"SELECT * FROM {table} WHERE DocEntry = @entry", new[] { "@entry" }, new object[] { entry });
 
@@ -228,7 +211,7 @@ namespace ErpService
                 columns["LineNum"] ??= index;
                 columns["DocEntry"] = entry;
                 more?.Invoke(line, columns);
-                DocInsert(table, columns);
+                InsertColumns(table, columns);
                 index++;
             }
         }
@@ -270,19 +253,19 @@ namespace ErpService
         {
             var type = document.IsDraft ? BoObjectTypes.oDrafts : document.ObjType;
             var (header, lines) = DocTablesOf(type);
-            int entry = DocNextEntry(header);
+            int entry = NextEntry(header);
             var columns = DocColumnsOf(document, DocumentColumns);
             columns["DocEntry"] = entry;
             if (Convert.ToInt32(columns["DocNum"]) <= 0)
-                columns["DocNum"] = DocNextEntry(header, "DocNum");
+                columns["DocNum"] = NextEntry(header, "DocNum");
             columns["ObjType"] = ((int)document.ObjType).ToString();
-            DocInsert(header, columns);
+            InsertColumns(header, columns);
             DocInsertLines(lines, entry, document.Lines, DocumentLineColumns, "lineNum", (line, c) => c["ObjType"] = columns["ObjType"]);
             DocTotals(header, lines, entry);
             if (document.IsDraft && (string)columns["WddStatus"] == "W")
                 runner.Execute("INSERT INTO OWDD (WddCode, OwnerID, DocEntry, ObjType, DocDate, CurrStep, Status, IsDraft) VALUES (@code, @owner, @entry, @type, @date, 1, 'W', 'Y')",
                     new[] { "@code", "@owner", "@entry", "@type", "@date" },
-                    new object[] { DocNextEntry("OWDD", "WddCode"), columns["OwnerCode"], entry, columns["ObjType"], columns["DocDate"] }, 30);
+                    new object[] { NextEntry("OWDD", "WddCode"), columns["OwnerCode"], entry, columns["ObjType"], columns["DocDate"] }, 30);
             if (!document.IsDraft)
                 CloseBaseLines(document, header, entry);
             return new BobData(type, entry);
@@ -320,7 +303,7 @@ namespace ErpService
             int entry = DocField<int>(document, "docEntry");
             var columns = DocColumnsOf(document, DocumentColumns);
             columns.Remove("DocEntry");
-            if (DocUpdateRow(header, columns, entry) == 0)
+            if (UpdateColumns(header, columns, entry) == 0)
                 throw DocNotFound(type, entry);
             runner.Execute($"DELETE FROM {lines} WHERE DocEntry = @entry", new[] { "@entry" }, new object[] { entry }, 30);
             DocInsertLines(lines, entry, document.Lines, DocumentLineColumns, "lineNum", (line, c) => c["ObjType"] = ((int)document.ObjType).ToString());
@@ -425,12 +408,12 @@ namespace ErpService
 
         public int AddTransfer(StockTransfer transfer)
         {
-            int entry = DocNextEntry("OWTR");
+            int entry = NextEntry("OWTR");
             var columns = DocColumnsOf(transfer, TransferColumns);
             columns["DocEntry"] = entry;
-            columns["DocNum"] = columns["DocNum"] as int? > 0 ? columns["DocNum"] : DocNextEntry("OWTR", "DocNum");
+            columns["DocNum"] = columns["DocNum"] as int? > 0 ? columns["DocNum"] : NextEntry("OWTR", "DocNum");
             columns["CreateDate"] ??= DateTime.Now.Date;
-            DocInsert("OWTR", columns);
+            InsertColumns("OWTR", columns);
             DocInsertLines("WTR1", entry, DocField<IList>(transfer, "lines"), TransferLineColumns, "lineNum");
             return entry;
         }
@@ -441,7 +424,7 @@ namespace ErpService
             var columns = DocColumnsOf(transfer, TransferColumns);
             columns.Remove("DocEntry");
             columns["UpdateDate"] = DateTime.Now.Date;
-            if (DocUpdateRow("OWTR", columns, entry) == 0)
+            if (UpdateColumns("OWTR", columns, entry) == 0)
                 throw DocNotFound(BoObjectTypes.oStockTransfer, entry);
             runner.Execute("DELETE FROM WTR1 WHERE DocEntry = @entry", new[] { "@entry" }, new object[] { entry }, 30);
             DocInsertLines("WTR1", entry, DocField<IList>(transfer, "lines"), TransferLineColumns, "lineNum");
@@ -485,12 +468,12 @@ namespace ErpService
 
         public int AddLandedCost(LandedCost landedCost)
         {
-            int entry = DocNextEntry("OIPF");
+            int entry = NextEntry("OIPF");
             var columns = DocColumnsOf(landedCost, LandedCostColumns);
             columns["DocEntry"] = entry;
-            columns["DocNum"] = columns["DocNum"] as int? > 0 ? columns["DocNum"] : DocNextEntry("OIPF", "DocNum");
+            columns["DocNum"] = columns["DocNum"] as int? > 0 ? columns["DocNum"] : NextEntry("OIPF", "DocNum");
             columns["DocStatus"] ??= "O";
-            DocInsert("OIPF", columns);
+            InsertColumns("OIPF", columns);
             SaveLandedCostLines(landedCost, entry);
             return entry;
         }
@@ -500,7 +483,7 @@ namespace ErpService
             int entry = DocField<int?>(landedCost, "docEntry") ?? throw new ArgumentException("El costo de importación no tiene número.");
             var columns = DocColumnsOf(landedCost, LandedCostColumns);
             columns.Remove("DocEntry");
-            if (DocUpdateRow("OIPF", columns, entry) == 0)
+            if (UpdateColumns("OIPF", columns, entry) == 0)
                 throw DocNotFound(DocLandedCostType, entry);
             runner.Execute("DELETE FROM IPF1 WHERE DocEntry = @entry; DELETE FROM IPF2 WHERE DocEntry = @entry", new[] { "@entry" }, new object[] { entry }, 30);
             SaveLandedCostLines(landedCost, entry);
@@ -515,7 +498,7 @@ namespace ErpService
                 var columns = DocColumnsOf(line, LandedCostCostColumns);
                 columns["DocEntry"] = entry;
                 columns["LineNum"] = index++;
-                DocInsert("IPF2", columns);
+                InsertColumns("IPF2", columns);
             }
         }
 

@@ -142,11 +142,9 @@ namespace ErpService
         {
             var columns = Columns(project);
             columns["PrjCode"] = project.Code;
-            var names = columns.Keys.Select((c, i) => "@p" + i).ToArray();
             if (!update)
-                runner.Execute($"INSERT INTO OPRJ ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", names)})", names, columns.Values.ToArray(), 30);
-            else if (runner.Execute($"UPDATE OPRJ SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = {names[i]}"))} WHERE PrjCode = @code",
-                names.Append("@code").ToArray(), columns.Values.Append(project.Code).ToArray(), 30) == 0)
+                InsertColumns(Project.TableName, columns);
+            else if (UpdateColumns(Project.TableName, columns, project.Code, "PrjCode") == 0)
                 throw new Sb1Exception("No matching records found.", -2028);
             UserFieldStore.Write(runner, Project.TableName, project.UserFields, new[] { "PrjCode" }, new object[] { project.Code });
             return project.Code;
@@ -306,17 +304,6 @@ namespace ErpService
             "active:Active:yesNoEnum commissionForSalesEmployee:Commission commissionGroup:GroupCode " +
             "employeeID:EmpID locked:Locked:yesNoEnum remarks:Memo salesEmployeeCode:SlpCode " +
             "salesEmployeeName:SlpName");
-        static FieldInfo Field(Type type, string name)
-        {
-            for (var t = type; t != null; t = t.BaseType)
-                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } field)
-                    return field;
-            return null;
-        }
-
-        static object Member(object bob, string name) =>
-            Field(bob.GetType(), name) is { } field ? field.GetValue(bob) : bob.GetType().GetProperty(name).GetValue(bob);
-
         /// <summary>
         /// A field's value as its column keeps it.
         /// </summary>
@@ -346,8 +333,7 @@ namespace ErpService
             if (key == null)
                 key = runner.ReadScalar($"INSERT INTO {map.Table} ({string.Join(", ", columns.Select(c => c.Column))}) VALUES ({string.Join(", ", names)})" +
                     (map.Key == null ? "" : $" RETURNING {map.Key}"), names, values);
-            else if (runner.Execute($"UPDATE {map.Table} SET {string.Join(", ", columns.Select((c, i) => $"{c.Column} = @p{i}"))} WHERE {map.Key} = @key",
-                names.Append("@key").ToArray(), values.Append(key).ToArray(), 30) == 0)
+            else if (UpdateColumns(map.Table, columns.ToDictionary(c => c.Column, c => c.Value), key, map.Key) == 0)
                 throw new Sb1Exception("No matching records found.", -2028);
             if (map.Key == null)
                 return null;

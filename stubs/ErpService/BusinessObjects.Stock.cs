@@ -1,6 +1,6 @@
 // Part of the stand-in for the ERP back-end service (see README, "Stand-ins"): bin locations (OBIN),
 // warehouse sublevel codes (OBSL), exchange rates (ORTT), item prices (ITM1 by price list, OPLN),
-// business-object data rows (the tables of RowTables and OITM) and UDO data (the user tables [@X]).
+// business-object data rows (the tables of RowTables) and UDO data (the user tables [@X]).
 // Each object is kept in the tables its collection's query and the library's SQL read back; the
 // item price is the price list's stored price of the item, with no pricing rules. Attachments need
 // no route of their own: the client uploads the files through fso and each object's route stores
@@ -24,14 +24,6 @@ namespace ErpService
     public partial class BusinessObjects
     {
         const int NotFound = -2028;
-
-        /// <summary>
-        /// Business objects whose rows the data-row routes write beside those of RowTables.
-        /// </summary>
-        static readonly Dictionary<string, (string Table, string Key)> StockRowTables = new()
-        {
-            { nameof(BoObjectTypes.oItems), ("OITM", "ItemCode") },
-        };
 
         partial void MapStock(WebApplication app)
         {
@@ -121,11 +113,9 @@ namespace ErpService
 
         #region Bin locations and sublevel codes
 
-        int NextEntry(string table) => (int)runner.ReadScalar($"SELECT ISNULL(MAX(AbsEntry), 0) + 1 FROM {table}", null, null);
-
         int AddBin(BinLocation bin)
         {
-            int entry = NextEntry("OBIN");
+            int entry = NextEntry("OBIN", "AbsEntry");
             runner.Execute("INSERT INTO OBIN (AbsEntry, BinCode, WhsCode) VALUES (@entry, @code, @whs)",
                 new[] { "@entry", "@code", "@whs" }, new object[] { entry, bin.BinCode, bin.Warehouse }, 30);
             return entry;
@@ -144,7 +134,7 @@ namespace ErpService
 
         int AddSublevelCode(WarehouseSublevelCode code)
         {
-            int entry = NextEntry("OBSL");
+            int entry = NextEntry("OBSL", "AbsEntry");
             runner.Execute("INSERT INTO OBSL (AbsEntry, FldAbs, SLCode, Descr) VALUES (@entry, @field, @code, @descr)",
                 new[] { "@entry", "@field", "@code", "@descr" }, new object[] { entry, code.FieldAbsEntry, code.Code, code.Description }, 30);
             return entry;
@@ -206,7 +196,7 @@ namespace ErpService
         static (string Table, string Key) BobTable(string objectType)
         {
             var name = int.TryParse(objectType, out _) || Enum.IsDefined(typeof(BoObjectTypes), objectType ?? "") ? Sb1Tools.ParseObjectType(objectType).ToString() : objectType;
-            return RowTables.TryGetValue(name ?? "", out var target) || StockRowTables.TryGetValue(name ?? "", out target) ? target
+            return RowTables.TryGetValue(name ?? "", out var target) ? target
                 : throw new Sb1Exception(objectType, null, null, $"Tipo de objeto no admitido: {objectType}", -1);
         }
 
@@ -249,7 +239,7 @@ namespace ErpService
                 .ToDictionary(p => UserFieldStore.Checked(p.Key), p => p.Value);
             key ??= KeyOf(properties, keyColumn);
             if (key == null && keyColumn == "DocEntry")
-                key = runner.ReadScalar($"SELECT ISNULL(MAX(DocEntry), 0) + 1 FROM {UserFieldStore.Table(table)}", null, null);
+                key = NextEntry(UserFieldStore.Table(table));
             if (key != null)
                 columns[keyColumn] = key;
             if (columns.Count == 0)

@@ -45,8 +45,7 @@ namespace ErpService
             int code = activity.ActivityCode ?? throw new ArgumentException("La actividad no tiene código.");
             var columns = Columns(activity);
             if (columns.Count > 0)
-                runner.Execute($"UPDATE OCLG SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = @p{i}"))} WHERE ClgCode = @code",
-                    columns.Keys.Select((c, i) => "@p" + i).Append("@code").ToArray(), columns.Values.Append(code).ToArray(), 30);
+                UpdateColumns(Contact.TableName, columns, code, "ClgCode");
             SaveActivityParts(activity, code);
         }
 
@@ -97,7 +96,7 @@ namespace ErpService
             var added = attachments?.Where(a => (a.Line ?? 0) == 0).ToList() ?? new List<Attachment>();
             if (added.Count == 0)
                 return null;
-            atcEntry ??= (int)runner.ReadScalar("SELECT ISNULL(MAX(AbsEntry), 0) + 1 FROM ATC1", null, null);
+            atcEntry ??= NextEntry("ATC1", "AbsEntry");
             foreach (var attachment in added)
                 runner.Execute("INSERT INTO ATC1 (AbsEntry, Line, srcPath, trgtPath, FileName, FileExt, Date) VALUES (@entry, (SELECT ISNULL(MAX(Line), 0) + 1 FROM ATC1 WHERE AbsEntry = @entry), @path, @path, @name, @ext, GETDATE())",
                     new[] { "@entry", "@path", "@name", "@ext" },
@@ -142,14 +141,11 @@ namespace ErpService
             ("placeOfBirth", "BirthPlace"), ("position", "Position"), ("profession", "Profession"), ("remarks1", "Notes1"), ("remarks2", "Notes2"), ("title", "Title"),
         };
 
-        static object Field(ContactEmployee contact, string name) =>
-            typeof(ContactEmployee).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(contact);
-
         public int AddContact(ContactEmployee contact)
         {
             var names = ContactColumns.Select((c, i) => "@p" + i).ToArray();
             int code = (int)runner.ReadScalar($"INSERT INTO OCPR ({string.Join(", ", ContactColumns.Select(c => c.Column))}, Active) VALUES ({string.Join(", ", names)}, @active) RETURNING CntctCode",
-                names.Append("@active").ToArray(), ContactColumns.Select(c => Field(contact, c.Field)).Append(Active(contact)).ToArray());
+                names.Append("@active").ToArray(), ContactColumns.Select(c => Member(contact, c.Field)).Append(Active(contact)).ToArray());
             UserFieldStore.Write(runner, "OCPR", contact.UserFields, new[] { "CntctCode" }, new object[] { code });
             return code;
         }
@@ -158,11 +154,11 @@ namespace ErpService
         {
             var names = ContactColumns.Select((c, i) => "@p" + i).ToArray();
             runner.Execute($"UPDATE OCPR SET {string.Join(", ", ContactColumns.Select((c, i) => $"{c.Column} = @p{i}"))}, Active = @active WHERE CntctCode = @code",
-                names.Append("@active").Append("@code").ToArray(), ContactColumns.Select(c => Field(contact, c.Field)).Append(Active(contact)).Append(contact.InternalCode).ToArray(), 30);
+                names.Append("@active").Append("@code").ToArray(), ContactColumns.Select(c => Member(contact, c.Field)).Append(Active(contact)).Append(contact.InternalCode).ToArray(), 30);
             UserFieldStore.Write(runner, "OCPR", contact.UserFields, new[] { "CntctCode" }, new object[] { contact.InternalCode });
         }
 
-        static string Active(ContactEmployee contact) => (BoYesNoEnum?)Field(contact, "active") == BoYesNoEnum.tNO ? "N" : "Y";
+        static string Active(ContactEmployee contact) => (BoYesNoEnum?)Member(contact, "active") == BoYesNoEnum.tNO ? "N" : "Y";
 
         #endregion
 
@@ -178,19 +174,50 @@ namespace ErpService
             { nameof(BoObjectTypes.oContacts), ("OCLG", "ClgCode") },
             { nameof(BoObjectTypes.oServiceCalls), ("OSCL", "callID") },
             { nameof(BoObjectTypes.oCustomerEquipmentCards), ("OINS", "insID") },
+            { nameof(BoObjectTypes.oItems), ("OITM", "ItemCode") },
         };
 
         public BobResult UpdateRow(BobDataRow row)
         {
-            if (!RowTables.TryGetValue(row.ObjectType ?? "", out var target))
-                return new BobResult { ErrorCode = -1, ErrorDescription = $"Tipo de objeto no admitido: {row.ObjectType}", ObjectType = row.ObjectType, ObjectKey = row.ObjectKey };
-            var columns = row.Properties.Keys.Select(UserFieldStore.Checked).ToList();
-            int count = runner.Execute($"UPDATE {target.Table} SET {string.Join(", ", columns.Select((c, i) => $"{c} = @p{i}"))} WHERE {target.Key} = @key",
-                columns.Select((c, i) => "@p" + i).Append("@key").ToArray(), row.Properties.Values.Append(row.ObjectKey).ToArray(), 30);
-            return count == 0
-                ? new BobResult { ErrorCode = -2028, ErrorDescription = "No matching records found.", ObjectType = row.ObjectType, ObjectKey = row.ObjectKey }
-                : new BobResult { ErrorCode = 0, ObjectType = row.ObjectType, ObjectKey = row.ObjectKey };
+            try
+            {
+                var target = BobTable(row.ObjectType);
+                return new BobResult { ErrorCode = 0, ObjectType = row.ObjectType, ObjectKey = SaveRow(target.Table, target.Key, row.ObjectKey, row.Properties, false, row.ObjectType) };
+            }
+            catch (Exception ex)
+            {
+                return ex.GetBobResult(row.ObjectType, row.ObjectKey);
+            }
         }
+
+        #endregion
+
+        #region Fields and rows
+
+        /// <summary>
+        /// A field of the type or of its bases, public or not; null where there is none.
+        /// </summary>
+        static FieldInfo Field(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } field)
+                    return field;
+            return null;
+        }
+
+        static object Member(object bob, string name) =>
+            Field(bob.GetType(), name) is { } field ? field.GetValue(bob) : bob.GetType().GetProperty(name).GetValue(bob);
+
+        void InsertColumns(string table, Dictionary<string, object> columns) =>
+            runner.Execute($"INSERT INTO {table} ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", columns.Keys.Select((c, i) => "@p" + i))})",
+                columns.Keys.Select((c, i) => "@p" + i).ToArray(), columns.Values.ToArray(), 30);
+
+        int UpdateColumns(string table, Dictionary<string, object> columns, object key, string keyColumn = "DocEntry") =>
+            runner.Execute($"UPDATE {table} SET {string.Join(", ", columns.Keys.Select((c, i) => $"{c} = @p{i}"))} WHERE {keyColumn} = @key",
+                columns.Keys.Select((c, i) => "@p" + i).Append("@key").ToArray(), columns.Values.Append(key).ToArray(), 30);
+
+        int NextEntry(string table, string column = "DocEntry") =>
+            Convert.ToInt32(runner.ReadScalar($"SELECT ISNULL(MAX({column}), 0) + 1 FROM {table}", null, null));
 
         #endregion
     }
