@@ -1,8 +1,9 @@
 // Stand-in for the phone that hosts the app: the parts of the device that MAUI's platform layer
 // supplies and that throw on plain net10.0 (the UI thread's dispatcher, the preferences store, the
-// device and app information, the location, the phone dialer, the file launcher, the vibration and
-// the permissions, which are granted: Lib.Harmony replaces the generic permission checks that only
-// throw), and the app's own device services (MauiTools' device id and location settings).
+// device and app information, the location, the phone dialer, the file launcher and picker, the
+// vibration and the permissions, which are granted: Lib.Harmony replaces the generic permission
+// checks, the picker's file types and the reading of a picked file, which only throw), and
+// the app's own device services (MauiTools' device id and location settings).
 using System.Collections.Concurrent;
 using HarmonyLib;
 using System.Reflection;
@@ -28,6 +29,10 @@ public static class Device
     /// </summary>
     public static Location Location { get; set; } = new(19.4270, -99.1677, 2240);
     /// <summary>
+    /// The file the user picks when the app opens the file picker; none means the user cancelled.
+    /// </summary>
+    public static string PickedFile { get; set; }
+    /// <summary>
     /// Told what the phone does outside the app: a number dialled, a file opened, a vibration.
     /// </summary>
     public static Action<string> Notice { get; set; } = _ => { };
@@ -47,11 +52,33 @@ public static class Device
         SetDefault(typeof(Geolocation), "SetDefault", new PhoneGeolocation());
         SetDefault(typeof(PhoneDialer), "SetDefault", new PhoneServices());
         SetDefault(typeof(Launcher), "SetDefault", new PhoneServices());
+        SetDefault(typeof(FilePicker), "SetDefault", new PhoneServices());
         SetDefault(typeof(Vibration), "SetDefault", new PhoneServices());
         DependencyService.Register<IFontNamedSizeService, PhoneFontSizes>();
         var harmony = new Harmony("Phone");
         foreach (var method in new[] { "CheckStatusAsync", "RequestAsync" })
             harmony.Patch(typeof(Permissions.BasePlatformPermission).GetMethod(method), prefix: new HarmonyMethod(typeof(Device).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
+        // The picker's file types (Pdf, Images...) are the platform's MIME types.
+        foreach (var method in typeof(FilePickerFileType).GetMethods(BindingFlags.Static | BindingFlags.NonPublic).Where(m => m.Name.EndsWith("FileType")))
+            harmony.Patch(method, prefix: new HarmonyMethod(typeof(Device).GetMethod(nameof(FileType), BindingFlags.Static | BindingFlags.NonPublic)));
+        // A picked file is read from the phone's storage.
+        harmony.Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic), prefix: new HarmonyMethod(typeof(Device).GetMethod(nameof(OpenRead), BindingFlags.Static | BindingFlags.NonPublic)));
+    }
+
+    static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+    {
+        __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+        return false;
+    }
+
+    static bool FileType(MethodBase __originalMethod, ref FilePickerFileType __result)
+    {
+        var kind = __originalMethod.Name["Platform".Length..^"FileType".Length].ToLowerInvariant();
+        __result = new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
+        {
+            [DeviceInfo.Current.Platform] = new[] { kind is "image" or "video" ? kind + "/*" : kind == "pdf" ? "application/pdf" : "image/" + kind }
+        });
+        return false;
     }
 
     static bool Granted(ref Task<PermissionStatus> __result)
@@ -226,9 +253,10 @@ class PhoneGeolocation : IGeolocation
 }
 
 /// <summary>
-/// The dialer, the launcher and the vibration only tell what they would do.
+/// The dialer, the launcher and the vibration only tell what they would do; the file picker gives
+/// the file the user picks.
 /// </summary>
-class PhoneServices : IPhoneDialer, ILauncher, IVibration
+class PhoneServices : IPhoneDialer, ILauncher, IVibration, IFilePicker
 {
     public bool IsSupported => true;
     public void Open(string number) => Device.Notice($"Marcando {number}");
@@ -239,6 +267,8 @@ class PhoneServices : IPhoneDialer, ILauncher, IVibration
     public void Vibrate() => Device.Notice("Vibrando");
     public void Vibrate(TimeSpan duration) => Vibrate();
     public void Cancel() { }
+    public Task<FileResult> PickAsync(PickOptions options = null) => Task.FromResult(Device.PickedFile == null ? null : new FileResult(Path.GetFullPath(Device.PickedFile)));
+    public async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null) => await PickAsync(options) is FileResult file ? new[] { file } : Array.Empty<FileResult>();
 }
 
 /// <summary>

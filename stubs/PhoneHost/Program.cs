@@ -26,6 +26,7 @@ Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.My
 Device.Install(Setting("prefs", Path.Combine(AppContext.BaseDirectory, "phone-preferences.json")), Setting("device", "phone-1"), Setting("platform", "Android"));
 Device.Location = new Location(double.Parse(Setting("latitude", "19.4270")), double.Parse(Setting("longitude", "-99.1677")), double.Parse(Setting("altitude", "2240")));
 Plugin.Media.CrossMedia.PictureFile = Setting("picture", null);
+Device.PickedFile = Setting("pick", null);
 if (settings.TryGetValue("backend", out var backEnd))
     Preferences.Set(nameof(AppSettings.BackEndUrl), backEnd);
 
@@ -57,13 +58,20 @@ class Screen
     {
         var context = new MauiContext(new Services(mauiApp.Services, this));
         app = (Application)mauiApp.Services.GetRequiredService<IApplication>();
+        // The app's context, where a view that has left the screen still finds the animation clock.
+        var appHandler = new PhoneApplicationHandler();
+        appHandler.SetMauiContext(context);
+        app.Handler = appHandler;
         window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
         var handler = new PhoneWindowHandler();
         handler.SetMauiContext(context);
         window.Handler = handler;
-        // The platform subscribes the window's dialogs once its window is up.
+        // The platform subscribes the window's dialogs once its window is up, and again for each
+        // page the window is given (MainPage), once that page is on the screen.
         var alerts = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
-        alerts.GetType().GetMethod("Subscribe").Invoke(alerts, null);
+        void Subscribe() => alerts.GetType().GetMethod("Subscribe").Invoke(alerts, null);
+        Subscribe();
+        window.ChildAdded += (_, e) => { if (e.Element is Page) Subscribe(); };
         ((IWindow)window).Created();
         ((IWindow)window).Activated();
     });
@@ -378,6 +386,11 @@ class Screen
     /// app's dialogs are found in.
     /// </summary>
     class PhoneWindowHandler : WindowHandler
+    {
+        protected override object CreatePlatformElement() => new();
+    }
+
+    class PhoneApplicationHandler : ApplicationHandler
     {
         protected override object CreatePlatformElement() => new();
     }

@@ -119,6 +119,22 @@ namespace Sheriff.Tests
         }
 
         [Fact]
+        public async Task UploadingTheSignedOrderClosesTheActivity()
+        {
+            await AppFixture.SignIn("cliente@example.com");
+            int callID = await new RequestService(1) { CallType = 2, Subject = "Revisión del tablero", ProblemDescription = "El tablero se calienta." }.CreateCall();
+            await AppFixture.SignIn("tecnico");
+            int id = new CallSupport(callID).Schedule();
+            new Activity(id).SaveActivity(19.4270, -99.1677, 2240, DateTime.Today.AddHours(9));
+            End(id, callID, false);
+            var activity = new Activity(id);
+            activity.UploadPdf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 firmada")));
+            Assert.True(activity.Closed);
+            Assert.Equal(-3, activity.Status);
+            Assert.Single(activity.Attachments);
+        }
+
+        [Fact]
         public async Task NoOrderNoPdf()
         {
             await AppFixture.SignIn("tecnico");
