@@ -7,7 +7,8 @@ namespace Sheriff.ViewModels
 {
   /// <summary>
   /// Signs a service order for a contact person, or stores the logged-in employee's own signature
-  /// when no contact is set.
+  /// when no contact is set. A customer signs as their own contact person of the activity's
+  /// customer.
   /// </summary>
   public class CaptureSignature : SheriffVM, IImageSource
   {
@@ -43,11 +44,12 @@ namespace Sheriff.ViewModels
     /// <summary>
     /// With a contact, the signature goes onto the service order for ActivityCode. Without one, it
     /// is upserted into the employee table for the current company and user, and a new employee row
-    /// starts with Available = 0.
+    /// starts with Available = 0; a customer's signature is never stored as an employee's.
     /// </summary>
     public void Save(Stream signature, bool endDocument)
     {
       if (cntctPrsn != null) Bravovo.SignOrdenDeServicio(ActivityCode, signature, cntctPrsn.ID, endDocument, ShowEmployeeSignature);
+      else if (Services.DataProvider.UserData.IsCustomer) throw new System.ApplicationException("Solo puede firmar órdenes de servicio.");
       else Bravovo.SqlExecute($@"IF 0 < (SELECT COUNT (*) FROM SheriffApp.dbo.Employees WHERE CompanyID = {Services.DataProvider.UserData.CompanyID} AND UserID = {Services.DataProvider.UserData.Id}) BEGIN
      UPDATE SheriffApp.dbo.Employees SET Signature = @signature WHERE CompanyID = {Services.DataProvider.UserData.CompanyID} AND UserID = {Services.DataProvider.UserData.Id}
    END ELSE
@@ -61,6 +63,10 @@ namespace Sheriff.ViewModels
       // A null from the provider keeps the default of showing the employee signature. Codes of
       // zero or less leave the current value untouched.
       if (ActivityCode > 0) ShowEmployeeSignature = Services.DataProvider.GetShowEmployeeSignature(ActivityCode) ?? true;
+      // A customer's contact is found as RequestService finds it; the cast throws if no row matches.
+      if (ActivityCode > 0 && Services.DataProvider.UserData.IsCustomer)
+        CntctCode = (int)Bravovo.SqlReadValue("SELECT TOP 1 T1.CntctCode FROM OCLG AS T0 INNER JOIN OCPR AS T1 ON T1.CardCode = T0.CardCode WHERE T0.ClgCode = @activityCode AND T1.E_MailL = @email",
+          new[] { "@activityCode", "@email" }, new object[] { ActivityCode, Services.DataProvider.UserData.Email });
     }
 
     /// <summary>

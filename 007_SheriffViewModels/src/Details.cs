@@ -13,7 +13,8 @@ using VmTools;
 namespace Sheriff.ViewModels
 {
     /// <summary>
-    /// Shows the records related to a service call, contract or equipment, grouped under headers.
+    /// Shows the records related to a service call, contract, equipment or activity, grouped under
+    /// headers.
     /// </summary>
     public class Details : SheriffVM
     {
@@ -54,7 +55,6 @@ namespace Sheriff.ViewModels
             {
                 if (value == objectKey) return;
                 objectKey = value;
-                // An activity gets a title here, but SetData has no case for it and throws.
                 switch ((BoObjectTypes)ObjType)
                 {
                     case BoObjectTypes.oServiceCalls:
@@ -85,6 +85,11 @@ namespace Sheriff.ViewModels
                     Data = new List<Grouping<string, object>>(new[] {
                         new Grouping<string,object>("Artículos", DataProvider.GetContractItems(objectKey), false),
                         new Grouping<string,object>("Llamadas de servicio", new Models.Calls(Bravovo){ Filter = $"ContractID = {objectKey}"}, false)
+                    });
+                    break;
+                case BoObjectTypes.oContacts:
+                    Data = new List<Grouping<string, object>>(new[] {
+                        new Grouping<string,object>("Anexos", new Activity(objectKey).Attachments, false)
                     });
                     break;
                 case BoObjectTypes.oCustomerEquipmentCards:

@@ -47,6 +47,9 @@ namespace Sheriff.ViewModels
                 }
                 else
                 { 
+                    // The end's setters read the duration, so it starts at zero before the stored
+                    // end is set.
+                    ProposedDuration = 0;
                     ProposedEndDate = (DateTime)call["ScheduledEnd"];
                     ProposedEndTime = ((DateTime)call["ScheduledEnd"]).TimeOfDay;
                 }

@@ -17,6 +17,10 @@ namespace Sheriff.ViewModels
         [NonQueryParameter] public int? IDFrom { get => idFrom; set => SetProperty(ref idFrom, value, nameof(IDFrom), ParamsChanged); }
         [NonQueryParameter] public int? IDTo { get => idTo; set => SetProperty(ref idTo, value, nameof(IDTo), ParamsChanged); }
         [QueryParameter] public object[] ID => GetRangePropertyValue();
+        /// <summary>
+        /// The customer, which every list groups by: a grouping choice only, it never filters.
+        /// </summary>
+        [QueryParameter(true, "Cliente")] public string CardName => null;
 
         public override bool HasValues => IDFrom.HasValue || IDTo.HasValue;
 

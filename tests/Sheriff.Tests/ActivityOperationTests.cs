@@ -118,8 +118,11 @@ namespace Sheriff.Tests
             Assert.Equal(-1, new Call(callID).Status);
         }
 
-        [Fact]
-        public async Task UploadingTheSignedOrderClosesTheActivity()
+        /// <summary>
+        /// An activity of a call of its own, started and ended by the technician: its order waits
+        /// for the signatures.
+        /// </summary>
+        static async Task<int> EndedActivity()
         {
             await AppFixture.SignIn("cliente@example.com");
             int callID = await new RequestService(1) { CallType = 2, Subject = "Revisión del tablero", ProblemDescription = "El tablero se calienta." }.CreateCall();
@@ -127,7 +130,26 @@ namespace Sheriff.Tests
             int id = new CallSupport(callID).Schedule();
             new Activity(id).SaveActivity(19.4270, -99.1677, 2240, DateTime.Today.AddHours(9));
             End(id, callID, false);
-            var activity = new Activity(id);
+            return id;
+        }
+
+        [Fact]
+        public async Task ACustomerSignsTheOrderAsTheirContact()
+        {
+            int id = await EndedActivity();
+            Assert.Contains(id, await OrdersToSign());
+            string signatures = "SELECT COUNT(*) FROM SheriffApp.dbo.Employees WHERE Signature IS NOT NULL";
+            var employeeSignatures = DataAccess.SqlDataSourceTools.ReadScalar(SheriffVM.Sb1Factory(), signatures);
+            new CaptureSignature { ActivityCode = id }.Save(new MemoryStream(Png), true);
+            Assert.DoesNotContain(id, await OrdersToSign());
+            Assert.Equal(1, DataAccess.SqlDataSourceTools.ReadScalar(SheriffVM.Sb1Factory(), $"SELECT CntctCode FROM SheriffApp.dbo.OrdenDeServicio WHERE ClgCode = {id}"));
+            Assert.Equal(employeeSignatures, DataAccess.SqlDataSourceTools.ReadScalar(SheriffVM.Sb1Factory(), signatures));
+        }
+
+        [Fact]
+        public async Task UploadingTheSignedOrderClosesTheActivity()
+        {
+            var activity = new Activity(await EndedActivity());
             activity.UploadPdf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 firmada")));
             Assert.True(activity.Closed);
             Assert.Equal(-3, activity.Status);

@@ -52,6 +52,20 @@ namespace Sheriff.Tests
         }
 
         [Fact]
+        public async Task TechnicianReschedulesTheirActivity()
+        {
+            await AppFixture.SignIn("tecnico");
+            var start = DateTime.Today.AddDays(70).AddHours(9);
+            int code = await Book(new ScheduleService { CallID = 1 }, start, 2);
+            var schedule = new ScheduleService { ID = code };
+            Assert.Equal((start.Date, start.AddHours(2).TimeOfDay), (schedule.ProposedEndDate, schedule.ProposedEndTime));
+
+            Assert.Equal(0, await Book(schedule, start.AddDays(1), 1));
+            var activity = new Activity(code);
+            Assert.Equal((start.AddDays(1), start.AddDays(1).AddHours(1)), (activity.ScheduledStart, activity.ScheduledEnd));
+        }
+
+        [Fact]
         public async Task CustomerBooksAVisitForACall()
         {
             await AppFixture.SignIn("cliente@example.com");

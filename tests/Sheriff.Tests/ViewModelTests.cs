@@ -70,7 +70,7 @@ namespace Sheriff.Tests
 
         /// <summary>
         /// A list shows one page of the filtered rows and counts them all; the search's ID range
-        /// filters it.
+        /// filters it, and its grouping is the list's, by customer.
         /// </summary>
         static void ListPagesAndFilters<T>(ObjectSourceController<T> list, IDSearch search, int total, int id) where T : class
         {
@@ -80,6 +80,7 @@ namespace Sheriff.Tests
             Assert.Equal($"1 de {total} elementos.", list.StatusText);
 
             search.Search = list;
+            Assert.Equal("Cliente", search.GroupingProperty?.Description);
             search.IDFrom = id;
             search.IDTo = id;
             Assert.True(search.NeedsRefreshing);
@@ -135,6 +136,17 @@ namespace Sheriff.Tests
             Assert.Contains("Multímetro digital", DataProvider.GetMeasuringEquipments().Select(m => m.Description));
             Assert.Equal(3, DataProvider.ActivityNotesList.Count);
             Assert.Equal(3, DataProvider.DepartamentosList.Count);
+        }
+
+        [Fact]
+        public async Task AnActivitysDetailsListItsAttachments()
+        {
+            await AppFixture.SignIn("tecnico");
+            var details = new Details { ObjType = (int)Models.SourceType.Activity, ObjectKey = 4 };
+            details.Refresh();
+            var attachments = Assert.Single(details.Data);
+            Assert.Equal("Anexos", attachments.Key);
+            Assert.Equal("Bitacora de la UPS.txt", Assert.IsType<Models.AttachmentSummary>(Assert.Single(attachments)).FileName);
         }
 
         [Fact]

@@ -95,7 +95,8 @@ INSERT INTO OINS (insID, customer, custmrName, contactCod, cntctPhone, itemCode,
      'Av. Reforma 100', 'Col. Juárez', '06600', 'Ciudad de México', 'CMX', 'MX', 'Azotea, edificio A (chiller)', '1', NULL, NULL, NULL, 'Componente');
 
 INSERT INTO ATC1 (AbsEntry, Line, srcPath, trgtPath, FileName, FileExt, Date) VALUES
-    (1, 1, 'C:\SAP\Attachments', 'C:\SAP\Attachments', 'Manual del chiller', 'txt', current_date - 30);
+    (1, 1, 'C:\SAP\Attachments', 'C:\SAP\Attachments', 'Manual del chiller', 'txt', current_date - 30),
+    (2, 1, 'C:\SAP\Attachments', 'C:\SAP\Attachments', 'Bitacora de la UPS', 'txt', current_date - 1);
 UPDATE OINS SET AtcEntry = 1 WHERE insID = 1;
 
 INSERT INTO OCTR (ContractID, CstmrCode, CstmrName, CntctCode, Owner, CntrcType, SrvcType, Status, BPType, Descriptio, duration, StartDate, EndDate, TermDate,
@@ -165,6 +166,7 @@ INSERT INTO OCLG (ClgCode, CardCode, CntctCode, Tel, Action, CntctDate, CntctTim
      current_date + 1, 1600, current_date + 1, 1700, 1, 'H', 'Seguimiento de la UPS', NULL),
     (5, 'C20000', 1, '55 5555 0011', 'M', current_date - 2, 940, NULL, '1', 'N', 'N', -2, '191', 1, NULL,
      current_date + 5, 900, current_date + 5, 1100, 2, 'H', 'Mantenimiento preventivo por agendar', NULL);
+UPDATE OCLG SET AtcEntry = 2 WHERE ClgCode = 4;
 
 INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder, U_FechaRealizado, U_HoraRealizado, U_FechaFRealizado, U_HoraFRealizado, U_OrdenDeServicio) VALUES
     (1, 0, 1, 0, current_date, 805, current_date, 855, 'OSD-0001'),
