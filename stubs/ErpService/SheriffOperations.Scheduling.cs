@@ -122,9 +122,7 @@ namespace ErpService
 
         /// <summary>
         /// Inserts a meeting activity with the columns given (AttendEmpl among them) and, when it
-        /// belongs to a call, the call's next SCL5 line for it; returns its code. The code is read
-        /// as the employee's newest activity on the same connection, since the translator has no
-        /// RETURNING.
+        /// belongs to a call, the call's next SCL5 line for it; returns its code.
         /// </summary>
         int AddActivity(Dictionary<string, object> columns)
         {
@@ -132,8 +130,7 @@ namespace ErpService
             columns["CntctDate"] = DateTime.Today;
             columns["CntctTime"] = Time(DateTime.Now);
             var names = columns.Keys.Select((c, i) => "@p" + i).ToArray();
-            int code = (int)runner.ReadScalar($"INSERT INTO OCLG ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", names)}); SELECT MAX(ClgCode) FROM OCLG WHERE AttendEmpl = @employee",
-                names.Append("@employee").ToArray(), columns.Values.Append(columns["AttendEmpl"]).ToArray());
+            int code = (int)runner.ReadScalar($"INSERT INTO OCLG ({string.Join(", ", columns.Keys)}) VALUES ({string.Join(", ", names)}) RETURNING ClgCode", names, columns.Values.ToArray());
             if ((string)columns["parentType"] == "191")
                 runner.Execute("INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder) SELECT @callID, ISNULL(MAX(Line), -1) + 1, @code, ISNULL(MAX(VisOrder), -1) + 1 FROM SCL5 WHERE SrvcCallId = @callID",
                     new[] { "@callID", "@code" }, new object[] { columns["parentId"], code }, 30);

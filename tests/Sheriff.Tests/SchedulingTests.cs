@@ -102,8 +102,11 @@ namespace Sheriff.Tests
         public async Task CallSupportBooksTheNextFreeHour()
         {
             await AppFixture.SignIn("cliente@example.com");
+            // Linked to the call, the visit counts among its open activities, which block closing it.
+            int open = new Call(2).CountActivities(true);
             int code = new CallSupport(2).Schedule();
             Assert.True(code > 0);
+            Assert.Equal(open + 1, new Call(2).CountActivities(true));
 
             var activity = new Activity(code);
             Assert.Equal(2, activity.CallID);
