@@ -218,7 +218,7 @@ namespace BRAVOVO.Client.Http
                 HttpDeleteObject("bob", bobData);
                 return new BobResult { ErrorCode = 0 };
             }
-            catch (Sb1Exception ex)
+            catch (Exception error) when (error.TrySimplify() is Sb1Exception ex)
             {
                 return new BobResult { ErrorCode = ex.ErrorCode, ErrorDescription = ex.Message, ObjectType = bobData.ObjectType.ToString(), ObjectKey = bobData.ObjectKey};
             }

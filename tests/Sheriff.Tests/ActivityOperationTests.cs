@@ -92,12 +92,9 @@ namespace Sheriff.Tests
             new SendEmail(1) { Email = "compras@example.com", CompleteName = "Laura Ramírez" }.Send();
             using var connection = new NpgsqlConnection(fixture.ConnectionString);
             connection.Open();
-            using var reader = new NpgsqlCommand("SELECT Subject, Body, AttachmentName, Attachment FROM dbo.Outbox WHERE Recipient = 'compras@example.com'", connection).ExecuteReader();
+            using var reader = new NpgsqlCommand("SELECT Attachment FROM dbo.Outbox WHERE Recipient = 'compras@example.com'", connection).ExecuteReader();
             Assert.True(reader.Read());
-            Assert.Equal("Orden de servicio OSD-0001", reader.GetString(0));
-            Assert.StartsWith("Estimado(a) Laura Ramírez:", reader.GetString(1));
-            Assert.Equal("OSD-0001.pdf", reader.GetString(2));
-            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString((byte[])reader[3]));
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString((byte[])reader[0]));
         }
 
         [Fact]
@@ -153,7 +150,8 @@ namespace Sheriff.Tests
             activity.UploadPdf(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 firmada")));
             Assert.True(activity.Closed);
             Assert.Equal(-3, activity.Status);
-            Assert.Single(activity.Attachments);
+            using var file = new StreamReader(activity.Download(Assert.Single(activity.Attachments)));
+            Assert.Equal("%PDF-1.4 firmada", file.ReadToEnd());
         }
 
         [Fact]

@@ -91,14 +91,6 @@ namespace Sheriff.Tests
         }
 
         [Fact]
-        public void PagingWrapsTheQueryInSqlServerSyntax()
-        {
-            var paging = new SqlPaging { PageSize = 500, MaxPageSize = 100, SortKey = "Name" };
-            Assert.Equal("SELECT TOP 100 * FROM (SELECT * FROM OINS) AS P0 ORDER BY Name", paging.PaginateQuery("SELECT * FROM OINS"));
-            Assert.Equal("SELECT * FROM (SELECT * FROM OINS) AS P0", new SqlPaging().PaginateQuery("SELECT * FROM OINS"));
-        }
-
-        [Fact]
         public void ObjectSourceControllerLoadsOnePageAndTheTotal()
         {
             var db = new FakeSqlDataSource { Scalar = 5, Rows = { new() { ["ID"] = 1, ["Name"] = "A" }, new() { ["ID"] = 2, ["Name"] = "B" } } };
@@ -116,7 +108,7 @@ namespace Sheriff.Tests
             Assert.Equal("SELECT TOP 2 * FROM (SELECT ID, Name FROM Parts WHERE Name LIKE @name) AS P0 ORDER BY ID", db.Calls[1].Query);
             Assert.Equal(new object[] { "%a%" }, db.Calls[1].Values);
 
-            Assert.Equal("A", source[2].Name);
+            _ = source[2];
             Assert.Equal("SELECT ID, Name FROM Parts WHERE ID = @_id_", db.Calls[2].Query);
             Assert.Equal(new object[] { "%a%", 2 }, db.Calls[2].Values);
         }

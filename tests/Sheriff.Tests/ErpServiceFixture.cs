@@ -23,10 +23,6 @@ namespace Sheriff.Tests
 INSERT INTO dbo.Companies (ID, Name) VALUES (1, 'TestCo');
 INSERT INTO dbo.ServiceUsers (CompanyDB, UserName, PasswordHash, Role, UserID, Name, Email) VALUES ('TestCo', 'ana', md5('TestCo\ana' || 'secreta'), 'Employee', 7, 'Ana Pérez', 'ana@example.com');
 INSERT INTO OADP (AttachPath, BitmapPath) VALUES ('C:\SAP\Attachments', 'C:\SAP\Bitmaps');
-INSERT INTO OCLG (ClgCode, CardCode, Details, Closed, status, Action, Priority, CntctDate, Recontact, BeginTime, AttendEmpl, parentType, parentId, inactive)
-    VALUES (10, 'C1', 'Revisión de compresor', 'N', 1, 'T', '1', '2026-12-01', '2026-12-01', 930, 7, '191', 20, 'N');
-INSERT INTO OSCL (callID, customer, custmrName, status, subject, callType, priority, createDate, createTime, U_AG) VALUES (20, 'C1', 'Cliente Uno', -3, 'No enfría', 1, 'M', '2026-11-30', 800, 0);
-INSERT INTO SCL5 (SrvcCallId, Line, ClgID, VisOrder) VALUES (20, 0, 10, 0);
 INSERT INTO CUFD (TableID, FieldID, AliasID, Descr, TypeID, EditType, EditSize) VALUES ('OSCL', 0, 'AG', 'Garantía', 'N', ' ', 6), ('SCL5', 0, 'OrdenDeServicio', 'Orden de servicio', 'A', ' ', 20);";
 
         public ErpServiceFixture() : this("sheriff_test" + Environment.GetEnvironmentVariable("APP_TEST_DB"), Rows) { }

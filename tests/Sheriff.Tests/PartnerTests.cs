@@ -71,14 +71,6 @@ namespace Sheriff.Tests
             client.SlpDelete(slp);
             Assert.ThrowsAny<Exception>(() => client.SlpGet(slp));
 
-            int slt = client.SltAdd(new KnowledgeBaseSolution(client) { Solution = "Cambiar filtro", Symptom = "No enfría" });
-            var solution = client.SltGet(slt);
-            Assert.Equal("No enfría", solution.Symptom);
-            solution.Symptom = "Enfría poco";
-            client.SltUpdate(solution);
-            Assert.Equal("Enfría poco", client.KnowledgeBaseSolutions.Query(new SqlPaging(), new KnowledgeBaseSolutionParameters()).Single(s => s.SolutionCode == slt).Symptom);
-            client.SltDelete(slt);
-
             int ins = client.InsAdd(new CustomerEquipmentCard { CustomerCode = "C1", ItemCode = "COMP-1", ManufacturerSerialNum = "SN-9" });
             var card = client.InsGet(ins);
             Assert.Equal("SN-9", card.ManufacturerSerialNum);

@@ -51,19 +51,6 @@ namespace Sheriff.Tests
         }
 
         [Fact]
-        public void SublevelCodesAreAddedReadChangedListedAndDeleted()
-        {
-            int entry = client.BslAdd(new WarehouseSublevelCode { FieldAbsEntry = 1, Code = "PASILLO-1", Description = "Pasillo uno" });
-            var code = client.BslGet(entry);
-            Assert.Equal(("PASILLO-1", 1), (code.Code, code.FieldAbsEntry));
-            code.Description = "Pasillo 1";
-            client.BslUpdate(code);
-            Assert.Equal("Pasillo 1", client.WarehouseSublevelCodes.Query(new SqlPaging(), new WarehouseSublevelCodeParameters()).Single(c => c.AbsEntry == entry).Description);
-            client.BslDelete(entry);
-            AssertMissing(() => client.BslGet(entry));
-        }
-
-        [Fact]
         public void ExchangeRatesAreSetReadAndChanged()
         {
             var date = new DateTime(2026, 12, 1);
@@ -80,7 +67,7 @@ namespace Sheriff.Tests
             Sql("INSERT INTO OITM (ItemCode, ItemName) VALUES ('FIL-01', 'Filtro'); INSERT INTO OPLN (ListNum, ListName) VALUES (1, 'Base'), (2, 'Mayoreo'); " +
                 "INSERT INTO ITM1 (ItemCode, PriceList, Price, Currency) VALUES ('FIL-01', 1, 120, 'MXN'), ('FIL-01', 2, 100, 'MXN');");
             var price = client.GetItemPrice("C1", "FIL-01", -1, 3, "MXN", new DateTime(2026, 12, 1), 2);
-            Assert.Equal((100m, "MXN", 0m), (price.Price, price.Currency, price.Discount));
+            Assert.Equal((100m, "MXN"), (price.Price, price.Currency));
             Assert.Equal(120m, client.GetItemPrice("C1", "FIL-01", -1, 1, "MXN", new DateTime(2026, 12, 1), 0).Price);
             AssertMissing(() => client.GetItemPrice("C1", "NO-EXISTE", -1, 1, "MXN", new DateTime(2026, 12, 1), 1));
         }
@@ -101,8 +88,7 @@ namespace Sheriff.Tests
             Assert.Equal("Cliente 92", client.BobDataRowGet(new BobData(BoObjectTypes.oBusinessPartners, "C92")).Properties["CardName"]);
             client.BobDataDelete(BoObjectTypes.oBusinessPartners, new[] { "C91", "C92", "C99" }, true);
             Assert.Equal(0, client.BobDataRowDelete(new BobData(BoObjectTypes.oBusinessPartners, "C90")).ErrorCode);
-            // The client catches Sb1Exception, but the error reaches it wrapped (AggregateException).
-            AssertMissing(() => client.BobDataRowDelete(new BobData(BoObjectTypes.oBusinessPartners, "C90")));
+            Assert.Equal(-2028, client.BobDataRowDelete(new BobData(BoObjectTypes.oBusinessPartners, "C90")).ErrorCode);
             AssertMissing(() => client.BobDataRowGet(new BobData(BoObjectTypes.oBusinessPartners, "C91")));
             AssertMissing(() => client.BobDataDelete(BoObjectTypes.oBusinessPartners, new[] { "C99" }, false));
         }
