@@ -32,13 +32,6 @@ public partial class ScheduleServicePage : ContentPage
 	{
 		try
 		{
-			// A positive activity code replaces this page with that activity. Otherwise it only
-			// goes back.
-			if (e.ActivityCode > 0)
-				await Shell.Current.GoToAsync($"../{nameof(ActivityPage)}?id={e.ActivityCode}");
-			else
-				await Shell.Current.GoToAsync("..");
-
 			// Only customers are told the time is tentative and given a contact.
 			if (Services.DataProvider.UserData.IsCustomer)
 			{
@@ -47,6 +40,13 @@ public partial class ScheduleServicePage : ContentPage
 				var contact = Services.DataProvider.GetActivityContact(e.ActivityCode > 0 ? e.ActivityCode : ViewModel.ID);
 				await DisplayAlert(Title, "La actividad quedó coordinada.\nLa fecha y hora son tentativas y van a ser revisadas, si necesita cambiarlas favor comunicarse con " + contact.Name + " al número " + contact.Number, "Aceptar");
 			}
+
+			// A positive activity code replaces this page with that activity. Otherwise it only
+			// goes back.
+			if (e.ActivityCode > 0)
+				await Shell.Current.GoToAsync($"../{nameof(ActivityPage)}?id={e.ActivityCode}");
+			else
+				await Shell.Current.GoToAsync("..");
 		}
 		catch (Exception ex)
       {
