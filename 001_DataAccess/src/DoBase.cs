@@ -35,7 +35,7 @@ namespace DataAccess
                 .Convert(property => GetPropertyName(property)).ToList());
         /// <summary>
         /// Maps a property to its select expression. With a formula "ISNULL({0},0)" and field F on
-        /// property P, the result is "ISNULL(F,0) AS F".
+        /// property P, the result is "ISNULL(F,0) AS P".
         /// </summary>
         private static string GetPropertyName(PropertyInfo property)
         {
@@ -45,7 +45,7 @@ namespace DataAccess
                 string name = attr.FieldName;
                 string formula = attr.Formula;
                 if (formula != null)
-                    return (formula.Contains("{0}") ? string.Format(formula, name ?? property.Name) : formula) + " AS " + (name ?? property.Name);
+                    return (formula.Contains("{0}") ? string.Format(formula, name ?? property.Name) : formula) + " AS " + property.Name;
                 else return name != null ? name + " AS " + property.Name : property.Name;
             }
             else return property.Name;
