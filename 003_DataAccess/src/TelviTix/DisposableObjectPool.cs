@@ -17,6 +17,7 @@ namespace TelviTix
         private readonly int _maxSize;
         private readonly SemaphoreSlim _semaphore;
         private bool _isDisposing = false; // Novo flag para verificar se o pool está em processo de limpeza.
+        private readonly CancellationTokenSource _disposeCts = new CancellationTokenSource();
 
         /// <summary>
         /// Initializes a new <see cref="DisposableObjectPool{T}"/>.
@@ -49,17 +50,24 @@ namespace TelviTix
                 throw new System.InvalidOperationException("El pool está en proceso de limpieza y no puede proporcionar objetos.");
             }
 
-            // A queued item is handed out without touching the semaphore, because its creation
-            // slot was already taken when it was first generated.
+            // Every Get takes a slot first; the count covers both queued items and objects not yet
+            // created, so a queued item is only handed out once its slot is held.
+            // This blocks until some item is returned whenever maxSize objects are already
+            // out.
+            try
+            {
+                _semaphore.Wait(_disposeCts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                throw new System.InvalidOperationException("El pool está en proceso de limpieza y no puede proporcionar objetos.");
+            }
             if (_objects.TryDequeue(out var item))
             {
                 return item;
             }
             else
             {
-                // This blocks until some item is returned whenever maxSize objects are already
-                // out.
-                _semaphore.Wait();
                 // Checked again after the wait, because the pool may have been drained while this
                 // thread was blocked.
                 if (_isDisposing)
@@ -73,6 +81,7 @@ namespace TelviTix
                 }
                 catch (Exception ex)
                 {
+                    _semaphore.Release();
                     throw new Exception("Error al generar el objeto.", ex);
                 }
             }
@@ -115,6 +124,7 @@ namespace TelviTix
             // The flag is set before draining, so a Return that runs at the same time disposes its
             // item instead of queuing it into a pool that is being emptied.
             _isDisposing = true; // Marca o pool como em processo de limpeza.
+            _disposeCts.Cancel();
             while (_objects.TryDequeue(out T item))
             {
                 DisposeItem(item);
