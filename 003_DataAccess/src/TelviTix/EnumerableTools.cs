@@ -34,7 +34,7 @@ namespace TelviTix
 
         public static IEnumerable InvokeToList(IEnumerable source)
         {
-            var itemType = source.GetType().GetGenericArguments()[0];
+            var itemType = source.GetType().GetInterfaces().First(i => i.IsConstructedGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0];
             var toList = ToListCache.GetOrAdd(itemType, t =>
             {
                 var method = typeof(Enumerable).GetMethod("ToList").MakeGenericMethod(t);
@@ -47,7 +47,7 @@ namespace TelviTix
 
         public static int InvokeCount(IEnumerable source)
         {
-            var itemType = source.GetType().GetGenericArguments()[0];
+            var itemType = source.GetType().GetInterfaces().First(i => i.IsConstructedGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0];
             var count = CountCache.GetOrAdd(itemType, t =>
             {
                 var method = typeof(Enumerable).GetMethods().First(m => m.Name == "Count" && m.GetParameters().Length == 1).MakeGenericMethod(t);
@@ -60,7 +60,7 @@ namespace TelviTix
 
         public static IEnumerable InvokeToArray(IEnumerable source)
         {
-            var itemType = source.GetType().GetGenericArguments()[0];
+            var itemType = source.GetType().GetInterfaces().First(i => i.IsConstructedGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0];
             var toArray = ToArrayCache.GetOrAdd(itemType, t =>
             {
                 var method = typeof(Enumerable).GetMethod("ToArray").MakeGenericMethod(t);
