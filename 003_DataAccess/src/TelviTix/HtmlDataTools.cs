@@ -51,7 +51,7 @@ namespace TelviTix
 
                 textBuilder.AppendFormat(format, "right", "#");
                 foreach (var item in dataList.First())
-                    textBuilder.AppendFormat(format, Tools.IsNumeric(item.Value.GetType()) ? "right" : "left", StringTools.ToHtml(item.Key));
+                    textBuilder.AppendFormat(format, item.Value != null && Tools.IsNumeric(item.Value.GetType()) ? "right" : "left", StringTools.ToHtml(item.Key));
 
                 textBuilder.Append("</tr></thead><tbody>");
 
