@@ -173,6 +173,8 @@ namespace BRAVOVO.Client
 		protected internal ApprovalRequest(INonTransactableSb1Client bravovo, Dictionary<string, object> properties)
 		{
 			this.bravovo = bravovo;
+			if (properties.TryGetValue("WddCode", out object wddCode))
+				code = ConvertValue<int?>(wddCode) ?? 0;
 
 			Load(properties);
 		}
