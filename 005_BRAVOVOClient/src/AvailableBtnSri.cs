@@ -37,7 +37,7 @@ namespace BRAVOVO.Client
 
 		/// <summary>
 		/// Lists OIBT batch rows whose quantity is not zero. Price is the sum of Balance /
-		/// (Quantity - QuantOut) over every OBTN row with the same batch number, skipping rows with
+		/// (Quantity - QuantOut) over every OBTN row with the same item and batch number, skipping rows with
 		/// nothing left. For example, rows 50/5 and 30/3 give 10 + 10 = 20. With no such row the
 		/// SQL yields NULL. The warranty columns are always NULL for batches. Filters and order
 		/// work as in SNByWH.
@@ -46,7 +46,7 @@ namespace BRAVOVO.Client
 		{
 			return GetObjectList<AvailableBtnSri>(bravovo.SqlReadTable(
 				@"SELECT T0.ItemCode, T0.SuppSerial, T0.IntrSerial, T0.SysNumber, T0.BatchNum, T0.InDate, T0.ExpDate, T0.WhsCode, T0.Quantity,
-					(SELECT SUM(CASE WHEN X0.Quantity - X0.QuantOut = 0 THEN 0 ELSE X0.Balance / (X0.Quantity - X0.QuantOut) END) FROM OBTN AS X0 WHERE X0.DistNumber = T0.BatchNum AND X0.Quantity - X0.QuantOut != 0) AS Price,
+					(SELECT SUM(CASE WHEN X0.Quantity - X0.QuantOut = 0 THEN 0 ELSE X0.Balance / (X0.Quantity - X0.QuantOut) END) FROM OBTN AS X0 WHERE X0.ItemCode = T0.ItemCode AND X0.DistNumber = T0.BatchNum AND X0.Quantity - X0.QuantOut != 0) AS Price,
 					T0.Located, T0.PrdDate, T0.Notes, CAST(NULL AS datetime) AS GrntExp, CAST(NULL AS datetime) AS GrntStart
 					FROM OIBT T0
 					WHERE T0.Quantity != 0 AND (T0.ItemCode = @itemCode OR @itemCode IS NULL) AND (T0.WhsCode = @whsCode OR @whsCode IS NULL)
