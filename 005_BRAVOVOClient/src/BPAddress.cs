@@ -205,7 +205,19 @@ namespace BRAVOVO.Client
 			this.bpCode = bpCode;
 			this.rowNum = rowNum;
 
-			if (!Load(false, true, bravovo))
+			BusinessPartner owner = crd;
+			crd = null;
+			bool read;
+			try
+			{
+				read = Load(false, true, bravovo);
+			}
+			finally
+			{
+				crd = owner;
+			}
+
+			if (!read)
 				throw new InvalidOperationException();
 
 			this.bpCode = null;
@@ -226,7 +238,19 @@ namespace BRAVOVO.Client
 			bpCode = crd.CardCode;
 			this.rowNum = rowNum;
 
-			if (!Load(false, true, crd.BRAVOVO))
+			BusinessPartner owner = this.crd;
+			this.crd = null;
+			bool read;
+			try
+			{
+				read = Load(false, true, crd.BRAVOVO);
+			}
+			finally
+			{
+				this.crd = owner;
+			}
+
+			if (!read)
 				throw new InvalidOperationException();
 
 			bpCode = null;
