@@ -47,6 +47,15 @@ namespace BRAVOVO.Client
 		}
 
 		/// <summary>
+		/// Records stored items as deleted before the collection is cleared.
+		/// </summary>
+		protected override void ClearItems()
+		{
+			foreach (BPAddress item in this) if (item.RowNum > -1) deleted.Add(item.RowNum);
+			base.ClearItems();
+		}
+
+		/// <summary>
 		/// Add new item to the collection.
 		/// </summary>
 		/// <returns></returns>
