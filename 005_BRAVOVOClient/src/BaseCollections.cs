@@ -44,11 +44,17 @@ namespace BRAVOVO.Client
 		{
 			// Added, moved or replaced lines are bound to the current entry. Removed lines with a
 			// Line_ID of zero or more are recorded in deleted, so lines never stored (Line_ID -1)
-			// leave no trace. A Reset from Clear carries no OldItems and records nothing.
+			// leave no trace. A Reset from Clear carries no OldItems; ClearItems records those lines.
 			if(new[]{System.Collections.Specialized.NotifyCollectionChangedAction.Add, System.Collections.Specialized.NotifyCollectionChangedAction.Move, System.Collections.Specialized.NotifyCollectionChangedAction.Replace}.Contains(e.Action))
 				foreach (JournalEntryLine j in e.NewItems) j.Jdt = jdt;
 			else if(e.OldItems!=null && new[]{System.Collections.Specialized.NotifyCollectionChangedAction.Remove, System.Collections.Specialized.NotifyCollectionChangedAction.Reset}.Contains(e.Action))
 				foreach (JournalEntryLine j in e.OldItems) if (j.Line_ID>-1) deleted.Add(j.Line_ID);
+		}
+
+		protected override void ClearItems()
+		{
+			foreach (JournalEntryLine j in this) if (j.Line_ID>-1) deleted.Add(j.Line_ID);
+			base.ClearItems();
 		}
 
 		/// <summary>
