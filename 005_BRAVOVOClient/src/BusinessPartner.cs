@@ -773,8 +773,8 @@ namespace BRAVOVO.Client
     /// <summary>
     /// CrdUpdate runs while the bravovo field is null. During the call the lazy getters cannot reach
     /// the client: Addresses and ContactEmployees yield only collections that already exist, and
-    /// UserFields falls back to an empty collection if none was built. The client is put back only
-    /// after CrdUpdate returns normally.
+    /// UserFields falls back to an empty collection if none was built. The client is put back after
+    /// CrdUpdate returns, whether it completes or throws.
     /// </summary>
     public void Update()
     {
@@ -782,8 +782,14 @@ namespace BRAVOVO.Client
       var value = bravovo;
 
       bravovo = null;
-      value.CrdUpdate(this);
-      bravovo = value;
+      try
+      {
+        value.CrdUpdate(this);
+      }
+      finally
+      {
+        bravovo = value;
+      }
     }
 
     /// <summary>
