@@ -920,7 +920,7 @@ namespace BRAVOVO.Client
                 bravovo = value;
                 // An empty or missing user-field collection is replaced by the definitions from
                 // the new layer. A populated one is kept, along with any values it holds.
-                if ((userFields?.Count ?? 0) == 0)
+                if (bravovo != null && (userFields?.Count ?? 0) == 0)
                     UserFields = new(bravovo.UFDataGetDef("OSCL"));
             }
         }
@@ -1132,29 +1132,29 @@ namespace BRAVOVO.Client
                 UserFields = new UserFields(userFields);
 
             // Copying re-reads each line set of the source call by serviceCallID and adds a copy
-            // of every line. The line fields are used directly here, not through their lazy
-            // properties.
+            // of every line. A missing line collection is made empty here, as the lazy properties
+            // would read the source call's stored lines into it.
             if (copy)
             {
                 // Each row's first value is unboxed straight to short, so the Line column must
                 // come back as a boxed short or the cast throws.
                 foreach (short line in bravovo.SapReadTable("SELECT Line FROM SCL5 WHERE SrvcCallId = @srvcCallId ORDER BY VisOrder", 
                     new string[] { "@srvcCallId" }, new object[] { serviceCallID }).Convert(item => (short)item.Values.First()))
-                    activities.Add(new ServiceCallActivity().Copy(this, line));
+                    (activities ??= new ServiceCallActivities { Scl = this }).Add(new ServiceCallActivity().Copy(this, line));
 
                 foreach (short line in bravovo.SapReadTable("SELECT Line FROM SCL4 WHERE SrcvCallID = @srcvCallID ORDER BY VisOrder", 
                     new string[] { "@srcvCallID" }, new object[] { serviceCallID }).Convert(item => (short)item.Values.First()))
-                    expenses.Add(new ServiceCallInventoryExpense().Copy(this, line));
+                    (expenses ??= new ServiceCallInventoryExpenses { Scl = this }).Add(new ServiceCallInventoryExpense().Copy(this, line));
 
                 // This query has no ORDER BY, so schedulings are copied in whatever order the
                 // table returns them.
                 foreach (short line in bravovo.SapReadTable("SELECT Line FROM SCL6 WHERE SrcvCallID = @srcvCallID", 
                     new string[] { "@srcvCallID" }, new object[] { serviceCallID }).Convert(item => (short)item.Values.First()))
-                    schedulings.Add(new ServiceCallScheduling().Copy(this, line));
+                    (schedulings ??= new ServiceCallSchedulings { Scl = this }).Add(new ServiceCallScheduling().Copy(this, line));
 
                 foreach (short line in bravovo.SapReadTable("SELECT line FROM SCL1 WHERE srvcCallID = @srvcCallID ORDER BY VisOredr",
                     new string[] { "@srvcCallID" }, new object[] { serviceCallID }).Convert(item => (short)item.Values.First()))
-                    solutions.Add(new ServiceCallSolution().Copy(this, line));
+                    (solutions ??= new ServiceCallSolutions { Scl = this }).Add(new ServiceCallSolution().Copy(this, line));
             }
 
             // A copy is left marked as not loaded, so a later Load(false, ...) will still read the
@@ -1239,13 +1239,19 @@ namespace BRAVOVO.Client
         {
             if (serviceCallID > 0)
             {
-                // The layer is detached while SclUpdate runs and put back after it returns. While
+                // The layer is detached while SclUpdate runs and put back when it finishes. While
                 // bravovo is null, the lazy getters for the line collections and UserFields never read
                 // from the database, so SclUpdate sees only what is already in memory.
                 var tmp = bravovo;
                 bravovo = null;
-                tmp.SclUpdate(this);
-                bravovo = tmp;
+                try
+                {
+                    tmp.SclUpdate(this);
+                }
+                finally
+                {
+                    bravovo = tmp;
+                }
                 return serviceCallID;
             }
             else
