@@ -333,7 +333,7 @@ namespace BRAVOVO.Client
                 }
                 else
                 {
-                    cardCode = crd.CardCode;
+                    if (crd != null) cardCode = crd.CardCode;
                     // Definitions are fetched only when there are no user fields yet, so fields
                     // that are already set are not replaced.
                     if ((userFields?.Count ?? 0) == 0)
