@@ -76,11 +76,20 @@ namespace BRAVOVO.Client
             {
                 // Only stored employees (InternalCode above zero) are recorded as deleted; items
                 // never saved are dropped without a trace. A Reset event normally carries no
-                // OldItems, so Clear records nothing.
+                // OldItems, so Clear is recorded in ClearItems instead.
                 foreach (ContactEmployee ce in e.OldItems)
                     if (ce.InternalCode > 0)
                         deleted.Add(ce.InternalCode);
             }
+        }
+
+        /// <summary>Records stored employees as deleted before the collection is cleared.</summary>
+        protected override void ClearItems()
+        {
+            foreach (ContactEmployee ce in this)
+                if (ce.InternalCode > 0)
+                    deleted.Add(ce.InternalCode);
+            base.ClearItems();
         }
 
         /// <summary>Adds a new item to the end of the collection.</summary>
