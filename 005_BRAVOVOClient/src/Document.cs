@@ -389,7 +389,7 @@ namespace BRAVOVO.Client
                 if (value != bravovo)
                 {
                     bravovo = value;
-                    if ((userFields?.Count ?? 0) == 0)
+                    if (bravovo != null && (userFields?.Count ?? 0) == 0)
                         UserFields = new UserFields(bravovo.UFDataGetDef("OINV"));
                 }
             }
@@ -451,8 +451,8 @@ namespace BRAVOVO.Client
             if (docEntry <= 0)
                 throw new ArgumentException();
 
-            // draft selects both the source type passed and the draft flag sent with the copy.
-            return bravovo.DocCopy(draft ? BoObjectTypes.oDrafts : objType, (int)docEntry, destination, draft);
+            // isDraft selects the source type passed, and draft is the flag sent with the copy.
+            return bravovo.DocCopy(isDraft ? BoObjectTypes.oDrafts : objType, (int)docEntry, destination, draft);
         }
 
         public void Close()
