@@ -136,7 +136,8 @@ namespace BRAVOVO.Client
             // Runs after quantity, price, discounts, currency and rate are stored, since the
             // totals are built from them. With neither total given, both are computed.
             if (!lineTotal.HasValue && !lineTotalDC.HasValue) UpdateTotal();
-            else if (!lineTotalDC.HasValue) UpdateTotalDC();
+            else if (!lineTotalDC.HasValue) { this.lineTotal = lineTotal.Value; UpdateTotalDC(); }
+            else if (!lineTotal.HasValue) LineTotalDC = lineTotalDC.Value;
             else
             {
                 this.lineTotal = lineTotal.Value;
@@ -491,8 +492,8 @@ namespace BRAVOVO.Client
         /// <summary>
         /// Cantidad de inventario en unidad base.
         /// </summary>
-        public decimal InventoryQuantity => (decimal)(doc.BRAVOVO?.ReadScalar("SELECT @quantity * BaseQty / AltQty FROM UGP1 WHERE UgpEntry = (SELECT UgpEntry FROM OITM WHERE ItemCode = @itemCode) AND UomEntry = @uomEntry",
-             new[] { "@quantity", "@itemCode", "@uomEntry" }, new object[] { quantity, itemCode, uomEntry }) ?? decimal.One);
+        public decimal InventoryQuantity => (decimal)(doc?.BRAVOVO?.ReadScalar("SELECT @quantity * BaseQty / AltQty FROM UGP1 WHERE UgpEntry = (SELECT UgpEntry FROM OITM WHERE ItemCode = @itemCode) AND UomEntry = @uomEntry",
+             new[] { "@quantity", "@itemCode", "@uomEntry" }, new object[] { quantity, itemCode, uomEntry }) ?? quantity);
 
         /// <summary>
         /// Indica si se usan las unidades base.
@@ -699,9 +700,10 @@ namespace BRAVOVO.Client
 
         protected internal void UpdateTotalDC()
         {
-            // Detached lines leave lineTotalDC untouched, so it can stay null until a document is
-            // attached or the DC total is set.
-            if (doc != null)
+            // Detached lines, and lines without a connection whose rate is not yet known, leave
+            // lineTotalDC untouched, so it can stay null until a document is attached or the DC
+            // total is set.
+            if (doc != null && (doc.BRAVOVO != null || rate.HasValue))
             {
                 // A zero total may have a zero rate; any other total needs one.
                 if (decimal.Zero != lineTotal && decimal.Zero == Rate)
