@@ -301,9 +301,9 @@ namespace BRAVOVO.Client
 					var data = bravovo.SapReadRow(JournalEntries.BaseQuery + " WHERE TransId = @transId", new string[] { "@transId" }, new object[] { jdtNum });
 					if (data == null)
 						throw new Models.Sb1Exception(oJournalEntries, jdtNum, null, "No matching records found.", -2028);
-					// User field values are read here only when copying. A plain load keeps the
-					// fields the entry already has.
-					Load(data, copy ? bravovo.UFDataRead("OJDT", new string[] { "TransId" }, new object[] { jdtNum }) : null, copy);
+					// User field values are read here when copying or when the entry has none yet.
+					// Otherwise a plain load keeps the fields the entry already has.
+					Load(data, copy || (userFields?.Count ?? 0) == 0 ? bravovo.UFDataRead("OJDT", new string[] { "TransId" }, new object[] { jdtNum }) : null, copy);
 				}
 				else if ((userFields?.Count ?? 0) == 0)
 					UserFields = new Models.UserFields(bravovo.UFDataGetDef("OJDT"));
@@ -367,8 +367,14 @@ namespace BRAVOVO.Client
 				// While JdtUpdate runs, bravovo is null, so Load does nothing and Lines returns only a
 				// list that already exists, never a new one.
 				bravovo = null;
-				tsb1.JdtUpdate(this);
-				bravovo = tsb1;
+				try
+				{
+					tsb1.JdtUpdate(this);
+				}
+				finally
+				{
+					bravovo = tsb1;
+				}
 				return jdtNum;
 			}
 			else
