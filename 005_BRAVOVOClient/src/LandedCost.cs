@@ -117,8 +117,8 @@ namespace BRAVOVO.Client
             this.fileNumber = fileNumber;
             this.journalRemarks = journalRemarks;
             // A null argument keeps the empty collection that is already wired to this document.
-            if (landedCostCostLines != null) this.landedCostCostLines = landedCostCostLines;
-            if (landedCostItemLines != null) this.landedCostItemLines = landedCostItemLines;
+            if (landedCostCostLines != null) { this.landedCostCostLines = landedCostCostLines; landedCostCostLines.Doc = this; }
+            if (landedCostItemLines != null) { this.landedCostItemLines = landedCostItemLines; landedCostItemLines.Doc = this; }
             this.landedCostNumber = landedCostNumber;
             this.postingDate = postingDate;
             this.projectedCustoms = projectedCustoms;
@@ -557,12 +557,12 @@ namespace BRAVOVO.Client
             if (docEntry != null && docEntry > 0)
             {
                 // The client is detached from this document while IpfUpdate runs, so BRAVOVO reads
-                // null during the call. There is no try/finally, so an exception from IpfUpdate
-                // leaves bravovo null and a later Save throws NullReferenceException.
+                // null during the call. The client is restored afterwards, even if IpfUpdate
+                // throws.
                 var noUpdate = bravovo;
                 bravovo = null;
-                noUpdate.IpfUpdate(this);
-                bravovo = noUpdate;
+                try { noUpdate.IpfUpdate(this); }
+                finally { bravovo = noUpdate; }
 
                 // Returns the stored number, not anything from the update. Throws
                 // InvalidOperationException if LandedCostNumber is null.
