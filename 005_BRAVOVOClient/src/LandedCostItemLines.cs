@@ -45,14 +45,16 @@ namespace BRAVOVO.Client
             }
             set
             {
-                // Each change of Doc adds another CollectionChanged handler and another
-                // PropertyChanged handler per line, so handlers run once per assignment made.
+                // Each change of Doc relinks the lines; handlers are removed before being added,
+                // so each runs once however many assignments are made.
                 if (value != doc)
                 {
                     doc = value;
+                    CollectionChanged -= OnCollectionChanged;
                     CollectionChanged += OnCollectionChanged;
                     foreach (var ch in this)
                     {
+                        ch.PropertyChanged -= OnPropertyChanged;
                         ch.PropertyChanged += OnPropertyChanged;
                         ch.Doc = doc;
                     }
@@ -77,6 +79,14 @@ namespace BRAVOVO.Client
                 foreach (LandedCostItemLine doc in e.OldItems)
                     if ((doc?.LineNumber ?? -1) > -1)
                         deleted.Add(doc.LineNumber.Value);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var line in this)
+                if ((line?.LineNumber ?? -1) > -1)
+                    deleted.Add(line.LineNumber.Value);
+            base.ClearItems();
         }
 
         /// <summary>
