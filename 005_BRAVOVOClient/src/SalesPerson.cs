@@ -245,13 +245,19 @@ namespace BRAVOVO.Client
                 // update.
                 INonTransactableSb1Client temp = bravovo;
                 bravovo = null;
-                temp.SlpUpdate(this);
-                bravovo = temp;
+                try
+                {
+                    temp.SlpUpdate(this);
+                }
+                finally
+                {
+                    bravovo = temp;
+                }
 
                 return salesEmployeeCode;
             }
             else
-                return bravovo.SlpAdd(this);
+                return salesEmployeeCode = bravovo.SlpAdd(this);
         }
 
         protected void UserFields_PropertyChanged(object source, PropertyChangedEventArgs args) =>

@@ -71,6 +71,12 @@ namespace Sheriff.Tests
             client.SlpDelete(slp);
             Assert.ThrowsAny<Exception>(() => client.SlpGet(slp));
 
+            var saved = new SalesPerson(client) { SalesEmployeeName = "Rosa" };
+            int code = saved.Save();
+            saved.SalesEmployeeName = "Rosa M.";
+            Assert.Equal(code, saved.Save());
+            Assert.Equal("Rosa M.", Assert.Single(client.SalesPersons.Query(new SqlPaging(), new SalesPersonParameters()), p => p.SalesEmployeeName.StartsWith("Rosa")).SalesEmployeeName);
+
             int ins = client.InsAdd(new CustomerEquipmentCard { CustomerCode = "C1", ItemCode = "COMP-1", ManufacturerSerialNum = "SN-9" });
             var card = client.InsGet(ins);
             Assert.Equal("SN-9", card.ManufacturerSerialNum);
