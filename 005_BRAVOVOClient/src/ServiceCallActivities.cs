@@ -42,12 +42,27 @@ namespace BRAVOVO.Client
 		{
 			// Add, Move and Replace always carry NewItems; every new item gets the current owner.
 			if (new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Replace }.Contains(e.Action))
+			{
 				foreach (ServiceCallActivity item in e.NewItems)
 					item.Scl = scl;
+				if (e.Action == NotifyCollectionChangedAction.Replace && e.OldItems != null)
+					foreach (ServiceCallActivity item in e.OldItems)
+						if (item.LineNum > -1 && !e.NewItems.Contains(item))
+							deleted.Add((Int32)item.LineNum);
+			}
 			else if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 				foreach (ServiceCallActivity item in e.OldItems)
 					if (item.LineNum > -1)
 						deleted.Add((Int32)item.LineNum);
+		}
+
+		protected override void ClearItems()
+		{
+			if (scl != null)
+				foreach (ServiceCallActivity item in this)
+					if (item.LineNum > -1)
+						deleted.Add((Int32)item.LineNum);
+			base.ClearItems();
 		}
 
 		public ServiceCallActivities()
