@@ -56,7 +56,7 @@ namespace BRAVOVO.Client
     {
       // Made on first read. A stored line reads its SCL5 user fields; any other line gets an empty
       // set.
-      get => userFields ?? (UserFields = lineNum > -1 && scl.BRAVOVO != null
+      get => userFields ?? (UserFields = lineNum > -1 && scl?.BRAVOVO != null
         ? new UserFields(scl.BRAVOVO.UFDataRead("SCL5", new[] { "SrvcCallId", "Line" }, new object[] { scl.ServiceCallID, lineNum }))
         : new UserFields()
       );
