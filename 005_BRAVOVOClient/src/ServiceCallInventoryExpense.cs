@@ -111,7 +111,7 @@ namespace BRAVOVO.Client
     {
       // Made on first read. A stored line reads its SCL4 user fields, keyed by SrcvCallID as
       // spelled in that table; any other line gets an empty set.
-      get => userFields ?? (UserFields = lineNum > -1 && scl.BRAVOVO != null 
+      get => userFields ?? (UserFields = lineNum > -1 && scl?.BRAVOVO != null 
         ? new UserFields(scl.BRAVOVO.UFDataRead("SCL4", new[] {"SrcvCallID", "Line"}, new object[] {scl.ServiceCallID, lineNum}))
         : new UserFields()
       );
