@@ -49,6 +49,14 @@ namespace BRAVOVO.Client
 						deleted.Add((Int32)item.LineNum);
 		}
 
+		protected override void ClearItems()
+		{
+			foreach (var item in this)
+				if (item.LineNum > -1)
+					deleted.Add((Int32)item.LineNum);
+			base.ClearItems();
+		}
+
 		public ServiceCallInventoryExpenses()
 		{
 		}
