@@ -139,7 +139,7 @@ namespace BRAVOVO.Client
 		public string Address2 { get { return address2; }
 			set { if (value != address2) { address2 = value; NotifyPropertyChanged(); } } }
 		public string Address3 { get { return address3; }
-			set { if (value != address3) { address3 = value; } } }
+			set { if (value != address3) { address3 = value; NotifyPropertyChanged(); } } }
 		public string AddressName { get { return addressName; }
 			set { if (value != addressName) { addressName = value; NotifyPropertyChanged(); } } }
 		public string AddressText { get { return addressText; }
@@ -215,7 +215,7 @@ namespace BRAVOVO.Client
 		public UserFields UserFields { get {
                 // Created on first read. A stored line reads its values from SCL6; any other line
                 // gets an empty set. Assigning through the property also hooks the change event.
-                return userFields ?? (UserFields = (lineNum > -1 && scl.BRAVOVO != null ? new UserFields(scl.BRAVOVO.UFDataRead("SCL6", new string[] { "SrcvCallID", "Line" }, new object[] { scl.ServiceCallID, lineNum })) : new UserFields()));
+                return userFields ?? (UserFields = (lineNum > -1 && scl?.BRAVOVO != null ? new UserFields(scl.BRAVOVO.UFDataRead("SCL6", new string[] { "SrcvCallID", "Line" }, new object[] { scl.ServiceCallID, lineNum })) : new UserFields()));
             }
             // Hooking this routes user field edits through NotifyPropertyChanged, so they mark the
             // line dirty and reach the parent call.
@@ -273,6 +273,7 @@ namespace BRAVOVO.Client
 			addressType = properties["AddrType"].ConvertValue<string>();
 			addressTypeBS = properties["AddrTypeBS"].ConvertValue<string, BoAddressType>(boAddressTypes);
 			block = properties["Block"].ConvertValue<string>();
+			city = properties["City"].ConvertValue<string>();
 			country = properties["Country"].ConvertValue<string>();
 			county = properties["County"].ConvertValue<string>();
 			displayInCalendar = properties["DisplInCal"].ConvertValue2<string, BoYesNoEnum>(yesNoEnum);
@@ -322,7 +323,7 @@ namespace BRAVOVO.Client
 			{
 	            if (lineNum > -1)
 				{
-		            Dictionary<string, object> item = scl.BRAVOVO.SapReadRow("SELECT ActualDur, Address2, AddressId, Address, AddrType, AddrTypeBS, Block, Country, County, DisplInCal, Duration, DurType, EndDate, EndTime, GlblLocNum, HandledBy, [Close], Unsched, Line, Location, Remark, Reminder, RemDate, RemQty, RemSent, RemTime, RemType, Room, StartDate, StartTime, State, Street, StreetNo, TaxOffice, Technician, ZipCode FROM SCL6 WHERE SrcvCallID = @srcvCallID AND Line = @line", new string[] { "@srcvCallID", "@line" }, new object[] { scl.ServiceCallID, lineNum });
+		            Dictionary<string, object> item = scl.BRAVOVO.SapReadRow("SELECT ActualDur, Address2, Address3, AddressId, Address, AddrType, AddrTypeBS, Block, City, Country, County, DisplInCal, Duration, DurType, EndDate, EndTime, GlblLocNum, HandledBy, [Close], Unsched, Line, Location, Remark, Reminder, RemDate, RemQty, RemSent, RemTime, RemType, Room, StartDate, StartTime, State, Street, StreetNo, TaxOffice, Technician, ZipCode FROM SCL6 WHERE SrcvCallID = @srcvCallID AND Line = @line", new string[] { "@srcvCallID", "@line" }, new object[] { scl.ServiceCallID, lineNum });
 					// User field values are read here only when copying; a plain load leaves them
 					// to the lazy UserFields getter.
 					Load(item, copy ? scl.BRAVOVO.UFDataRead("SCL6", new string[] { "SrcvCallID", "Line" }, new object[] { scl.ServiceCallID, lineNum }) : null, copy);

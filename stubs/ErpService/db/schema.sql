@@ -514,6 +514,7 @@ CREATE TABLE SCL6 (
     Street varchar(100),
     StreetNo varchar(100),
     Block varchar(100),
+    City varchar(100),
     ZipCode varchar(20),
     County varchar(100),
     State varchar(3),
