@@ -31,6 +31,11 @@ namespace BRAVOVO.Client
 			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 				foreach (ServiceCallScheduling itm in e.OldItems) if (itm.LineNum > -1) deleted.Add((int)itm.LineNum);
 		}
+		protected override void ClearItems() {
+			// Reset carries no old items, so saved lines are recorded before clearing.
+			foreach (ServiceCallScheduling itm in this) if (itm.LineNum > -1) deleted.Add((int)itm.LineNum);
+			base.ClearItems();
+		}
 		
 		
 		public ServiceCallSchedulings() {
