@@ -33,7 +33,7 @@ namespace BRAVOVO.Client
 		public UserFields UserFields { get {
                 // Created on first read. A stored line reads its values from SCL1; any other line
                 // gets an empty set.
-                return userFields ?? (UserFields = (lineNum > -1 && scl.BRAVOVO != null ? new UserFields(scl.BRAVOVO.UFDataRead("SCL1", new string[] { "srvcCallID", "line" }, new object[] { scl.ServiceCallID, lineNum })) : new UserFields()));
+                return userFields ?? (UserFields = (lineNum > -1 && scl?.BRAVOVO != null ? new UserFields(scl.BRAVOVO.UFDataRead("SCL1", new string[] { "srvcCallID", "line" }, new object[] { scl.ServiceCallID, lineNum })) : new UserFields()));
             }
             protected set { userFields = value; if (userFields != null) userFields.PropertyChanged += UserFields_PropertyChanged; }
 		}
