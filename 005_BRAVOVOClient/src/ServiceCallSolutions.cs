@@ -40,6 +40,13 @@ namespace BRAVOVO.Client {
 			}
 		}
 
+		protected override void ClearItems() {
+			foreach (ServiceCallSolution s in this)
+				if (s.LineNum > -1)
+					deleted.Add((int)s.LineNum);
+			base.ClearItems();
+		}
+
 		public virtual ServiceCallSolution Add() {
 			ServiceCallSolution solution = new ServiceCallSolution();
 			base.Add(solution);
