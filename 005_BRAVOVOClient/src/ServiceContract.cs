@@ -541,8 +541,8 @@ namespace BRAVOVO.Client {
         // setter's user-field reload does not run.
         var bravovo = this.bravovo;
         this.bravovo = null;
-        bravovo.CtrUpdate(this);
-        this.bravovo = bravovo;
+        try { bravovo.CtrUpdate(this); }
+        finally { this.bravovo = bravovo; }
         return contractID; }
       return bravovo.CtrAdd(this);
     }
