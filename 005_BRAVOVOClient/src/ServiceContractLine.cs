@@ -172,7 +172,7 @@ namespace BRAVOVO.Client
                 // contract has a connection reads its values from CTR1 by ContractID and Line.
                 // Otherwise the set starts empty. The assignment goes through the setter so that
                 // changes are forwarded.
-                return userFields ?? (UserFields = (lineNum > -1 && ctr.BRAVOVO != null ? new UserFields(ctr.BRAVOVO.UFDataRead("CTR1", new[] { "ContractID", "Line" }, new object[] { ctr.ContractID, lineNum })) : new UserFields()));
+                return userFields ?? (UserFields = (lineNum > -1 && ctr?.BRAVOVO != null ? new UserFields(ctr.BRAVOVO.UFDataRead("CTR1", new[] { "ContractID", "Line" }, new object[] { ctr.ContractID, lineNum })) : new UserFields()));
             }
             // Each assigned set is hooked so that its changes surface as changes of this line.
             protected set
