@@ -47,14 +47,22 @@ namespace BRAVOVO.Client
 				foreach (ServiceContractLine line in e.NewItems)
 					line.Ctr = ctr;
 			}
-			else if (e.OldItems != null && new[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+			if (e.OldItems != null && new[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 			{
-				// Reset normally carries no OldItems, so the null check above stops a Clear from
-				// recording any deletions.
+				// Reset normally carries no OldItems, so deletions from a Clear are recorded in
+				// ClearItems instead.
 				foreach (ServiceContractLine line in e.OldItems)
 					if (line.LineNum > -1)
 						deleted.Add(line.LineNum);
 			}
+		}
+
+		protected override void ClearItems()
+		{
+			foreach (var line in this)
+				if (line.LineNum > -1)
+					deleted.Add(line.LineNum);
+			base.ClearItems();
 		}
 
 		public ServiceContractLines() { }
