@@ -210,8 +210,8 @@ namespace BRAVOVO.Client
 				// not reloaded. The client is put back once the call returns.
 				var bravovo = this.bravovo;
 				this.bravovo = null;
-				bravovo.WtrUpdate(this);
-				this.bravovo = bravovo;
+				try { bravovo.WtrUpdate(this); }
+				finally { this.bravovo = bravovo; }
 				// The update yields no key data, so the result is built from the current type and
 				// key.
 				return new Models.BobData(objType, docEntry);
