@@ -127,6 +127,7 @@ namespace BRAVOVO.Client
     [OnDeserialized]
     protected void OnDeserializedMethod(StreamingContext context)
     {
+      userFields.PropertyChanged -= UserFields_PropertyChanged;
       userFields.PropertyChanged += UserFields_PropertyChanged;
     }
     /// <summary>
