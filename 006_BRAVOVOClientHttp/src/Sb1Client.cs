@@ -160,8 +160,7 @@ namespace BRAVOVO.Client.Http
 
         int ISqlDataSource.Execute(string query, string[] paramNames, object[] paramValues, int timeOut)
         {
-            SapReadValue(query, paramNames, paramValues);
-            return 0;
+            return SqlExecute(query, paramNames, paramValues, timeOut);
         }
 
         public IEnumerable<Dictionary<string, object>> SapReadTable(string query, string[] paramNames, object[] paramValues) => 
