@@ -210,20 +210,18 @@ namespace Sheriff.ViewModels {
 		protected virtual async void OnSearch() {
 			try {
 				Searching = true;
-				await Task.Run(() => {
+				var items = await Task.Run(() => {
 					// The search matches the tax id or the code exactly, or part of the name. "!"
 					// escapes LIKE wildcards typed by the user, so "50%" only matches a literal
 					// "50%". Only customer accounts (CardType 'C') are returned.
-					var items = Bravovo.SqlReadTable(BusinessPartner.BaseQuery + " WHERE 'C' = CardType AND (LicTradNum = @bpSearchText OR CardCode = @bpSearchText OR CardName LIKE @bpEscapedText ESCAPE '!')", new [] { "@bpSearchText", "@bpEscapedText" }, new object[] { bpSearchText, "%"+bpSearchText.Escape('!')+"%"}).Select(item => new BusinessPartner(item));
-
-					// The results collection is changed on the worker thread inside Task.Run.
-					BPSearchResults.Clear();
-					foreach (var businessPartner in items) {
-						BPSearchResults.Add(businessPartner);
-					}
-
-
+					return Bravovo.SqlReadTable(BusinessPartner.BaseQuery + " WHERE 'C' = CardType AND (LicTradNum = @bpSearchText OR CardCode = @bpSearchText OR CardName LIKE @bpEscapedText ESCAPE '!')", new [] { "@bpSearchText", "@bpEscapedText" }, new object[] { bpSearchText, "%"+bpSearchText.Escape('!')+"%"}).Select(item => new BusinessPartner(item)).ToList();
 				});
+
+				// The results collection is changed after the await, on the calling thread.
+				BPSearchResults.Clear();
+				foreach (var businessPartner in items) {
+					BPSearchResults.Add(businessPartner);
+				}
 				// The search stays disabled until the text changes again.
 				UpdateSearch(false);
 				OnItemsFound(this, EventArgs.Empty);
