@@ -157,6 +157,7 @@ namespace Sheriff.Tests
             Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5) }, activities.GetDates().OrderBy(d => d));
             var events = activities.GetDate(DateTime.Today.AddDays(1)).ToList();
             Assert.Equal(new[] { 3, 4 }, events.Select(e => e.ID));
+            Assert.Equal(new[] { 3, 4 }, activities.GetDate(DateTime.Today.AddDays(1).AddHours(10)).Select(e => e.ID));
             Assert.All(events, e => Assert.Equal("Industrias Alfa S.A. de C.V.", e.CardName));
         }
 

@@ -77,7 +77,7 @@ namespace Sheriff.Models
 
             // @selectedDate is matched against the date part of StartDate, so the time of
             // selectedDate does not matter.
-            return sqlDataSource.ReadTable($"SELECT * FROM ({query.Query}) AS MyTbl WHERE CAST(StartDate AS date) = @selectedDate ORDER BY StartDate", query.ParamNames.Add("@selectedDate"), ((object[])query.ParamValues).Add((object)selectedDate)).GetObjectList<CalendarEvent>();
+            return sqlDataSource.ReadTable($"SELECT * FROM ({query.Query}) AS MyTbl WHERE CAST(StartDate AS date) = @selectedDate ORDER BY StartDate", query.ParamNames.Add("@selectedDate"), ((object[])query.ParamValues).Add((object)selectedDate.Date)).GetObjectList<CalendarEvent>();
         }
     }
 }
