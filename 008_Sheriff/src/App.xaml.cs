@@ -87,7 +87,7 @@ public partial class App
 
             parts[0] = parts[0].ProperCase() + "Page";
 
-            Dispatcher.Dispatch(() => Shell.Current.GoToAsync(parts[0] + "?" + parts[1]));
+            Dispatcher.Dispatch(() => Shell.Current.GoToAsync(parts.Length > 1 ? parts[0] + "?" + parts[1] : parts[0]));
         }
         catch (Exception ex)
         {
