@@ -8,6 +8,7 @@ namespace Sheriff.Views;
 public partial class ActivityImgPreviewerPage : ContentPage
 {
     protected int id;
+    private bool fromStream;
 
     public ActivityImgPreviewerPage()
     {
@@ -17,9 +18,10 @@ public partial class ActivityImgPreviewerPage : ContentPage
     protected override async void OnAppearing()
     {
         base.OnAppearing();
+        if (fromStream) return;
 
-        // The image is loaded anew on every appearance, so a freshly saved signature is reflected.
-        await Task.Run(()
+        // Unless a stream was given, the image is loaded anew on every appearance, so a freshly saved signature is reflected.
+        await Dispatcher.DispatchAsync(()
             => { imageViewer.Source = ImageSource.FromStream(() => new Activity { ID = id }.GetImg()); });
     }
 
@@ -32,6 +34,7 @@ public partial class ActivityImgPreviewerPage : ContentPage
     
     public ActivityImgPreviewerPage(Stream image) : this()
 	{
+        fromStream = true;
         imageViewer.Source = ImageSource.FromStream(() => image);
     }
 }
