@@ -168,6 +168,13 @@ public partial class ActivityPage : ContentPage
             else
                 await (App.Current.MainPage?.DisplayAlert(Title, "No se inició la actividad porque no confirmó la fecha y hora de inicio.", "Aceptar") ?? throw new MSInvalidOperationException());
         }
+        catch (OperationCanceledException)
+        {
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert(Title, ex.ExtendedMessage(), "Aceptar");
+        }
         finally
         {
             // Runs on every path, so the busy indicator clears even when the location lookup or
