@@ -84,9 +84,17 @@ public partial class CallSupportPage : ContentPage
 							{
 								call = null;
 								int activityCode = ViewModel.Schedule(); ;
-								PhoneNumber contact = DataProvider.GetActivityContact(activityCode);
-								await DisplayAlert(Title, $"La actividad quedó coordinada.\nLa fecha y hora son tentativas y van a ser revisadas, si necesita cambiarlas favor comunicarse con {contact.Name} al número {contact.Number}", "Aceptar");
-								await Shell.Current.GoToAsync($"../{nameof(ActivityPage)}?id={activityCode}");
+								if (activityCode <= 0)
+								{
+									PhoneNumber contact = DataProvider.GetEquipmentCardContact(ViewModel.InsID);
+									await DisplayAlert(Title, $"Por favor comuníquese con {contact.Name} al teléfono {contact.Number} para poder agendar su visita.", "Aceptar");
+								}
+								else
+								{
+									PhoneNumber contact = DataProvider.GetActivityContact(activityCode);
+									await DisplayAlert(Title, $"La actividad quedó coordinada.\nLa fecha y hora son tentativas y van a ser revisadas, si necesita cambiarlas favor comunicarse con {contact.Name} al número {contact.Number}", "Aceptar");
+									await Shell.Current.GoToAsync($"../{nameof(ActivityPage)}?id={activityCode}");
+								}
 							}
 							else if (action == "Cancelar")
 							{
@@ -97,6 +105,8 @@ public partial class CallSupportPage : ContentPage
 					else
 					{
 						await DisplayAlert(Title, $"{call.CompleteName} no tiene un número de teléfono registrado.", "Aceptar");
+						call.Done = true;
+						call = ViewModel.Employees.FirstOrDefault(item => item.IsValid && !item.Done);
 					}
 				}
 			}
