@@ -325,12 +325,18 @@ namespace BRAVOVO.Client
 				// restoring it does not refetch definitions.
 				var temp = BRAVOVO;
 				bravovo = null;
-				temp.SltUpdate(this);
-				bravovo = temp;
+				try
+				{
+					temp.SltUpdate(this);
+				}
+				finally
+				{
+					bravovo = temp;
+				}
 				return solutionCode;
 			}
 			else
-				return BRAVOVO.SltAdd(this);
+				return solutionCode = BRAVOVO.SltAdd(this);
 		}
 
 		/// <summary>
