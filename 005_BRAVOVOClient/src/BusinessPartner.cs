@@ -723,7 +723,7 @@ namespace BRAVOVO.Client
           bravovo = value;
           // This reads definitions from the newly assigned client, so it runs only after the field
           // has been updated.
-          if ((userFields?.Count ?? 0) == 0) UserFields = new UserFields(bravovo.UFDataGetDef("OCRD"));
+          if (bravovo != null && (userFields?.Count ?? 0) == 0) UserFields = new UserFields(bravovo.UFDataGetDef("OCRD"));
         }
       }
     }

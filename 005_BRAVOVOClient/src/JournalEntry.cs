@@ -336,7 +336,7 @@ namespace BRAVOVO.Client
 				if (value != bravovo)
 				{
 					bravovo = value;
-					if ((userFields?.Count ?? 0) == 0)
+					if (bravovo != null && (userFields?.Count ?? 0) == 0)
 						UserFields = new Models.UserFields(bravovo.UFDataGetDef("OJDT"));
 				}
 			}

@@ -189,7 +189,7 @@ namespace BRAVOVO.Client
 					// are held.
 					bravovo = value;
 					// If no existing user fields, fetch an empty version.
-					if ((userFields?.Count ?? 0) == 0)
+					if (bravovo != null && (userFields?.Count ?? 0) == 0)
 						UserFields = new BRAVOVO.Client.Models.UserFields(bravovo.UFDataGetDef("OSLT"));
 				}
 			}

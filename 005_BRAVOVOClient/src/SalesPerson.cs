@@ -141,7 +141,7 @@ namespace BRAVOVO.Client
                     bravovo = value;
                     // Replaces custom fields with bare definitions only while they hold no
                     // entries, so values already present are kept.
-                    if ((userFields?.Count ?? 0) == 0)
+                    if (bravovo != null && (userFields?.Count ?? 0) == 0)
                         UserFields = new UserFields(bravovo.UFDataGetDef("OSLP"));
                 }
             }

@@ -266,7 +266,7 @@ namespace BRAVOVO.Client {
       get { return bravovo; }
       // User fields are replaced by definitions only while none are present, so values already set
       // survive a change of client.
-      set { if (value != bravovo) { bravovo = value; if ((userFields?.Count ?? 0) == 0) UserFields = new UserFields(bravovo.UFDataGetDef("OCTR")); } } }
+      set { if (value != bravovo) { bravovo = value; if (bravovo != null && (userFields?.Count ?? 0) == 0) UserFields = new UserFields(bravovo.UFDataGetDef("OCTR")); } } }
 
     [DataMember]
     protected Attachments attachments = new Attachments();

@@ -21,7 +21,7 @@ namespace BRAVOVO.Client
 			get => bravovo;
 			// User fields are reloaded from the OWTR definition only when none are loaded yet.
 			// Existing values survive a client swap.
-			set { if (value != bravovo) { bravovo = value; if ((userFields?.Count ?? 0) == 0) UserFields = new Models.UserFields(bravovo.UFDataGetDef("OWTR")); } }
+			set { if (value != bravovo) { bravovo = value; if (bravovo != null && (userFields?.Count ?? 0) == 0) UserFields = new Models.UserFields(bravovo.UFDataGetDef("OWTR")); } }
 		}
 
 		#endregion BRAVOVO++ Members
