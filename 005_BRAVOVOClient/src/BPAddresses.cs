@@ -42,7 +42,7 @@ namespace BRAVOVO.Client
 			// Added, moved or replaced items take the current owner.
 			if (new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Replace }.Contains(e.Action))
 				foreach (BPAddress item in e.NewItems) item.Crd = crd;
-			else if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 				foreach (BPAddress item in e.OldItems) if (item.RowNum > -1) deleted.Add(item.RowNum);
 		}
 

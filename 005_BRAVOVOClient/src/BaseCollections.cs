@@ -47,7 +47,7 @@ namespace BRAVOVO.Client
 			// leave no trace. A Reset from Clear carries no OldItems; ClearItems records those lines.
 			if(new[]{System.Collections.Specialized.NotifyCollectionChangedAction.Add, System.Collections.Specialized.NotifyCollectionChangedAction.Move, System.Collections.Specialized.NotifyCollectionChangedAction.Replace}.Contains(e.Action))
 				foreach (JournalEntryLine j in e.NewItems) j.Jdt = jdt;
-			else if(e.OldItems!=null && new[]{System.Collections.Specialized.NotifyCollectionChangedAction.Remove, System.Collections.Specialized.NotifyCollectionChangedAction.Reset}.Contains(e.Action))
+			if(e.OldItems!=null && new[]{System.Collections.Specialized.NotifyCollectionChangedAction.Remove, System.Collections.Specialized.NotifyCollectionChangedAction.Replace, System.Collections.Specialized.NotifyCollectionChangedAction.Reset}.Contains(e.Action))
 				foreach (JournalEntryLine j in e.OldItems) if (j.Line_ID>-1) deleted.Add(j.Line_ID);
 		}
 

@@ -71,8 +71,9 @@ namespace BRAVOVO.Client
                 foreach (ContactEmployee ce in e.NewItems)
                     ce.Crd = crd;
             }
-            else if (e.OldItems != null && new[] { System.Collections.Specialized.NotifyCollectionChangedAction.Remove,
-                                                   System.Collections.Specialized.NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+            if (e.OldItems != null && new[] { System.Collections.Specialized.NotifyCollectionChangedAction.Remove,
+                                              System.Collections.Specialized.NotifyCollectionChangedAction.Replace,
+                                              System.Collections.Specialized.NotifyCollectionChangedAction.Reset }.Contains(e.Action))
             {
                 // Only stored employees (InternalCode above zero) are recorded as deleted; items
                 // never saved are dropped without a trace. A Reset event normally carries no

@@ -75,7 +75,7 @@ namespace BRAVOVO.Client
 
             // Reset from Clear usually carries no OldItems, so the null check skips recording in
             // that case.
-            if ((e.OldItems != null) && new[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+            if ((e.OldItems != null) && new[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
                 foreach (LandedCostItemLine doc in e.OldItems)
                     if ((doc?.LineNumber ?? -1) > -1)
                         deleted.Add(doc.LineNumber.Value);

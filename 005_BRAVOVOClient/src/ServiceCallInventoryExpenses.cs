@@ -43,7 +43,7 @@ namespace BRAVOVO.Client
 			if (new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Replace }.Contains(e.Action))
 				foreach (ServiceCallInventoryExpense item in e.NewItems)
 					item.Scl = scl;
-			else if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 				foreach (ServiceCallInventoryExpense item in e.OldItems)
 					if (item.LineNum > -1)
 						deleted.Add((Int32)item.LineNum);

@@ -28,7 +28,7 @@ namespace BRAVOVO.Client
 			// recorded only when LineNum is above -1, which marks a saved line.
 			if (new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Replace }.Contains(e.Action))
 				foreach (ServiceCallScheduling itm in e.NewItems) itm.Scl = scl; else
-			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
+			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action))
 				foreach (ServiceCallScheduling itm in e.OldItems) if (itm.LineNum > -1) deleted.Add((int)itm.LineNum);
 		}
 		protected override void ClearItems() {

@@ -31,7 +31,8 @@ namespace BRAVOVO.Client {
 			if (new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Replace }.Contains(e.Action)) {
 				foreach (ServiceCallSolution s in e.NewItems)
 					s.Scl = scl;
-			} else if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Reset }.Contains(e.Action)) {
+			}
+			if (e.OldItems != null && new NotifyCollectionChangedAction[] { NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }.Contains(e.Action)) {
 				// Only rows with a LineNum of zero or more are recorded; rows with -1 were never
 				// saved and need no deletion.
 				foreach (ServiceCallSolution s in e.OldItems)
