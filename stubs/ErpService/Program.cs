@@ -1,4 +1,4 @@
-// Stand-in for the ERP back-end service that BRAVOVO.Client.Http.Sb1Client (006) calls; the real
+// Stand-in for the ERP back-end service that BRAVOVO.Client.Http.Sb1Client calls; the real
 // service is not part of the project and can't be had. It answers the routes the app reaches with
 // XML DataContract bodies, checks Basic authentication against dbo.ServiceUsers, keeps its data in
 // PostgreSQL (db/schema.sql) and its files in a folder, and reports failures as the error body

@@ -1,7 +1,7 @@
 // Stand-in for the parts of the TinyIoC container (an outside library that no registry serves) that
-// the app uses next to the fragment in 007_SheriffViewModels/src/TinyIoC: registering a type for an
+// the app uses next to the fragment in Sheriff/src/TinyIoC: registering a type for an
 // interface as one shared instance or a new instance per resolve, and resolving it. Compiled into
-// 007_SheriffViewModels.
+// Sheriff.
 namespace TinyIoC
 {
     using System;
