@@ -1,21 +1,52 @@
-#pragma warning disable
-
 namespace Sheriff.Views;
 
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Views/AddPartnerPage.xaml")]
-public partial class AddPartnerPage : global::Microsoft.Maui.Controls.ContentPage
+[QueryProperty(nameof(ID), "id")]
+public partial class AddPartnerPage : ContentPage
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
-    private global::Sheriff.ViewModels.AddPartner ViewModel;
+	public AddPartnerPage()
+	{
+		this.InitializeComponent();
+	}
+
+
+	/// <summary>
+	/// Shell sets this from the "id" query parameter, so InitializeComponent must already have
+	/// created ViewModel.
+	/// </summary>
+	public int ID
+	{
+		get => this.ViewModel.ID;
+		set => this.ViewModel.ID = value;
+	}
+
+
 
     /// <summary>
-    /// ViewModel is assigned only after the XAML loads, so it stays null until this method has run.
+    /// Shell pops back to the previous page once the member is added.
     /// </summary>
-    [global::System.Diagnostics.CodeAnalysis.MemberNotNull("ViewModel")]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
-    private void InitializeComponent()
+    async void ViewModel_EmployeeAdded(object sender, EventArgs e)
     {
-        global::Microsoft.Maui.Controls.Xaml.Extensions.LoadFromXaml(this, typeof(global::Sheriff.Views.AddPartnerPage));
-        ViewModel = global::Microsoft.Maui.Controls.NameScopeExtensions.FindByName<global::Sheriff.ViewModels.AddPartner>(this, "ViewModel");
+        await Shell.Current.GoToAsync("..");
+    }
+    async void ViewModel_AddEmployeeFailed(object sender, VmTools.UIMessageArgs e)
+    {
+		await DisplayAlert(Title, e.Message, "Aceptar");
+    }
+
+    /// <summary>
+    /// Navigation errors are swallowed, so a bad route or id leaves the user on this page.
+    /// </summary>
+    async void ViewModel_OpenRelatedActivity(object sender, ViewModels.AddPartner.OpenRelatedActivityArgs e)
+    {
+        try
+        {
+            await Shell.Current.GoToAsync($"ActivityPage" +
+            $"?id={e.RelatedActivityID}");
+        }
+        catch 
+        {
+        
+        }
+        
     }
 }

@@ -1,22 +1,47 @@
-#pragma warning disable
+using System;
+using System.Collections.Generic;
+
+using Maui = Microsoft.Maui;
 
 namespace Sheriff.Views;
 
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Views/CalendarPage.xaml")]
-public partial class CalendarPage : global::Microsoft.Maui.Controls.ContentPage
-{
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
-    private global::Sheriff.ViewModels.Calendar ViewModel;
+using Sheriff.ViewModels;
 
-    /// <summary>
-    /// The lookup depends on an element named "ViewModel" in the markup; renaming it there leaves
-    /// this field null.
-    /// </summary>
-    [global::System.Diagnostics.CodeAnalysis.MemberNotNull("ViewModel")]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
-    private void InitializeComponent()
+partial class CalendarPage : ContentPage
+{
+    public CalendarPage(Func<IEnumerable<DateTime>> getDates, Func<DateTime, IEnumerable<CalendarEvent>> getDate)
     {
-        global::Microsoft.Maui.Controls.Xaml.Extensions.LoadFromXaml(this, typeof(global::Sheriff.Views.CalendarPage));
-        ViewModel = global::Microsoft.Maui.Controls.NameScopeExtensions.FindByName<global::Sheriff.ViewModels.Calendar>(this, "ViewModel");
+        InitializeComponent();
+
+        // The view model pulls dates and events through these delegates, so both must be set
+        // before Populate runs.
+        ViewModel.GetDates = getDates;
+        ViewModel.GetDate = getDate;
+    }
+    async void ViewModel_EventSelected(object sender, CalendarBase.EventSelectedEventArgs e)
+    {
+        // Selections that are not CalendarEvent items are ignored.
+        if (e.Item is CalendarEvent activity)
+        {
+            try
+            {
+                await Shell.Current.GoToAsync($"ActivityPage" +
+                $"?id={activity.ID}");
+            }
+
+            catch 
+            {
+            
+            }
+        }
+    }
+
+    protected override void OnAppearing() 
+    {
+        // Populate runs off the UI thread and only while the event list is null or empty, so the
+        // calendar loads on first display but reappearing never reloads it.
+        if ((ViewModel.Events?.Count ?? 0) == 0) Task.Run(ViewModel.Populate);
+
+        base.OnAppearing();
     }
 }
