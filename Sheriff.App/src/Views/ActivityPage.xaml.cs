@@ -1,5 +1,3 @@
-using OSPage = Microsoft.Maui.Controls.Shell;
-
 using System;
 using TelviTix;
 using Microsoft.Maui.ApplicationModel;
@@ -8,12 +6,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
-using MSPage = Microsoft.Maui.Controls.Page;
-using MSShell = Microsoft.Maui.Controls.Shell;
-using MSInvalidOperationException = System.InvalidOperationException;
-using MSIOStream = System.IO.Stream;
-using MSIOPath = System.IO.Path;
-using MTasks = System.Threading.Tasks;
 using MauiControls;
 using MauiTools;
 using Sheriff.Client.Http;
@@ -69,17 +61,17 @@ public partial class ActivityPage : ContentPage
 
     private async void CallID_Tapped(object sender, EventArgs e)
     {
-        await OSPage.Current.GoToAsync($"CallPage?id={(sender as Label).Text}");
+        await Shell.Current.GoToAsync($"CallPage?id={(sender as Label).Text}");
     }
 
     private async void ContractID_Tapped(object sender, EventArgs e)
     {
-        await OSPage.Current.GoToAsync($"ContractPage?id={(sender as Label).Text}");
+        await Shell.Current.GoToAsync($"ContractPage?id={(sender as Label).Text}");
     }
 
     private async void InsID_Tapped(object sender, EventArgs e)
     {
-        await OSPage.Current.GoToAsync($"CardPage?id={(sender as Label).Text}");
+        await Shell.Current.GoToAsync($"CardPage?id={(sender as Label).Text}");
     }
 
     /// <summary>
@@ -109,7 +101,7 @@ public partial class ActivityPage : ContentPage
                     // The route is the item's type name plus "Page". A type without an ID
                     // property, or with a null ID, throws NotSupportedException, which the empty
                     // catch above swallows.
-                    await OSPage.Current.GoToAsync($"{e.Item.GetType().Name}Page?id={e.Item.GetType().GetProperty("ID")?.GetValue(e.Item) ?? throw new NotSupportedException()}");
+                    await Shell.Current.GoToAsync($"{e.Item.GetType().Name}Page?id={e.Item.GetType().GetProperty("ID")?.GetValue(e.Item) ?? throw new NotSupportedException()}");
                     break;
             }
         }
@@ -124,18 +116,18 @@ public partial class ActivityPage : ContentPage
     /// </summary>
     private static string CombineWithinFolder(string folder, string name)
     {
-        var baseFull = MSIOPath.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder);
-        var full = MSIOPath.GetFullPath(MSIOPath.Combine(baseFull, name));
-        var prefix = MSIOPath.EndsInDirectorySeparator(baseFull) ? baseFull : baseFull + MSIOPath.DirectorySeparatorChar;
+        var baseFull = Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder);
+        var full = Path.GetFullPath(Path.Combine(baseFull, name));
+        var prefix = Path.EndsInDirectorySeparator(baseFull) ? baseFull : baseFull + Path.DirectorySeparatorChar;
         if (!full.StartsWith(prefix, StringComparison.Ordinal))
-            throw new MSInvalidOperationException("El nombre del archivo no es válido.");
+            throw new InvalidOperationException("El nombre del archivo no es válido.");
         return full;
     }
 
 
     private async void ViewModel_ScheduleService(object sender, EventArgs e)
     {
-        await OSPage.Current.GoToAsync($"ScheduleServicePage" + $"?id={ViewModel.ID}");
+        await Shell.Current.GoToAsync($"ScheduleServicePage" + $"?id={ViewModel.ID}");
     }
 
     private async void ViewModel_StartActivity(object sender, EventArgs e)
@@ -158,7 +150,7 @@ public partial class ActivityPage : ContentPage
                 var location = await UITools.GetCurrentLocation(this, App.Current.ServiceProvider, cts.Token);
 
                 if (null != location)
-                    await MTasks.Task.Run(() => ViewModel.SaveActivity(
+                    await Task.Run(() => ViewModel.SaveActivity(
                         location.Latitude, 
                         location.Longitude, 
                         location.Altitude, dateTimeResult.StartDate));
@@ -166,7 +158,7 @@ public partial class ActivityPage : ContentPage
                     await DisplayAlert(Title, "No se pudo iniciar la actividad.", "Aceptar");
             }
             else
-                await (App.Current.MainPage?.DisplayAlert(Title, "No se inició la actividad porque no confirmó la fecha y hora de inicio.", "Aceptar") ?? throw new MSInvalidOperationException());
+                await (App.Current.MainPage?.DisplayAlert(Title, "No se inició la actividad porque no confirmó la fecha y hora de inicio.", "Aceptar") ?? throw new InvalidOperationException());
         }
         catch (OperationCanceledException)
         {
@@ -186,14 +178,14 @@ public partial class ActivityPage : ContentPage
     private async void ViewModel_EndActivity(object sender, EventArgs e)
     {
         // callID is appended only when the activity has one.
-        await OSPage.Current.GoToAsync($"EndActivityPage" +
+        await Shell.Current.GoToAsync($"EndActivityPage" +
             $"?id={ViewModel.ID}" +
             $"{(ViewModel.CallID.HasValue ? $"&callID={ViewModel.CallID}" : "")}");
     }
 
     private async void Details_Tapped(object sender, EventArgs e)
     {
-        await OSPage.Current.GoToAsync(
+        await Shell.Current.GoToAsync(
             $"DetailsPage" +
             $"?objType={(int)SourceType.Activity}" +
             $"&objectKey={ID}");
@@ -215,9 +207,9 @@ public partial class ActivityPage : ContentPage
             await MauiTools.UITools.RequestStorage(this);
             // The file name depends only on the activity ID, so each download overwrites the
             // previous copy.
-            var file = MSIOPath.Combine(App.DataFolder, $"OrdenDeServicio_Actividad{ViewModel.ID}.pdf");
+            var file = Path.Combine(App.DataFolder, $"OrdenDeServicio_Actividad{ViewModel.ID}.pdf");
             
-            await MTasks.Task.Run(() => {
+            await Task.Run(() => {
                 using (var stream = ViewModel.GetPdf())
                     stream.Save(file);
             });
@@ -243,7 +235,7 @@ public partial class ActivityPage : ContentPage
             
             activityData.ShowEmployeeSignature = await DisplayAlert(Title, "¿Desea que aparezca la firma del técnico?", "Sí", "No");
             
-            await MTasks.Task.Run(ViewModel.AttachPdf);
+            await Task.Run(ViewModel.AttachPdf);
         }
         catch (Exception ex)
         {
@@ -279,7 +271,7 @@ public partial class ActivityPage : ContentPage
                         // The stream stays open until the background upload finishes, because the
                         // await is inside the using.
                         using(var stream = await result.OpenReadAsync())
-                            await MTasks.Task.Run(() => ViewModel.UploadPdf(stream));
+                            await Task.Run(() => ViewModel.UploadPdf(stream));
                     }
                     else
                         await DisplayAlert(Title, "El tipo del archivo es incorrecto.", "Aceptar");
@@ -308,12 +300,12 @@ public partial class ActivityPage : ContentPage
             DataProvider.SetShowEmployeeSignature(ViewModel.ID, ViewModel.ShowEmployeeSignature);
         }
 
-        await OSPage.Current.GoToAsync($"CustomerSignaturePage" + $"?id={ViewModel.ID}");
+        await Shell.Current.GoToAsync($"CustomerSignaturePage" + $"?id={ViewModel.ID}");
     }
 
     private async void SendEmail_Tapped(object sender, System.EventArgs e)
     {
-        await OSPage.Current.GoToAsync(
+        await Shell.Current.GoToAsync(
             $"SendEmailPage" +
             $"?id={ViewModel.ID}" +
             $"&canAskForSignature={(ViewModel.CanUploadPdf ? "true" : "false")}");
@@ -321,13 +313,13 @@ public partial class ActivityPage : ContentPage
 
     private async void Partner_Tapped(object sender, System.EventArgs e)
     {
-        await OSPage.Current.GoToAsync($"AddPartnerPage" + $"?id={ViewModel.ID}");
+        await Shell.Current.GoToAsync($"AddPartnerPage" + $"?id={ViewModel.ID}");
     }
 
     private async void PrevActvty_Tapped(object sender, System.EventArgs e)
     {
         if (ViewModel.PrevActvty.HasValue)
-            await OSPage.Current.GoToAsync($"ActivityPage" + $"?id={ViewModel.PrevActvty}");
+            await Shell.Current.GoToAsync($"ActivityPage" + $"?id={ViewModel.PrevActvty}");
     }
    
     private async void DialNumber(object sender, EventArgs e)
@@ -355,7 +347,7 @@ public partial class ActivityPage : ContentPage
         try
         {
             Edit.IsBusy = true;
-            await OSPage.Current.GoToAsync($"ScheduleServicePage" + $"?id={ViewModel.ID}");
+            await Shell.Current.GoToAsync($"ScheduleServicePage" + $"?id={ViewModel.ID}");
         }
         catch (Exception ex)
         {
