@@ -44,7 +44,7 @@ namespace BRAVOVO.Client
 
         public string AliasName { get; set; }
 
-        [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]
+        [DataAccess.QueryParameter("CmpPrivate", DataAccess.QueryOperator.EqualTo)]
         public string CompanyPrivate { get; set; }
 
         [DataAccess.QueryParameter(DataAccess.QueryOperator.EqualTo)]

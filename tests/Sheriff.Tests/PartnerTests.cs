@@ -23,7 +23,7 @@ namespace Sheriff.Tests
         [Fact]
         public void ABusinessPartnerIsAddedReadUpdatedListedAndDeleted()
         {
-            var partner = new BusinessPartner(client) { CardCode = "P100", CardName = "Frío Total" };
+            var partner = new BusinessPartner(client) { CardCode = "P100", CardName = "Frío Total", CompanyPrivate = BoCardCompanyTypes.cCompany };
             partner.Addresses.Add().AddressName = "Matriz";
             partner.ContactEmployees.Add().Name = "Luis";
             client.CrdAdd(partner);
@@ -34,7 +34,7 @@ namespace Sheriff.Tests
             Assert.Equal("Luis", Assert.Single(read.ContactEmployees).Name);
             read.CardName = "Frío Total SA";
             client.CrdUpdate(read);
-            var listed = client.BusinessPartners.Query(new SqlPaging(), new BusinessPartnerParameters { CardCode = "P100" }).ToList();
+            var listed = client.BusinessPartners.Query(new SqlPaging(), new BusinessPartnerParameters { CardCode = "P100", CompanyPrivate = "C" }).ToList();
             Assert.Equal("Frío Total SA", Assert.Single(listed).CardName);
 
             client.CrdDelete("P100");
