@@ -336,26 +336,22 @@ namespace Sheriff.ViewModels
                 else
                 {
                     var searchStart = Tools.SetTime(ProposedStartDate, ProposedStartTime);
-                    // Otherwise search seven days from the proposed start. Properties are set
-                    // inside Task.Run, so change notifications fire off the calling thread.
-                    technicians = await Task.Run(() =>
+                    // Otherwise search seven days from the proposed start. Only the search runs in
+                    // Task.Run; the properties are set back on the calling thread.
+                    DateTime? rangeStart = null;
+                    technicians = await Task.Run(() => Bravovo.SchAvailableSpace(employees, searchStart, searchStart.AddDays(7.0), new TimeSpan(0, 30, 0), Sb1Tools.TimeSpanFromDuration(proposedDurationType, proposedDuration.Value), out rangeStart, Status == 1 ? ID : (int?)null));
+                    if (technicians?.Length > 0)
                     {
-                        var found = Bravovo.SchAvailableSpace(employees, searchStart, searchStart.AddDays(7.0), new TimeSpan(0, 30, 0), Sb1Tools.TimeSpanFromDuration(proposedDurationType, proposedDuration.Value), out var rangeStart, Status == 1 ? ID : (int?)null);
-                        if (found?.Length > 0)
-                        {
-                            AvailableAttendEmpl = found[Random.Next(0, found.Length)];
-                            AvailableStartDate = rangeStart.Value.Date;
-                            AvailableStartTime = rangeStart.Value.TimeOfDay;
-                            AvailableDurationType = ProposedDurationType;
-                            AvailableDuration = ProposedDuration;
-                            // A shifted slot is not booked here; the user has to confirm it
-                            // through ScheduleCommand.
-                            IsConfirmed = true;
-                            return found;
-                        }
-                        return null;
-                    });
-                    if (technicians == null)
+                        AvailableAttendEmpl = technicians[Random.Next(0, technicians.Length)];
+                        AvailableStartDate = rangeStart.Value.Date;
+                        AvailableStartTime = rangeStart.Value.TimeOfDay;
+                        AvailableDurationType = ProposedDurationType;
+                        AvailableDuration = ProposedDuration;
+                        // A shifted slot is not booked here; the user has to confirm it
+                        // through ScheduleCommand.
+                        IsConfirmed = true;
+                    }
+                    else
                         OnNoSpaceFound(this, EventArgs.Empty);
                 }
             }

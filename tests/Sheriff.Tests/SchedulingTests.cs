@@ -115,13 +115,21 @@ namespace Sheriff.Tests
         }
 
         [Fact]
-        public async Task NoSlotIsFoundWhenTheVisitOutlastsTheSearch()
+        public async Task ABusyStartIsSearchedForInTheFollowingWeek()
         {
             await AppFixture.SignIn("tecnico");
             var start = DateTime.Today.AddDays(60).AddHours(9);
             await Book(new ScheduleService { CallID = 1 }, start, 1);
             // Busy at the proposed start, and eight days do not fit in the week searched after it.
             Assert.Same(EventArgs.Empty, await Check(new ScheduleService { CallID = 1 }, start, BoDurations.du_Days, 8));
+
+            // One hour does: the later slot is offered, set on the UI thread that ran the check.
+            var schedule = new ScheduleService { CallID = 1 };
+            var offered = new TaskCompletionSource<bool>();
+            schedule.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(ScheduleService.IsConfirmed) && schedule.IsConfirmed) offered.TrySetResult(!Phone.Device.Dispatcher.IsDispatchRequired); };
+            Phone.Device.Dispatcher.Run(() => Check(schedule, start, BoDurations.du_Hours, 1));
+            Assert.True(await offered.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.True(schedule.AvailableStartDate + schedule.AvailableStartTime >= start.AddHours(1));
         }
     }
 }
