@@ -190,7 +190,7 @@ namespace BRAVOVO.Client.Http
 
         public Stream FileDownload(string remoteFile) => HttpGetStream("fso?filePath=" + HttpUtility.UrlEncode(remoteFile), DataFormat.Binary);
 
-        public void FileUpload(Stream clientStream, string remoteFile, bool overwrite) => HttpPostStream("fso?filePath=" + HttpUtility.UrlEncode(remoteFile), clientStream, DataFormat.Binary);
+        public void FileUpload(Stream clientStream, string remoteFile, bool overwrite) => HttpPostStream("fso?filePath=" + HttpUtility.UrlEncode(remoteFile) + "&overwrite=" + overwrite, clientStream, DataFormat.Binary);
 
         public decimal RttGet(string currency, DateTime rateDate) => (decimal)HttpGetObject<object>($"rtt/{rateDate:yyyy-MM-dd}/{currency}");
 

@@ -51,7 +51,7 @@ namespace ErpService
         public IEnumerable<ValidValue> UFValidValuesRead(string tableName, string fieldName) => throw new NotSupportedException();
         public Attachments AtcGet(int absEntry) => new Attachments(runner, absEntry);
         public Stream FileDownload(string remoteFile) => files.Download(remoteFile);
-        public void FileUpload(Stream clientStream, string remoteFile, bool overwrite) => files.Upload(clientStream, remoteFile);
+        public void FileUpload(Stream clientStream, string remoteFile, bool overwrite) => files.Upload(clientStream, remoteFile, overwrite);
         public decimal RttGet(string currency, DateTime rateDate) => throw new NotSupportedException();
         public decimal RttRead(string currency, DateTime rateDate) => throw new NotSupportedException();
         public void RttSet(string currency, DateTime rateDate, decimal value) => throw new NotSupportedException();

@@ -134,12 +134,12 @@ namespace ErpService
                 context.Response.ContentType = "application/octet-stream";
                 await stream.CopyToAsync(context.Response.Body);
             });
-            app.MapPost("/fso", async (HttpContext context, string filePath) =>
+            app.MapPost("/fso", async (HttpContext context, string filePath, bool? overwrite) =>
             {
                 var body = new MemoryStream();
                 await context.Request.Body.CopyToAsync(body);
                 body.Position = 0;
-                files.Upload(body, filePath);
+                files.Upload(body, filePath, overwrite ?? true);
             });
             app.MapGet("/atc/{absEntry:int}", (HttpContext context, int absEntry) => Reply(context, client.AtcGet(absEntry)));
 

@@ -120,9 +120,11 @@ namespace ErpService
             return new MemoryStream(File.ReadAllBytes(file));
         }
 
-        public void Upload(Stream stream, string remoteFile)
+        public void Upload(Stream stream, string remoteFile, bool overwrite)
         {
             var file = PathOf(remoteFile);
+            if (!overwrite && File.Exists(file))
+                throw new Sb1Exception("fso", remoteFile, null, "Ya existe el archivo.", -2035);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             using var target = File.Create(file);
             stream.CopyTo(target);

@@ -38,6 +38,9 @@ namespace Sheriff.Tests
             var sent = DataContractSerialization.DeserializeFromText<Contact>(handler.Body);
             Assert.Equal("Compresor cambiado", sent.Details);
             Assert.Equal(new DateTime(2026, 12, 1), sent.ActivityDate);
+
+            client.FileUpload(new MemoryStream(new byte[] { 1 }), "orden.pdf", false);
+            Assert.Equal("?filePath=orden.pdf&overwrite=False", handler.Request.RequestUri.Query);
         }
 
         [Fact]
